@@ -1,0 +1,51 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using System.Windows.Browser;
+
+namespace App.Text.Decoding
+{
+    internal sealed class IsoDate
+    {
+        public const int MinutesInaDay = 60*24;
+        public const int DaysPerWeek = 7;
+
+        private IsoDate()
+        {
+        }
+
+        public static DateTime ParseIsoDate(string s)
+        {
+            int year, month, day, hour, minute, second;
+
+            year = int.Parse(s.Substring(0,4));
+            month = int.Parse(s.Substring(4, 2));
+            day = int.Parse(s.Substring(6, 2));
+
+            hour = int.Parse(s.Substring(9, 2));
+            minute = int.Parse(s.Substring(11, 2));
+            second = int.Parse(s.Substring(13, 2));
+
+            return new DateTime(year,month,day,hour,minute,second);
+        }
+
+        public static string FormatIsoDate(DateTime date)
+        {
+            string result = date.Year.ToString() + toString(date.Month, 2) + toString(date.Day, 2) + 'T' + toString(date.Hour, 2) + toString(date.Minute, 2) + toString(date.Second, 2);
+            return result; ;
+        }
+
+        private static string toString(int value, int zero)
+        {
+            string val = value.ToString();
+            while (val.Length < zero)
+            {
+                val = "0" + val;
+            }
+            return val;
+        }
+    }
+
+}
