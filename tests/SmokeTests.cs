@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Xunit;
 
-namespace Planner.Tests
+namespace ProjectTests
 {
     public class ContractTests
     {
