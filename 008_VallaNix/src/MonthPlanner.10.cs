@@ -103,7 +103,8 @@ namespace VallaNix
         {
             Detail,
             InPlace,
-            PopupDetail
+            PopupDetail,
+            None
         }
 
         private enum Direction
@@ -316,7 +317,7 @@ namespace VallaNix
 
         /// <summary>
         /// Fixed at MultiDay, because the month view always spans several days; hidden from the
-        /// editor since it cannot be set.
+        /// editor since setting it has no effect.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         public Planner.DayMapType DayMapping
@@ -324,6 +325,10 @@ namespace VallaNix
             get
             {
                 return Planner.DayMapType.MultiDay;
+            }
+
+            set
+            {
             }
         }
 
@@ -346,6 +351,93 @@ namespace VallaNix
         /// Always returns null and ignores assignment, since this view keeps no position list;
         /// callers must handle null.
         /// </summary>
+        /// <summary>
+        /// The grid members of IPlanner follow the month grid: a column is one day of the drawn
+        /// width, a row is one week, and there is no resource header, time axis, gap or layer
+        /// filter. Like Positions, they ignore assignment.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public double ColWidth
+        {
+            get { return (this.GetWidth() - this.ColWeekNumbersWidth) / numberOfDays; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public double RowHeight
+        {
+            get { return dRowHeight; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public TimeSpan Interval
+        {
+            get { return TimeSpan.FromDays(1); }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public double FullHeaderSize
+        {
+            get { return 0; }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public double Gap
+        {
+            get { return 0; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public Planner.Position HeaderPosition
+        {
+            get { return Planner.Position.None; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public Planner.Position TimeAxisPosition
+        {
+            get { return Planner.Position.None; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public bool TimeAxisRepeat
+        {
+            get { return false; }
+            set { }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public double TimeAxisSize
+        {
+            get { return 0; }
+            set { }
+        }
+
+        /// <summary>
+        /// 0 shows every layer (see PlannerItem.CanBeDisplayed).
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public long Layer
+        {
+            get { return 0; }
+            set { }
+        }
+
+        /// <summary>
+        /// False, like CtrlKeyDown: this view selects one item at a time.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public bool MultiSelect
+        {
+            get { return false; }
+            set { }
+        }
+
         [EditorBrowsable(EditorBrowsableState.Never)]
         public PlannerPositionList Positions
         {
@@ -395,6 +487,10 @@ namespace VallaNix
             get
             {
                 return Planner.SelectionMode.Horizontal;
+            }
+
+            set
+            {
             }
         }
 

@@ -761,7 +761,7 @@ namespace VallaNix
                         }
                     }
                     plitem.GoToSelectedState(true, true);
-                    if (c != null)
+                    if (ItemSelected != null)
                     {
                         OnItemSelected(new MonthPlannerItemEventArgs(Items[index]));
                     }

@@ -675,7 +675,7 @@ namespace VallaNix
 				{
 					if (!item.BackgroundItem)
 					{
-						if (this.k != null)
+						if (this.ItemEditing != null)
 						{
 							GeneralTransform gt = item.TransformToVisual(Application.Current.MainWindow);
 							Point p = gt.Transform(new Point(0, 0));
@@ -718,7 +718,7 @@ namespace VallaNix
 							timer.Start();
 						}
 						}
-						else if (this.EditMode == MonthPlanner.EditModes.Animation)
+						else if (this.EditMode == MonthPlanner.EditModes.Detail)
 						{
 							int curIndex = this.EditIndex;
 							item.GoToEditState(true);
@@ -810,7 +810,7 @@ namespace VallaNix
 					thatItem.Text = valueText.Text;
 				}
 			}
-			else if (EditMode == EditModes.Animation)
+			else if (EditMode == EditModes.Detail)
 			{
 				// Resets PrevIndex so the next edit of the same item animates again.
 				PrevIndex = -1;

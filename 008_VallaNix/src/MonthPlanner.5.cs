@@ -543,7 +543,7 @@ namespace VallaNix
         {
             // Edits are saved only when editing is enabled, unlike moves and resizes, which are
             // saved regardless of EditMode.
-            if (Databinding != null && EditMode != EditModes.none && e.Item.DBItem)
+            if (Databinding != null && EditMode != EditModes.None && e.Item.DBItem)
             {
                 //Update the item into the database
                 Databinding.Update(e.Item);

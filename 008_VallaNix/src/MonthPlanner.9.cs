@@ -894,14 +894,6 @@ namespace VallaNix
       set { _editMode = value; Refresh(); }
     }
 
-    private void OnItemDeleted(Planner.PlannerItemEventArgs e)
-    {
-      if (Databinding != null && e.Item.DBItem)
-      {
-        Databinding.Delete(e.Item);
-      }
-    }
-
     public event EventHandler<MonthPlannerItemEventArgs> ItemRetrieved;
 
     private void OnItemRetrieved(MonthPlannerItemEventArgs e)

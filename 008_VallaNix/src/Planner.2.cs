@@ -103,9 +103,9 @@ namespace VallaNix
                 {
                     int index = Items.IndexOf(item);
                     SelectedIndex = index;
-                    if (ac != null)
+                    if (ItemCaptionClick != null)
                         this.OnItemCaptionClick(new PlannerItemEventArgs(item));
-                    if (ag != null)
+                    if (ItemSelected != null)
                         this.OnItemSelected(new PlannerItemEventArgs(item));
 
                 }
@@ -143,7 +143,7 @@ namespace VallaNix
                     // on the same item. That second click turns on edit tracking.
                     this.trackingItemEdit = (SelectedIndex == index); // If item is already selected, initiate tracking mode for Editing mode
                     SelectedIndex = index;
-                    if (ag != null)
+                    if (ItemSelected != null)
                         this.OnItemSelected(new PlannerItemEventArgs(Items[index]));
                 }
             }
@@ -635,8 +635,8 @@ namespace VallaNix
                                             // An item moved out of the header becomes one slot
                                             // long at the drop position. It is rebuilt from
                                             // timestamps, not from positions.
-                                            itemm.StartTime = PosToTimeStamp(x + 1, y);
-                                            itemm.EndTime = PosToTimeStamp(x + 2, y);
+                                            itemm.StartTime = PosToTimeStamp(x + 1, y, null, false);
+                                            itemm.EndTime = PosToTimeStamp(x + 2, y, null, true);
                                             itemm.Update();
                                         }
                                         else
@@ -682,8 +682,8 @@ namespace VallaNix
                                         {
                                             // Drop from 'header area' to a Time Slot
                                             itemm.InHeader = false;
-                                            itemm.StartTime = PosToTimeStamp(y + 1, x); ;
-                                            itemm.EndTime = PosToTimeStamp(y + 2, x); ;
+                                            itemm.StartTime = PosToTimeStamp(y + 1, x, null, false); ;
+                                            itemm.EndTime = PosToTimeStamp(y + 2, x, null, true); ;
                                             itemm.Update();
                                         }
                                         else

@@ -1169,10 +1169,10 @@ namespace VallaNix
             {
                 int startPos = 0;
                 int endPos = _maxVisPos;
-                // With CompletionType.Active, only positions between the active start and end
+                // With Range.Active, only positions between the active start and end
                 // times count. Example: StartTime 8:00, ActiveStartTime 9:00, Interval 0:30 gives
                 // startPos (9:30−8:00)/0:30 = 3.
-                if (CompletionRange == CompletionType.Active)
+                if (CompletionRange == Range.Active)
                 {
                     if ((ActiveStartTime.Add(Interval)) > StartTime)
                     {

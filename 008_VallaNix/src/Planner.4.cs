@@ -71,7 +71,7 @@ namespace VallaNix
             //Set the position on mode horizontal
             if (Mode == SelectionMode.Horizontal)
             {
-                if (HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.Both)
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - FullHeaderSize - scV.Width);
                 else if (HeaderPosition == Position.First)
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - scV.Width);
@@ -80,12 +80,12 @@ namespace VallaNix
                 else
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - scV.Width);
 
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
                     scV.SetValue(Canvas.TopProperty, TimeAxisSize);
                     scV.Height -= TimeAxisSize; 
 
-                    if (TimeAxisPosition == Position.Default)
+                    if (TimeAxisPosition == Position.Both)
                         scV.Height -= TimeAxisSize;
                 }
                 else if (TimeAxisPosition == Position.Last)
@@ -93,7 +93,7 @@ namespace VallaNix
             }
             else
             {
-                if (TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.Both)
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - TimeAxisSize - scV.Width);
                 else if (TimeAxisPosition == Position.First)
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - scV.Width);
@@ -102,12 +102,12 @@ namespace VallaNix
                 else
                     scV.SetValue(Canvas.LeftProperty, GetWidth() - scV.Width);
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 {
                     scV.SetValue(Canvas.TopProperty, FullHeaderSize);
                     scV.Height -= FullHeaderSize;
 
-                    if (HeaderPosition == Position.Default)
+                    if (HeaderPosition == Position.Both)
                     {
                         scV.Height -= FullHeaderSize;
 
@@ -163,7 +163,7 @@ namespace VallaNix
             //Set the position on mode horizontal
             if (Mode == SelectionMode.Horizontal)
             {
-                if (TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.Both)
                     top = GetHeight() - TimeAxisSize - scH.Height;
                 else if (TimeAxisPosition == Position.First)
                     top = GetHeight() - scH.Height;
@@ -172,12 +172,12 @@ namespace VallaNix
                 else
                     top = GetHeight() - scH.Height;
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 {
                     left = FullHeaderSize;
                         scH.Width -= FullHeaderSize;
 
-                        if (HeaderPosition == Position.Default)
+                        if (HeaderPosition == Position.Both)
                             scH.Width -= FullHeaderSize;
                     }
                 else if (HeaderPosition == Position.Last)
@@ -185,7 +185,7 @@ namespace VallaNix
                 }
             else
                 {
-                if (HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.Both)
                 {
                     top = GetHeight() - FullHeaderSize - scH.Height;
 
@@ -205,12 +205,12 @@ namespace VallaNix
                 else
                     top = GetHeight() - scH.Height;
                 
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
                     left = TimeAxisSize;
                         scH.Width -= TimeAxisSize;
 
-                        if (TimeAxisPosition == Position.Default)
+                        if (TimeAxisPosition == Position.Both)
                             scH.Width -= TimeAxisSize;
                     }
                     else if (TimeAxisPosition == Position.Last)
@@ -319,10 +319,10 @@ namespace VallaNix
 
             if (Mode == SelectionMode.Vertical)
             {
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                     vpLeft = TimeAxisSize;
 
-                if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
                     vpWidth -= TimeAxisSize;
 
                 // The cell area starts where the vertical bar starts. Canvas.Top is NaN when the
@@ -332,16 +332,16 @@ namespace VallaNix
             }
             else
             {
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                     vpTop = TimeAxisSize;
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                     vpLeft = FullHeaderSize;
 
-                if (HeaderPosition == Position.Last || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.Last || HeaderPosition == Position.Both)
                     vpWidth -= FullHeaderSize;
 
-                if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
                     vpHeight -= TimeAxisSize;
             }
 
@@ -419,7 +419,7 @@ namespace VallaNix
                     size -= 1;
                 }
 
-            if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+            if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 top += FullHeaderSize;
 
             Grid cell = new Grid();
@@ -537,7 +537,7 @@ namespace VallaNix
                     size -= 1;
                 }
 
-            if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+            if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 top += FullHeaderSize;
 
             Grid cell = new Grid();
@@ -606,12 +606,12 @@ namespace VallaNix
                 if (ScrollBarHorizontal)
                     height -= 20;
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 {
                     top = FullHeaderSize;
                     height -= FullHeaderSize;
 
-                    if (HeaderPosition == Position.Default)
+                    if (HeaderPosition == Position.Both)
                     {
                         height -= FullHeaderSize;
 
@@ -619,7 +619,7 @@ namespace VallaNix
                             height += _rowHeight;
                     }
 
-                    if (HeaderPosition == Position.Default && CompletionPosition == Position.First)
+                    if (HeaderPosition == Position.Both && CompletionPosition == Position.First)
                         height += _completionSize;
                 }
                 else if (HeaderPosition == Position.Last)
@@ -641,10 +641,10 @@ namespace VallaNix
                 // In Default mode each slot is drawn twice, once on each side.
                 for (int c = 0; c < _rowCount; c++)
                 {
-                    if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                    if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                         DrawTimeAxisCell(Position.First, c, 0, containerTimeAxis);
 
-                    if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Default)
+                    if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
                         DrawTimeAxisCell(Position.Last, c, 0, containerTimeAxis);
                 }
             }
@@ -656,12 +656,12 @@ namespace VallaNix
                 if (ScrollBarVertical)
                     width -= 20;
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                 {
                     left = FullHeaderSize;
                     width -= FullHeaderSize;
 
-                    if (HeaderPosition == Position.Default)
+                    if (HeaderPosition == Position.Both)
                         width -= FullHeaderSize;
                 }
                 else if (HeaderPosition == Position.Last)
@@ -676,10 +676,10 @@ namespace VallaNix
 
                 for (int c = 0; c < _colCount; c++)
                 {
-                    if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                    if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                         DrawTimeAxisCellH(Position.First, 0, c, containerTimeAxis);
 
-                    if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Default)
+                    if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
                         DrawTimeAxisCellH(Position.Last, 0, c, containerTimeAxis);
                 }
             }
@@ -721,10 +721,10 @@ namespace VallaNix
                 }
                 left -= Col;
 
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                     top += FullHeaderSize;
 
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                     left += TimeAxisSize;
 
                 // Every repeated axis before this column pushes it right by one axis width.
@@ -736,10 +736,10 @@ namespace VallaNix
             }
             else
             {
-                if (HeaderPosition == Position.First || HeaderPosition == Position.Default)
+                if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                     left += FullHeaderSize;
 
-                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Default)
+                if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                     top += TimeAxisSize;
 
                 timeStamp = PosToTimeStamp(Col, Row, null, false);

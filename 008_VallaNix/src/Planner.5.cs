@@ -468,7 +468,7 @@ namespace VallaNix
                     Items[EditIndex].Text = txt.Text;
                 }
             }
-            else if (EditMode == EditModes.PopUp)
+            else if (EditMode == EditModes.Detail)
             {
                 // Resetting PrevIndex lets the next pop-up edit animate open even for the same
                 // item.
@@ -605,7 +605,7 @@ namespace VallaNix
 
                     // The item's top-left corner is converted to main window coordinates so
                     // editing handlers can place UI next to it.
-                    if (aj != null)
+                    if (ItemEditing != null)
                     {
                         GeneralTransform lDestTransform = editItem.TransformToVisual(Application.Current.MainWindow);
                         Point posn = lDestTransform.Transform(new Point(0, 0));
@@ -644,7 +644,7 @@ namespace VallaNix
 
                             }
                         }
-                        else if (EditMode == EditModes.PopUp)
+                        else if (EditMode == EditModes.Detail)
                         {
                             int index = EditIndex;
                             // A child item is edited through its parent. If the parent is no

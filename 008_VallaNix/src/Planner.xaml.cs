@@ -152,7 +152,7 @@ namespace VallaNix
 
             // Edits reach the data source only when an edit mode is active and the item came from
             // the data source.
-            if (this.Databinding != null && this.EditMode != Planner.EditType.None && e.Item.DBItem)
+            if (this.Databinding != null && this.EditMode != Planner.EditModes.None && e.Item.DBItem)
                 this.Databinding.Update(e.Item);
 
             if (ItemEdited != null)

@@ -567,6 +567,7 @@ namespace VallaNix
             Detail,
             InPlace,
             PopupDetail,
+            None,
         }
         /// <summary>
         /// Answer a handler gives through PlannerItemAllowEventArgs.Allow.
@@ -583,6 +584,7 @@ namespace VallaNix
             MultiResource,
             MultiDayResource,
             MultiResourceDay,
+            None,
         }
         public enum HeaderType
         {

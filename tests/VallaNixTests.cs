@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using Xunit;
+using VallaNix;
+
+namespace ProjectTests
+{
+    // 008's recurrence rules (PlanRecurr): plain logic, no WPF type, so it runs under Mono.
+    public class VallaNixRecurrenceTests
+    {
+        static PlanRecurr Expand(string rule, DateTime start)
+        {
+            PlanRecurr r = new PlanRecurr();
+            r.StartTime = start;
+            r.EndTime = start.AddHours(1);
+            r.Generate(rule);
+            return r;
+        }
+
+        static string[] Starts(PlanRecurr r)
+        {
+            string[] s = new string[r.Dates.Count];
+            for (int i = 0; i < s.Length; i++) s[i] = r.Dates[i].StartDate.ToString("yyyy-MM-dd HH:mm");
+            return s;
+        }
+
+        [Fact]
+        public void CountIncludesTheFirstSlotAndEachSlotKeepsItsLength()
+        {
+            PlanRecurr r = Expand("RRULE:FREQ=DAILY;COUNT=3;INTERVAL=2", new DateTime(2024, 1, 1, 9, 0, 0));
+            Assert.Equal(new[] { "2024-01-01 09:00", "2024-01-03 09:00", "2024-01-05 09:00" }, Starts(r));
+            Assert.Equal(new DateTime(2024, 1, 5, 10, 0, 0), r.MaxTime);
+        }
+
+        [Fact]
+        public void UntilDayIsIncluded()
+        {
+            PlanRecurr r = Expand("RRULE:FREQ=WEEKLY;UNTIL=20240122T000000", new DateTime(2024, 1, 1, 9, 0, 0));
+            Assert.Equal(new[] { "2024-01-01 09:00", "2024-01-08 09:00", "2024-01-15 09:00", "2024-01-22 09:00" }, Starts(r));
+        }
+
+        [Fact]
+        public void WeeklyByDayVisitsEachListedWeekday()
+        {
+            PlanRecurr r = Expand("RRULE:FREQ=WEEKLY;COUNT=4;BYDAY=MO,WE", new DateTime(2024, 1, 1, 9, 0, 0));
+            Assert.Equal(new[] { "2024-01-01 09:00", "2024-01-03 09:00", "2024-01-08 09:00", "2024-01-10 09:00" }, Starts(r));
+        }
+
+        [Fact]
+        public void MonthlyOrdinalByDayTakesTheNthWeekdayAndSkipsExcludedDates()
+        {
+            PlanRecurr r = Expand("RRULE:FREQ=MONTHLY;COUNT=3;BYDAY=2TU#EXDATES:20240213T090000/20240213T100000", new DateTime(2024, 1, 9, 9, 0, 0));
+            Assert.Equal(new[] { "2024-01-09 09:00", "2024-03-12 09:00" }, Starts(r));
+        }
+
+        [Fact]
+        public void ComposeWritesTheParsedRuleBack()
+        {
+            string rule = "RRULE:FREQ=MONTHLY;COUNT=3;INTERVAL=2;BYDAY=2TU#EXDATES:20240213T090000/20240213T100000";
+            Assert.Equal(rule, Expand(rule, new DateTime(2024, 1, 9, 9, 0, 0)).Compose());
+        }
+    }
+}
