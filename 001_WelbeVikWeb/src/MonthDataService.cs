@@ -310,7 +310,7 @@ namespace WelbeVik.Web
 		}
 
         private MonthDataClassesDataContext datacontext = new
-            MonthDataClassesDataContext(@"Integrated Security=True;Connect Timeout=30;User Instance=True;Data Source=.\SQLEXPRESS;AttachDbFilename=|DataDirectory|\Planning.mdf");
+            MonthDataClassesDataContext();
 
         [OperationContract]
         public List<SLMonthPlannerItem> GetItems(DateTime startTime, DateTime endTime)

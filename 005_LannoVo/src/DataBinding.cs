@@ -24,7 +24,7 @@ namespace LannoVo
 			m_ServiceReference = serviceReference;
 			m_Type = serviceReference.GetType();
 
-			System.Reflection.EventInfo info = m_Type.GetEvent(LazyStringTable.DecodeString(313114900));
+			System.Reflection.EventInfo info = m_Type.GetEvent(StringDecoder.Decode(313114900));
 			if (info != null)
 				info.AddEventHandler((object)m_ServiceReference, (Delegate)new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(DataBinding_CallbackEvt)); 
 
@@ -32,7 +32,7 @@ namespace LannoVo
 			if (info != null)
 				info.AddEventHandler((object)m_ServiceReference, (Delegate)new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(DataBinding_CallbackEvt));
 
-			info = m_Type.GetEvent(LazyStringTable.DecodeString(313114899));
+			info = m_Type.GetEvent(StringDecoder.Decode(313114899));
 			if (info != null)
 				info.AddEventHandler((object)m_ServiceReference, (Delegate)new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(DataBinding_CallbackEvt));
 
@@ -108,7 +108,7 @@ namespace LannoVo
 		/// <param name="plannerEvent">The planner event.</param>
 		public void Insert(object plannerEvent)
 		{
-			System.Reflection.MethodInfo mi = m_Type.GetMethod(LazyStringTable.DecodeString(313114903), new Type[] { plannerEvent.GetType() });
+			System.Reflection.MethodInfo mi = m_Type.GetMethod(StringDecoder.Decode(313114903), new Type[] { plannerEvent.GetType() });
 			if (mi != null)
 				mi.Invoke(m_ServiceReference, new object[] { plannerEvent });
 		}
@@ -130,7 +130,7 @@ namespace LannoVo
 		/// <param name="plannerEvent">The planner event.</param>
 		public void Delete(object plannerEvent)
 		{
-			System.Reflection.MethodInfo mi = m_Type.GetMethod(LazyStringTable.DecodeString(313114902), new Type[] { plannerEvent.GetType() });
+			System.Reflection.MethodInfo mi = m_Type.GetMethod(StringDecoder.Decode(313114902), new Type[] { plannerEvent.GetType() });
 			if (mi != null)
 				mi.Invoke(m_ServiceReference, new object[] { plannerEvent });
 		}
@@ -145,7 +145,7 @@ namespace LannoVo
 			if (info != null)
 				info.AddEventHandler((object)m_ServiceReference, eventHandler);
 
-			System.Reflection.MethodInfo mi = m_Type.GetMethod(LazyStringTable.DecodeString(313114901), new Type[] { typeof(System.DateTime), typeof(System.DateTime) });
+			System.Reflection.MethodInfo mi = m_Type.GetMethod(StringDecoder.Decode(313114901), new Type[] { typeof(System.DateTime), typeof(System.DateTime) });
 			if (mi != null)
 				mi.Invoke(m_ServiceReference, new object[] { m_Planner.StartTime, m_Planner.EndTime });
 		}

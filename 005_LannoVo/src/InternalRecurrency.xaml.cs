@@ -4,7 +4,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using Planner;
+using static LannoVo.Planner;
 
 #endregion
 
@@ -93,8 +93,8 @@ namespace LannoVo
             m_oPlannerItem.Recurrency = str;
             // The item is written to the data binding, if there is one, before the editor hides.
             // This way, OK listeners see the persisted state.
-            if (m_oPlannerItem.Parent().Databinding != null)
-                m_oPlannerItem.Parent().Databinding.Update(m_oPlannerItem);
+            if (m_oPlannerItem.GetOwner().Databinding != null)
+                m_oPlannerItem.GetOwner().Databinding.Update(m_oPlannerItem);
             this.Visibility = Visibility.Collapsed;
             RaiseOKClick(new PlannerItemEventArgs(m_oPlannerItem));
         }

@@ -26,7 +26,7 @@ namespace LannoVo
             // Both names are reduced the same way so that the same Substring(13) offset applies to
             // each. Without it, the index parse reads the wrong characters.
             nameSelectionOld = nameSelectionOld.Replace(this.Name, StringDecoder.Decode(313114943));
-            nameSelection = nameSelection.Replace(this.Name, LazyStringTable.DecodeString(313114910));
+            nameSelection = nameSelection.Replace(this.Name, StringDecoder.Decode(313114910));
             // This splits the remainder into column and row. The text is expected to hold exactly
             // one 'X' between two integers, or int.Parse throws.
             string[] fullIndexNameSelectionString = nameSelection.Substring(13, nameSelection.Length - 13).Split('X') ;
@@ -64,9 +64,9 @@ namespace LannoVo
                     {
                         for (int x = 0; x < indexDateX; x++)
                         {
-                            Rectangle rectangle = this.FindName(this.Name + LazyStringTable.DecodeString(313114933) + x + LazyStringTable.DecodeString(313114934) + yOld) as Rectangle;
+                            Rectangle rectangle = this.FindName(this.Name + StringDecoder.Decode(313114933) + x + StringDecoder.Decode(313114934) + yOld) as Rectangle;
                             rectangle.Fill = this.SelectionBrush;
-                            Canvas c = this.FindName(this.Name + LazyStringTable.DecodeString(313114928) + x + LazyStringTable.DecodeString(313114934) + yOld) as Canvas;
+                            Canvas c = this.FindName(this.Name + StringDecoder.Decode(313114928) + x + StringDecoder.Decode(313114934) + yOld) as Canvas;
                             c.Background = new SolidColorBrush(Colors.Transparent);
                         }
                     }
@@ -90,9 +90,9 @@ namespace LannoVo
                 if (indexDateX < indexDateXOld)
                     for (int xOld = indexDateX; xOld <= indexDateXOld; xOld++)
                     {
-                        Rectangle rectangle = this.FindName(this.Name + LazyStringTable.DecodeString(313114933) + xOld + LazyStringTable.DecodeString(313114934) + indexDateY) as Rectangle;
+                        Rectangle rectangle = this.FindName(this.Name + StringDecoder.Decode(313114933) + xOld + StringDecoder.Decode(313114934) + indexDateY) as Rectangle;
                         rectangle.Fill = this.SelectionBrush;
-                        Canvas c = this.FindName(this.Name + LazyStringTable.DecodeString(313114928) + xOld + LazyStringTable.DecodeString(313114934) + indexDateY) as Canvas;
+                        Canvas c = this.FindName(this.Name + StringDecoder.Decode(313114928) + xOld + StringDecoder.Decode(313114934) + indexDateY) as Canvas;
                         c.Background = new SolidColorBrush(Colors.Transparent);
                     }
                 else
@@ -119,9 +119,9 @@ namespace LannoVo
                     {
                         for (int xOld = indexDateX; xOld < this.columnCount; xOld++)
                         {
-                            Rectangle rectangle = this.FindName(this.Name + LazyStringTable.DecodeString(313114933) + xOld + LazyStringTable.DecodeString(313114934) + yOld) as Rectangle;
+                            Rectangle rectangle = this.FindName(this.Name + StringDecoder.Decode(313114933) + xOld + StringDecoder.Decode(313114934) + yOld) as Rectangle;
                             rectangle.Fill = this.SelectionBrush;
-                            Canvas c = this.FindName(this.Name + LazyStringTable.DecodeString(313114928) + xOld + LazyStringTable.DecodeString(313114934) + yOld) as Canvas;
+                            Canvas c = this.FindName(this.Name + StringDecoder.Decode(313114928) + xOld + StringDecoder.Decode(313114934) + yOld) as Canvas;
                             c.Background = new SolidColorBrush(Colors.Transparent);
                         }
                     }
@@ -139,9 +139,9 @@ namespace LannoVo
                     {
                         for (int x = 0; x < this.columnCount; x++)
                         {
-                            Rectangle rectangle = this.FindName(this.Name + LazyStringTable.DecodeString(313114933) + x + LazyStringTable.DecodeString(313114934) + yOld) as Rectangle;
+                            Rectangle rectangle = this.FindName(this.Name + StringDecoder.Decode(313114933) + x + StringDecoder.Decode(313114934) + yOld) as Rectangle;
                             rectangle.Fill = this.SelectionBrush;
-                            Canvas c = this.FindName(this.Name + LazyStringTable.DecodeString(313114928) + x + LazyStringTable.DecodeString(313114934) + yOld) as Canvas;
+                            Canvas c = this.FindName(this.Name + StringDecoder.Decode(313114928) + x + StringDecoder.Decode(313114934) + yOld) as Canvas;
                             c.Background = new SolidColorBrush(Colors.Transparent);
                         }
 
@@ -173,7 +173,7 @@ namespace LannoVo
                     // edge does nothing.
                     if (this.IsValidCell(selectedNameOldIndexMonth + 1, selectedNameOldIndexWeek))
                     {
-                        selectedRect = pickedElement.FindName(this.Name + LazyStringTable.DecodeString(313114933) + (selectedNameOldIndexMonth + 1) + LazyStringTable.DecodeString(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (selectedNameOldIndexMonth + 1) + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
                         // Every in-grid branch updates anchorName2 before deriving VisibleEndDate
                         // from it. Reversing those two steps would take the date from the previous
                         // cell.
@@ -227,7 +227,7 @@ namespace LannoVo
                         }
                         // The fixed end is set to the top-left cell after the loop, so the range
                         // runs from (0,0) to the moving end.
-                        selectedRect = pickedElement.FindName(this.Name + LazyStringTable.DecodeString(313114933) + 0 + LazyStringTable.DecodeString(313114934) + 0) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                         anchorName = selectedRect.Name;
                         VisibleEndDate = GetCellDate(anchorName2, pickedElement);
                     }
@@ -261,7 +261,7 @@ namespace LannoVo
                         }
                         // The fixed end becomes the last column of row 5, so the range runs from
                         // the moving end to the bottom-right cell.
-                        selectedRect = pickedElement.FindName(this.Name + LazyStringTable.DecodeString(313114933) + (this.columnCount - 1) + LazyStringTable.DecodeString(313114934) + 5) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (this.columnCount - 1) + StringDecoder.Decode(313114934) + 5) as Rectangle;
                         anchorName = selectedRect.Name;
                         VisibleEndDate = GetCellDate(anchorName2, pickedElement);
                     }
@@ -296,7 +296,7 @@ namespace LannoVo
                             HighlightSelection(pickedElement, selectedRect.Name);
                         }
                     }
-                    selectedRect = pickedElement.FindName(this.Name + LazyStringTable.DecodeString(313114933) + (this.columnCount - 1) + LazyStringTable.DecodeString(313114934) + 5) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (this.columnCount - 1) + StringDecoder.Decode(313114934) + 5) as Rectangle;
                     anchorName = selectedRect.Name;
                     VisibleEndDate = GetCellDate(anchorName2, pickedElement);
                     break;
@@ -319,7 +319,7 @@ namespace LannoVo
                     }
                     // The fixed end is reassigned to (0,0) after the loop. The highlight calls in
                     // the loop happen while anchorName already points there.
-                    selectedRect = pickedElement.FindName(this.Name + LazyStringTable.DecodeString(313114933) + 0 + LazyStringTable.DecodeString(313114934) + 0) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                     anchorName = selectedRect.Name;
                     VisibleEndDate = GetCellDate(anchorName2, pickedElement);
                     break;

@@ -423,7 +423,7 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Gives each visible item a day span and a side-by-side column. CalcPosition and CalcMax
+        /// Gives each visible item a day span and a side-by-side column. display start and display end
         /// are day offsets from stDate, with the end excluded. For example, stDate Monday and an
         /// item from Wednesday to Thursday give 2 and 4. A value of -1 marks an item that is not
         /// placed.
@@ -440,62 +440,62 @@ namespace LannoVo
             PlannerItem item1;
 
             // First pass: clip each item to the range stDate..endDate. StartPos and EndPos keep
-            // the item's own clipped span. CalcPosition and CalcMax may be widened later.
+            // the item's own clipped span. display start and display end may be widened later.
             foreach (PlannerItem item in DisplayList)
             {
                 // Items wholly outside the planner's StartTime..EndTime, or wholly outside
                 // stDate..endDate, get -1 so every later pass skips them.
                 if (DateTime.Compare(item.EndTime, this.StartTime) < 0 || DateTime.Compare(item.StartTime, this.EndTime) > 0)
                 {
-                    item.CalcPosition = -1;
-                    item.CalcMax = -1;
+                    item.SetDisplayStart(-1);
+                    item.SetResourceIndex(-1);
                 }
                 else if (DateTime.Compare(endDate.Date, item.StartTime.Date) < 0)
                 {
-                    item.CalcPosition = -1;
-                    item.CalcMax = -1;
+                    item.SetDisplayStart(-1);
+                    item.SetResourceIndex(-1);
                 }
                 else if (DateTime.Compare(item.EndTime, stDate.Date) < 0)
                 {
-                    item.CalcPosition = -1;
-                    item.CalcMax = -1;
+                    item.SetDisplayStart(-1);
+                    item.SetResourceIndex(-1);
                 }
                 else
                 {
                     if (DateTime.Compare(item.StartTime.Date, stDate.Date) >= 0 && DateTime.Compare(item.EndTime.Date, endDate.Date) <= 0)
                     {
-                        item.CalcPosition = (int)item.StartTime.Date.Subtract(stDate.Date).TotalDays;
-                        item.CalcMax = (int)item.EndTime.Date.Subtract(stDate.Date).TotalDays + 1;
+                        item.SetDisplayStart((int)item.StartTime.Date.Subtract(stDate.Date).TotalDays);
+                        item.SetResourceIndex((int)item.EndTime.Date.Subtract(stDate.Date).TotalDays + 1);
                     }
                     else if (DateTime.Compare(item.StartTime.Date, stDate.Date) <= 0 && DateTime.Compare(item.EndTime.Date, endDate.Date) <= 0)
                     {
-                        item.CalcPosition = (int)0;
-                        item.CalcMax = (int)item.EndTime.Date.Subtract(stDate.Date).TotalDays + 1;
+                        item.SetDisplayStart((int)0);
+                        item.SetResourceIndex((int)item.EndTime.Date.Subtract(stDate.Date).TotalDays + 1);
                     }
                     else if (DateTime.Compare(item.StartTime.Date, stDate.Date) <= 0 && DateTime.Compare(item.EndTime.Date, endDate.Date) >= 0)
                     {
-                        item.CalcPosition = (int)0;
-                        item.CalcMax = (int)LenghtView.TotalDays + 1;
+                        item.SetDisplayStart((int)0);
+                        item.SetResourceIndex((int)LenghtView.TotalDays + 1);
                     }
                     else if (DateTime.Compare(item.StartTime.Date, stDate.Date) >= 0 && DateTime.Compare(item.EndTime.Date, endDate.Date) >= 0)
                     {
-                        item.CalcPosition = (int)item.StartTime.Date.Subtract(stDate.Date).TotalDays;
-                        item.CalcMax = (int)LenghtView.TotalDays + 1;
+                        item.SetDisplayStart((int)item.StartTime.Date.Subtract(stDate.Date).TotalDays);
+                        item.SetResourceIndex((int)LenghtView.TotalDays + 1);
                     }
                 }
-                item.StartPos = item.CalcPosition;
-                item.EndPos = item.CalcMax;
+                item.StartPos = item.GetDisplayStart();
+                item.EndPos = item.GetResourceIndex();
             }
 
-            // Second pass: each pair of items that share a day widens both CalcPosition..CalcMax
-            // to the union of their spans. CalcIndex becomes 1 plus the number of other items
+            // Second pass: each pair of items that share a day widens both display start..display end
+            // to the union of their spans. overlap count becomes 1 plus the number of other items
             // overlapping this one. The result depends on list order, because spans widened
             // earlier affect later comparisons.
             for (itemX = 0; itemX <= DisplayList.Count - 1; itemX++)
             {
                 int items = 0;
                 item0 = DisplayList[itemX];
-                if (item0.CalcPosition != -1 && item0.CalcMax != -1)
+                if (item0.GetDisplayStart() != -1 && item0.GetResourceIndex() != -1)
                 {
                     for (itemY = 0; itemY <= DisplayList.Count - 1; itemY++)
                     {
@@ -509,21 +509,21 @@ namespace LannoVo
                             {
                                 if (ItemOccupiesCell(item1, i))
                                 {
-                                    if (item1.CalcPosition < item0.CalcPosition)
+                                    if (item1.GetDisplayStart() < item0.GetDisplayStart())
                                     {
-                                        item0.CalcPosition = item1.CalcPosition;
+                                        item0.SetDisplayStart(item1.GetDisplayStart());
                                     }
                                     else
                                     {
-                                        item1.CalcPosition = item0.CalcPosition;
+                                        item1.SetDisplayStart(item0.GetDisplayStart());
                                     }
-                                    if (item1.CalcMax > item0.CalcMax)
+                                    if (item1.GetResourceIndex() > item0.GetResourceIndex())
                                     {
-                                        item0.CalcMax = item1.CalcMax;
+                                        item0.SetResourceIndex(item1.GetResourceIndex());
                                     }
                                     else
                                     {
-                                        item1.CalcMax = item0.CalcMax;
+                                        item1.SetResourceIndex(item0.GetResourceIndex());
                                     }
                                     items += 1;
                                     break;
@@ -531,7 +531,7 @@ namespace LannoVo
                             }
                         }
                     }
-                    item0.CalcIndex = items + 1;
+                    item0.SetOverlapCount(items + 1);
                 }
             }
 
@@ -551,17 +551,17 @@ namespace LannoVo
                     arrayPosition[calcPos].Green((byte)0);
                     arrayPosition[calcPos].Blue((byte)0);
                 }
-                // Red for each day becomes the largest CalcIndex of any item whose widened span
+                // Red for each day becomes the largest overlap count of any item whose widened span
                 // covers that day.
                 foreach (PlannerItem item2 in DisplayList)
                 {
-                    if (item2.CalcPosition != -1 && item2.CalcMax != -1)
+                    if (item2.GetDisplayStart() != -1 && item2.GetResourceIndex() != -1)
                     {
-                        for (var nSwitch = item2.CalcPosition; nSwitch <= (item2.CalcMax ) - 1; nSwitch++)
+                        for (var nSwitch = item2.GetDisplayStart(); nSwitch <= (item2.GetResourceIndex() ) - 1; nSwitch++)
                         {
-                            if (item2.CalcIndex > (int)arrayPosition[nSwitch].Red())
+                            if (item2.GetOverlapCount() > (int)arrayPosition[nSwitch].Red())
                             {
-                                arrayPosition[nSwitch].Red((byte)item2.CalcIndex);
+                                arrayPosition[nSwitch].Red((byte)item2.GetOverlapCount());
                             }
                         }
                     }
@@ -571,7 +571,7 @@ namespace LannoVo
                 // the next column.
                 foreach (PlannerItem item3 in DisplayList)
                 {
-                    if (item3.CalcPosition != -1 && item3.CalcMax != -1)
+                    if (item3.GetDisplayStart() != -1 && item3.GetResourceIndex() != -1)
                     {
                         itemX = 0;
                         itemY = 0;
@@ -591,28 +591,28 @@ namespace LannoVo
                         {
                             itemY = 0;
                         }
-                        // CalcIndex is reset to the widest group over the widened span. This is
+                        // overlap count is reset to the widest group over the widened span. This is
                         // the number of columns the item's group needs.
                         strtIndx = 0;
-                        for (var nSwitch = item3.CalcPosition; nSwitch <= (item3.CalcMax ) - 1; nSwitch++)
+                        for (var nSwitch = item3.GetDisplayStart(); nSwitch <= (item3.GetResourceIndex() ) - 1; nSwitch++)
                         {
                             if ((int)arrayPosition[nSwitch].Red() > strtIndx)
                             {
                                 strtIndx = arrayPosition[nSwitch].Red();
                             }
                         }
-                        item3.CalcIndex = strtIndx;
-                        if (itemX < (int)item3.CalcIndex)
+                        item3.SetOverlapCount(strtIndx);
+                        if (itemX < (int)item3.GetOverlapCount())
                         {
-                            item3.CalcColumn = itemX;
+                            item3.SetOverlapOffset(itemX);
                         }
                         else
                         {
-                            item3.CalcColumn = itemY;
+                            item3.SetOverlapOffset(itemY);
                         }
                         // Once Green reaches the group width, placement falls back to the Blue
                         // counter, so extra items reuse columns from 0 upward.
-                        if (itemX >= (int)item3.CalcIndex)
+                        if (itemX >= (int)item3.GetOverlapCount())
                         {
                             itemY += 1;
                             for (var nSwitch = item3.StartPos; nSwitch <= (item3.EndPos ) - 1; nSwitch++)
@@ -620,7 +620,7 @@ namespace LannoVo
                                 arrayPosition[nSwitch].Blue((byte)itemY);
                             }
                         }
-                        if (itemX < (int)item3.CalcIndex)
+                        if (itemX < (int)item3.GetOverlapCount())
                         {
                             itemX += 1;
                         }
@@ -630,11 +630,11 @@ namespace LannoVo
                         }
                     }
                 }
-                // Last pass caps each placed item's CalcIndex at the highest column count reached
+                // Last pass caps each placed item's overlap count at the highest column count reached
                 // on any day. Unplaced items get one full-width column.
                 foreach (PlannerItem item4 in DisplayList)
                 {
-                    if ((item4.CalcPosition != -1) & (item4.CalcMax != -1))
+                    if ((item4.GetDisplayStart() != -1) & (item4.GetResourceIndex() != -1))
                     {
                         itemX = 0;
                         for (var nSwitch = 0; nSwitch <= loopTo - 1; nSwitch++)
@@ -644,15 +644,15 @@ namespace LannoVo
                                 itemX = arrayPosition[nSwitch].Green();
                             }
                         }
-                        if (item4.CalcIndex > itemX)
+                        if (item4.GetOverlapCount() > itemX)
                         {
-                            item4.CalcIndex = itemX;
+                            item4.SetOverlapCount(itemX);
                         }
                     }
                     else
                     {
-                        item4.CalcIndex = 1;
-                        item4.CalcColumn = 0;
+                        item4.SetOverlapCount(1);
+                        item4.SetOverlapOffset(0);
                     }
                 }
             }

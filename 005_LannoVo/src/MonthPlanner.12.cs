@@ -969,7 +969,12 @@ namespace LannoVo
             /// <summary>
             /// Dialog mode
             /// </summary>
-            PopupDetail
+            PopupDetail,
+
+            /// <summary>
+            /// No editing
+            /// </summary>
+            None
         }
 
         private enum NavigationKey

@@ -25,7 +25,7 @@ namespace LannoVo
             Canvas1.Background = backgroundcolor;
             TextBlock t1 = new TextBlock();
             t1.Text = dayofmonth;
-            SetElementName(t1, LazyStringTable.DecodeString(313114935) + week + LazyStringTable.DecodeString(313114934) + day);
+            SetElementName(t1, StringDecoder.Decode(313114935) + week + StringDecoder.Decode(313114934) + day);
             t1.Padding = new Thickness(2, 0, 0, 0);
             t1.VerticalAlignment = VerticalAlignment.Top;
             t1.Foreground = fontcolor;
@@ -42,7 +42,7 @@ namespace LannoVo
             // - 40 - 20) / 6 / 2 = 45.
             mouserect.Height = (GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6 / 2;
             mouserect.Margin = new Thickness(0, 0, 1, 0);
-            SetElementName(mouserect, LazyStringTable.DecodeString(313114933) + week + LazyStringTable.DecodeString(313114934) + day + LazyStringTable.DecodeString(313114932));
+            SetElementName(mouserect, StringDecoder.Decode(313114933) + week + StringDecoder.Decode(313114934) + day + StringDecoder.Decode(313114932));
             TopCanvas.Children.Add(mouserect);            
             TopCanvas.Children.Add(t1);
             TopCanvas.Height = t1.ActualHeight;
@@ -67,7 +67,7 @@ namespace LannoVo
             mouserect2.Fill = new SolidColorBrush(Colors.Transparent);
             mouserect2.Height = (GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6 / 2;
             mouserect2.Margin = new Thickness(0, 0, 1, 0);
-            SetElementName(mouserect2, LazyStringTable.DecodeString(313114933) + week + LazyStringTable.DecodeString(313114934) + day + LazyStringTable.DecodeString(313114929));
+            SetElementName(mouserect2, StringDecoder.Decode(313114933) + week + StringDecoder.Decode(313114934) + day + StringDecoder.Decode(313114929));
             Canvas1.Children.Add(mouserect2);
             Canvas1.Children.Add(t2);
             Canvas1.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount - 2;
@@ -75,7 +75,7 @@ namespace LannoVo
             // half of the cell.
             Canvas1.Margin = new Thickness(1, (GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6 / 2, 1, 0);
             Canvas1.Height = t1.ActualHeight;
-            SetElementName(Canvas1, LazyStringTable.DecodeString(313114928) + week + LazyStringTable.DecodeString(313114934) + day + LazyStringTable.DecodeString(313114929));
+            SetElementName(Canvas1, StringDecoder.Decode(313114928) + week + StringDecoder.Decode(313114934) + day + StringDecoder.Decode(313114929));
             SetElementName(create, StringDecoder.Decode(313114930) + week + StringDecoder.Decode(313114934) + day);
 
             create.SetValue(Grid.ColumnProperty, week); 
@@ -97,7 +97,7 @@ namespace LannoVo
             create.Background = backgroundcolor;
             TextBlock t1 = new TextBlock();        
             t1.Text = headername;
-            SetElementName(t1, LazyStringTable.DecodeString(313114935) + column + LazyStringTable.DecodeString(313114934) + row);
+            SetElementName(t1, StringDecoder.Decode(313114935) + column + StringDecoder.Decode(313114934) + row);
             t1.Padding = new Thickness(2, 0, 0, 0);
             t1.VerticalAlignment = VerticalAlignment.Top;
             t1.Foreground = fontcolor;
@@ -168,7 +168,7 @@ namespace LannoVo
             {                
                 FrameworkElement toucheditem = sender as FrameworkElement;                
                 this.currentName = GetShortName(toucheditem);                
-                this.currentName = this.currentName.Replace(base.Name, LazyStringTable.DecodeString(313114910));
+                this.currentName = this.currentName.Replace(base.Name, StringDecoder.Decode(313114910));
                 // Parsing assumes the name, once the control name is removed, has a fixed
                 // 13-character prefix followed by "rowXcolumn". A shorter name throws, and
                 // non-numeric parts make int.Parse throw.
@@ -186,7 +186,7 @@ namespace LannoVo
                     HitTestAt(new Point(e.GetPosition(positionReference).X, e.GetPosition(positionReference).Y));                   
                     foreach (UIElement element in boundItems)
                     {
-                        if (GetShortName(element as FrameworkElement).Contains(LazyStringTable.DecodeString(313114941)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114941)) && !element.GetType().ToString().Equals(StringDecoder.Decode(313114940)))
+                        if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114941)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114941)) && !element.GetType().ToString().Equals(StringDecoder.Decode(313114940)))
                         {                           
                             Canvas settreffer = toucheditem.FindName(GetShortName(element as FrameworkElement)) as Canvas;
                             settreffer.Background = SelectionBrush;
@@ -198,11 +198,11 @@ namespace LannoVo
                             string CSTyp = cspos.Split('X')[2];
                             if (CSTyp.Equals(StringDecoder.Decode(313114939)))
                             {
-                                newrect = toucheditem.FindName(base.Name + LazyStringTable.DecodeString(313114933) + _row + LazyStringTable.DecodeString(313114934) + i + LazyStringTable.DecodeString(313114929)) as Rectangle;
+                                newrect = toucheditem.FindName(base.Name + StringDecoder.Decode(313114933) + _row + StringDecoder.Decode(313114934) + i + StringDecoder.Decode(313114929)) as Rectangle;
                             }
                             else
                             {
-                                newrect = toucheditem.FindName(base.Name + LazyStringTable.DecodeString(313114933) + _row + LazyStringTable.DecodeString(313114934) + i + LazyStringTable.DecodeString(313114932)) as Rectangle;
+                                newrect = toucheditem.FindName(base.Name + StringDecoder.Decode(313114933) + _row + StringDecoder.Decode(313114934) + i + StringDecoder.Decode(313114932)) as Rectangle;
                             }
                         }
                     }
@@ -214,7 +214,7 @@ namespace LannoVo
                 }
                 else
                 {                    
-                    Rectangle rectselected = toucheditem.FindName(base.Name + LazyStringTable.DecodeString(313114933) + row + LazyStringTable.DecodeString(313114934) + c) as Rectangle;
+                    Rectangle rectselected = toucheditem.FindName(base.Name + StringDecoder.Decode(313114933) + row + StringDecoder.Decode(313114934) + c) as Rectangle;
                     SetMonthFromCell(rectselected);
                     this.currentName = GetShortName(toucheditem);
                     HighlightSelection(toucheditem, this.currentName);                    
@@ -254,7 +254,7 @@ namespace LannoVo
                     HitTestAt(new Point(e.GetPosition(positionReference).X,e.GetPosition(positionReference).Y));
                     foreach (UIElement element in boundItems)
                     {
-                        if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114938)) && GetShortName(element as FrameworkElement).Contains(LazyStringTable.DecodeString(313114939)))
+                        if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114938)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114939)))
                         {
                             Rectangle usched = new Rectangle();
                             // The date is taken from a fresh, unnamed rectangle, so this start
@@ -265,21 +265,21 @@ namespace LannoVo
                             // Styles are reset before the selection fill is applied. Otherwise the
                             // reset would overwrite the highlight.
                             ApplyCellStyles(this);
-                            string itemName = GetShortName(element as FrameworkElement).Replace(base.Name, LazyStringTable.DecodeString(313114910));
+                            string itemName = GetShortName(element as FrameworkElement).Replace(base.Name, StringDecoder.Decode(313114910));
                             string elementname = itemName.Substring(13, itemName.Length - 13);
                             string[] split = elementname.Split('X');
                             string row = split[0];
                             string i = split[1];
                             string mct = split[2];
-                            if (mct.Equals(LazyStringTable.DecodeString(313114938)))
+                            if (mct.Equals(StringDecoder.Decode(313114938)))
                             {
-                                usched = Object2Bdragged.FindName(base.Name + StringDecoder.Decode(313114942) + row + LazyStringTable.DecodeString(313114934) + i + StringDecoder.Decode(313114928)) as Rectangle;
+                                usched = Object2Bdragged.FindName(base.Name + StringDecoder.Decode(313114942) + row + StringDecoder.Decode(313114934) + i + StringDecoder.Decode(313114928)) as Rectangle;
                                 usched.Fill = SelectionBrush;
                                 SyncHighlight(usched);
                             }
                             else
                             {
-                                usched = Object2Bdragged.FindName(base.Name + LazyStringTable.DecodeString(313114933) + row + StringDecoder.Decode(313114934) + i + LazyStringTable.DecodeString(313114932)) as Rectangle;
+                                usched = Object2Bdragged.FindName(base.Name + StringDecoder.Decode(313114933) + row + StringDecoder.Decode(313114934) + i + StringDecoder.Decode(313114932)) as Rectangle;
                                 usched.Fill = SelectionBrush;
                                 SyncHighlight(usched);
                             }

@@ -447,7 +447,7 @@ namespace LannoVo
             if (e.Key == Key.Delete && selectedIndex >= 0 && selectedIndex < DisplayList.Count)
             {
                 PlannerItem pi = DisplayList[selectedIndex];
-                AnimateFadeOut(pi);
+                DinamicOpacity(pi);
             }
         }
 

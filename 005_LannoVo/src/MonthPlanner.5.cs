@@ -820,11 +820,11 @@ namespace LannoVo
                  FrameworkElement fe = sender as FrameworkElement;
                  PlannerItem item = (PlannerItem)fe;
 
-                 // selectedIndex is a DisplayList position here. AnimateFadeOut works on the
+                 // selectedIndex is a DisplayList position here. DinamicOpacity works on the
                  // clicked piece.
                  selectedIndex = this.DisplayList.IndexOf(item);
 
-                 this.AnimateFadeOut(item);
+                 this.DinamicOpacity(item);
              }
              //allow future deletes
              IsDeleteButtonPressed = false;
@@ -918,7 +918,7 @@ namespace LannoVo
                         
                     }
 
-                    else if (this.EditMode == EditModes.CycleShow)
+                    else if (this.EditMode == EditModes.Detail)
                     {
 
                         int indx = this.EditIndex;
@@ -952,7 +952,7 @@ namespace LannoVo
                             //give it a higher zindex so it comes closer to the front overlayed on the other dragitems
                             pi.SetValue(Canvas.ZIndexProperty, 9999);
 
-                            AnimateItemMove(pi, true, 0, 0 );
+                            AnimationDetail(pi, true, 0, 0 );
 
                             pi.Opacity = 1;
 
@@ -1039,12 +1039,12 @@ namespace LannoVo
              }
              
              else
-             if (this.EditMode == EditModes.CycleShow)
+             if (this.EditMode == EditModes.Detail)
              {
                  // −1 marks that no item is enlarged, so the next CycleShow click opens again.
                  activeEditIndex = -1;
 
-                 AnimateItemMove(pi, false, this.SavedItemWidth, this.SavedItemHeight );
+                 AnimationDetail(pi, false, this.SavedItemWidth, this.SavedItemHeight );
              }
 
              //replace content with content instead of editing template

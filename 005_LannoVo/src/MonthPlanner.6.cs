@@ -155,7 +155,7 @@ namespace LannoVo
                             // are not written.
                             if (ShowSelectionPreview)
                             {
-                                UpdateDateRange(newStart, newEnd);
+                                CheckShownPeriod(newStart, newEnd);
                             }
                         }
                     }

@@ -28,7 +28,7 @@ namespace LannoVo
             DisplayList.Add(new PlannerItem(this));
             BeginUpdate();
             PlannerItem at = DisplayList[DisplayList.Count - 1];
-            SetElementName(at, LazyStringTable.DecodeString(313114937) + DisplayList.IndexOf(at) + StringDecoder.Decode(313114917) + itemCounter);
+            SetElementName(at, StringDecoder.Decode(313114937) + DisplayList.IndexOf(at) + StringDecoder.Decode(313114917) + itemCounter);
             // Without data binding there is no key from the source, so one is built from the list
             // position plus the running counter, e.g. index 4 and counter 12 give "412".
             if (Databinding == null)
@@ -73,7 +73,7 @@ namespace LannoVo
 
             ToolTipService.SetToolTip(SetItem, item.ToolTip);
 
-            SetElementName(SetItem, StringDecoder.Decode(313114937) + DisplayList.IndexOf(SetItem) + LazyStringTable.DecodeString(313114918) + itemCounter);
+            SetElementName(SetItem, StringDecoder.Decode(313114937) + DisplayList.IndexOf(SetItem) + StringDecoder.Decode(313114918) + itemCounter);
             SetItem.Background = item.Background;
             SetItem.CaptionBrush = item.CaptionBrush;
             SetItem.BorderBrush = item.BorderBrush;
@@ -88,7 +88,7 @@ namespace LannoVo
             SetItem.Recurrency = item.Recurrency;
             SetItem.CaptionType = item.CaptionType;
             SetItem.Text = item.Text;
-            if (SetItem.CaptionText != LazyStringTable.DecodeString(313114910))
+            if (SetItem.CaptionText != StringDecoder.Decode(313114910))
                 SetItem.CaptionText = item.CaptionText;
             if (item.DataContext != null)
                 SetItem.DataContext = item.DataContext;
@@ -114,7 +114,7 @@ namespace LannoVo
                     SetItem.EndTime = EndTime;
 
             string p = FindCellForDate(SetItem.StartTime);
-            if ((p.Equals(LazyStringTable.DecodeString(313114917))) & IsReady)
+            if ((p.Equals(StringDecoder.Decode(313114917))) & IsReady)
                 p = FindCellForDate(item.StartTime.AddDays(-1));
             if ((p.Equals(StringDecoder.Decode(313114916))) & !ShowDaysBeforeMonth)
                 p = homeSuffix;
@@ -126,7 +126,7 @@ namespace LannoVo
 
             if (item.StartTime.Month < StartTime.Month & item.EndTime.Month > StartTime.Month)
             {
-                q = StringDecoder.Decode(313114942) + (columnCount - 1) + LazyStringTable.DecodeString(313114916);
+                q = StringDecoder.Decode(313114942) + (columnCount - 1) + StringDecoder.Decode(313114916);
                 alternateStart = true;
             }
 
@@ -134,7 +134,7 @@ namespace LannoVo
                 q = dayNameFormat;
 
             Rectangle r = (Rectangle)FindName(this.Name + p);
-            p = p.Replace(this.Name, LazyStringTable.DecodeString(313114910));
+            p = p.Replace(this.Name, StringDecoder.Decode(313114910));
             q = q.Replace(this.Name, StringDecoder.Decode(313114943));
             // Cell names hold two numbers after the first 13 characters, split by 'X'. The first
             // is the column and the second is the week row.
@@ -220,7 +220,7 @@ namespace LannoVo
 
             // This guard keeps handlers from being attached twice when the same item object is
             // laid out again.
-            if (!SetItem.InitializedProperly)
+            if (!SetItem.GetSuppressRefresh())
             {
                 SetItem.DeleteButtonMouseUp += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseUp);
                 SetItem.DeleteButtonMouseDown += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseDown);
@@ -234,7 +234,7 @@ namespace LannoVo
                 SetItem.RecurrencyMouseDown += new EventHandler<MouseButtonEventArgs>(pi_RecurrencyMouseDown);
                 SetItem.KeyUp += new KeyEventHandler(pi_KeyUp);
                 SetItem.LostFocus += new RoutedEventHandler(pi_LostFocus);
-                SetItem.InitializedProperly = true;
+                SetItem.SetSuppressRefresh(true);
             }
 
             double RectWidth = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount;
@@ -248,7 +248,7 @@ namespace LannoVo
             if ((g.Equals(StringDecoder.Decode(313114916))) & IsReady)
                 g = FindCellForDate(item.StartTime.AddDays(-1));
 
-            g = g.Replace(this.Name, LazyStringTable.DecodeString(313114910));
+            g = g.Replace(this.Name, StringDecoder.Decode(313114910));
             string u = g.Substring(13, g.Length - 13);
 
             string[] u1 = u.Split('X');
@@ -288,7 +288,7 @@ namespace LannoVo
                         DisplayList.Add(new PlannerItem(this));
                         BeginUpdate();
                         PlannerItem start = DisplayList[DisplayList.Count - 1];
-                        SetElementName(start, StringDecoder.Decode(313114937) + DisplayList.IndexOf(start) + LazyStringTable.DecodeString(313114918) + itemCounter);
+                        SetElementName(start, StringDecoder.Decode(313114937) + DisplayList.IndexOf(start) + StringDecoder.Decode(313114918) + itemCounter);
                         itemCounter++;
 
                         start.Text = SetItem.Text;
@@ -331,7 +331,7 @@ namespace LannoVo
 
                         if (alternateStart)
                         {
-                            Rectangle x = (Rectangle)FindName(this.Name + LazyStringTable.DecodeString(313114933) + 0 + LazyStringTable.DecodeString(313114916));
+                            Rectangle x = (Rectangle)FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114916));
                             // SetMonthFromCell changes anchorDate, so it is saved and put back to
                             // keep the displayed month unchanged.
                             DateTime bf = anchorDate;
@@ -344,7 +344,7 @@ namespace LannoVo
 
                         insertX = ColWeekNumbersWidth + 1.5;
                         insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * fLine + 1.5;
-                        if (!start.InitializedProperly)
+                        if (!start.GetSuppressRefresh())
                         {
                             start.DeleteButtonMouseUp += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseUp);
                             start.DeleteButtonMouseDown += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseDown);
@@ -356,7 +356,7 @@ namespace LannoVo
                             start.RecurrencyMouseUp += new EventHandler<MouseButtonEventArgs>(pi_RecurrencyMouseUp);
                             start.RecurrencyMouseDown += new EventHandler<MouseButtonEventArgs>(pi_RecurrencyMouseDown);
                             start.LostFocus += new RoutedEventHandler(pi_LostFocus);
-                            start.InitializedProperly = true;
+                            start.SetSuppressRefresh(true);
                         }
                         start.Margin = new Thickness(insertX, insertY, 0, 0);
 
@@ -375,7 +375,7 @@ namespace LannoVo
                         DisplayList.Add(new PlannerItem(this));
                         BeginUpdate();
                         PlannerItem pi = DisplayList[DisplayList.Count - 1];
-                        SetElementName(pi, LazyStringTable.DecodeString(313114937) + DisplayList.IndexOf(pi) + StringDecoder.Decode(313114917) + itemCounter);
+                        SetElementName(pi, StringDecoder.Decode(313114937) + DisplayList.IndexOf(pi) + StringDecoder.Decode(313114917) + itemCounter);
                         itemCounter++;
                         pi.Key = SetItem.Key;
 
@@ -407,7 +407,7 @@ namespace LannoVo
                         {
                             if (item.StartTime.Month != StartTime.Month)
                             {
-                                Rectangle x = (Rectangle)FindName(this.Name + LazyStringTable.DecodeString(313114933) + 0 + LazyStringTable.DecodeString(313114934) + middleRow);
+                                Rectangle x = (Rectangle)FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114934) + middleRow);
                                 DateTime z = GetCellDate(x.Name, this);
                                 pi.StartTime = z;
                                 // Start and end are taken from the first cell of the row when the
@@ -421,7 +421,7 @@ namespace LannoVo
 
                         pi.Margin = new Thickness(insertX, insertY, 0, 0);
 
-                        if (!pi.InitializedProperly)
+                        if (!pi.GetSuppressRefresh())
                         {
                             pi.DeleteButtonMouseUp += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseUp);
                             pi.DeleteButtonMouseDown += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseDown);
@@ -429,7 +429,7 @@ namespace LannoVo
                             pi.MouseLeftButtonUp += new MouseButtonEventHandler(pi_MouseLeftButtonUp);
                             pi.CaptionMouseDown += new EventHandler<MouseButtonEventArgs>(pi_CaptionMouseDown);
                             pi.LostFocus += new RoutedEventHandler(pi_LostFocus);
-                            pi.InitializedProperly = true;
+                            pi.SetSuppressRefresh(true);
                         }
 
                         StopUpdate();
@@ -517,7 +517,7 @@ namespace LannoVo
             foreach (PlannerItem p in ChildrenToDelete)
                 Children.Remove(p);
 
-            LayoutItems(this);
+            BuildUI(this);
             checkCaption();
 
             if (ShowToday)

@@ -23,7 +23,7 @@ namespace LannoVo
         private void BuildUI(FrameworkElement xElemOverlay)
         {
             int j = 0;
-            DateTime currTime = cd;
+            DateTime currTime = anchorDate;
             int prevDay = 0;
             for (int i = 0; i <= 5; i++)
             {
@@ -31,7 +31,7 @@ namespace LannoVo
 
                 // The row's first date is read from a named cell in the overlay; the name is built
                 // from the row index i.
-                DateTime saveStartTime = GetDayNumberDate(string.Concat(LazyStringTable.DecodeString(313114933), 0, LazyStringTable.DecodeString(313114934), i), xElemOverlay);
+                DateTime saveStartTime = GetDayNumberDate(string.Concat(StringDecoder.Decode(313114933), 0, StringDecoder.Decode(313114934), i), xElemOverlay);
 
                 if (i == 0)
                 {
@@ -51,9 +51,9 @@ namespace LannoVo
                     j += 1;
 
                 saveStartTime = saveStartTime.AddMonths(j);
-                // The end is ah days on, less one hour, so the range stops inside its last day.
-                // For example, if ah is 7, a start of 1 Mar 00:00 gives 7 Mar 23:00.
-                var saveEndTime = saveStartTime.AddDays(ah).AddHours(-1);
+                // The end is columnCount days on, less one hour, so the range stops inside its last day.
+                // For example, if columnCount is 7, a start of 1 Mar 00:00 gives 7 Mar 23:00.
+                var saveEndTime = saveStartTime.AddDays(columnCount).AddHours(-1);
 
                 if (IsReady)
                     saveEndTime = saveEndTime.AddDays(1);
@@ -71,11 +71,11 @@ namespace LannoVo
                         Children.Add(rec);
                         rec.ApplyTemplate();
 
-                        if (rec.PositionsUsed > 1)
+                        if (rec.GetOverlapCount() > 1)
                         {
-                            // The row slot is shared by PositionsUsed items, less one pixel of
-                            // gap. For example, a slot of 60 with PositionsUsed 3 gives 19.
-                            rec.Height = (ay - ax) / rec.PositionsUsed - 1;
+                            // The row slot is shared by GetOverlapCount items, less one pixel of
+                            // gap. For example, a slot of 60 with GetOverlapCount 3 gives 19.
+                            rec.Height = (gridBottom - cellHeight2) / rec.GetOverlapCount() - 1;
                             var entryCounter = 1;
                             if (IsReady)
                             {
@@ -89,25 +89,25 @@ namespace LannoVo
 
                                 // & binds looser than ==, so this reads (EndPos is not 6) and (row
                                 // index is 0).
-                                if (!(rec.EndPos == 6) & rec.GetRowIndex() == 0)
+                                if (!(rec.EndPos == 6) & rec.GetOverlapOffset() == 0)
                                    rec.Height = rec.Height / entryCounter;
                             }
 
                             // Column width times span, less one pixel per spanned column. For
-                            // example, width 710, week numbers 10 and ah 7 give 100 per column, so
+                            // example, width 710, week numbers 10 and columnCount 7 give 100 per column, so
                             // a span of 3 gives 297.
-                            rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
+                            rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
 
                             // With IsReady, an item ending at 7 gives up its last column.
                             if (IsReady & rec.EndPos == 7)
-                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah * (rec.EndPos - 1 - rec.StartPos);
+                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - 1 - rec.StartPos);
 
                             // Left edge plus 1.5, less one pixel per preceding column. For
                             // example, StartPos 2 gives 10 + 200 + 1.5 - 2 = 209.5.
-                            var _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / ah * rec.StartPos + 1.5 - rec.StartPos);
+                            var _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount * rec.StartPos + 1.5 - rec.StartPos);
 
-                            // Rows stack by ba, pulled up 2 pixels per row above.
-                            var _top = ba * rec.ResPos + rec.GetRowIndex() * rec.Height + HeaderHeight + DayNamesHeight + ax + 2 - rec.ResPos * 2;
+                            // Rows stack by gridBottom2, pulled up 2 pixels per row above.
+                            var _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2 - rec.ResPos * 2;
 
                             rec.Margin = new Thickness(_left, _top, 0, 0);
 
@@ -130,14 +130,14 @@ namespace LannoVo
                                 }
                                 if (ccounter == 1)
                                 {
-                                    if (rec.GetRowIndex() == 0)
+                                    if (rec.GetOverlapOffset() == 0)
                                         rec.Height = rec.Height - 5;
                                     else
                                         rec.Height = rec.Height / 2 - 2;
 
                                     // This uses the height just changed, without the
                                     // 2-pixel-per-row pull-up.
-                                    _top = ba * rec.ResPos + rec.GetRowIndex() * rec.Height + HeaderHeight + DayNamesHeight + ax + 2;
+                                    _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2;
 
                                     rec.Margin = new Thickness(_left, _top, 0, 0);
                                 }
@@ -157,7 +157,7 @@ namespace LannoVo
                                             var _savePos = DisplayList.IndexOf(rec2);
                                             var _savePadding = DisplayList[_savePos];
 
-                                            _savePadding.Height = (ay - ax) / rec.PositionsUsed - 1;
+                                            _savePadding.Height = (gridBottom - cellHeight2) / rec.GetOverlapCount() - 1;
                                         }
                                     }
                                 }
@@ -166,19 +166,19 @@ namespace LannoVo
                         else
                         {
                             // A lone item fills its slot less 2 pixels.
-                            rec.Height = ay - ax - 2;
-                            rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
+                            rec.Height = gridBottom - cellHeight2 - 2;
+                            rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
 
                             // When trailing days are hidden and the item starts on the day of cell
-                            // de, it is cut to one column.
-                            if (ShowDaysAfterMonth == false & rec.StartTime.Day == GetCellDate(de, this).Day)
-                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah;
+                            // dayNameFormat, it is cut to one column.
+                            if (ShowDaysAfterMonth == false & rec.StartTime.Day == GetCellDate(dayNameFormat, this).Day)
+                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount;
 
                             if (IsReady & rec.EndPos == 7)
-                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah * (rec.EndPos - 1 - rec.StartPos);
+                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - 1 - rec.StartPos);
 
-                            double _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / ah * rec.StartPos + 1.5 - rec.StartPos);
-                            double _top = ba * rec.ResPos + rec.GetRowIndex() * rec.Height + HeaderHeight + DayNamesHeight + ax + 2 - rec.ResPos * 2;
+                            double _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount * rec.StartPos + 1.5 - rec.StartPos);
+                            double _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2 - rec.ResPos * 2;
 
                             rec.Margin = new Thickness(_left, _top, 0, 0);
 
@@ -186,13 +186,13 @@ namespace LannoVo
                             // lower half of the row, at half height.
                             if (IsReady & rec.EndPos == 7 & rec.StartPos == 6)
                             {
-                                var _left2 = ColWeekNumbersWidth + (GetSafeWidth() - ColWeekNumbersWidth) / ah * 5;
-                                var _top2 = ba * rec.ResPos + HeaderHeight + DayNamesHeight + ax + 2 + ba / 2;
+                                var _left2 = ColWeekNumbersWidth + (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * 5;
+                                var _top2 = gridBottom2 * rec.ResPos + HeaderHeight + DayNamesHeight + cellHeight2 + 2 + gridBottom2 / 2;
 
-                                rec.Height = rec.Height / 2 - ax / 2;
+                                rec.Height = rec.Height / 2 - cellHeight2 / 2;
                                 rec.Margin = new Thickness(_left2, _top2, 0, 0);
 
-                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / ah * (rec.EndPos - rec.StartPos);
+                                rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos);
                             }
                             
                             if (IsReady & rec.EndPos == 6)
@@ -212,7 +212,7 @@ namespace LannoVo
                                 // pieces, the last-ending one is halved and the others fill the
                                 // slot.
                                 if (ccounter == 1)
-                                    rec.Height = rec.Height / 2 - ax / 2;
+                                    rec.Height = rec.Height / 2 - cellHeight2 / 2;
                                 else
                                 {
                                     var remList = new PlannerItemList();
@@ -228,13 +228,13 @@ namespace LannoVo
                                             {
                                                 var _savePos = DisplayList.IndexOf(rec2);
                                                 var _savePadding = DisplayList[_savePos];
-                                                _savePadding.Height = (rec.Height) / 2 - ax / 2;
+                                                _savePadding.Height = (rec.Height) / 2 - cellHeight2 / 2;
                                             }
                                             else
                                             {
                                                 var _savePos = DisplayList.IndexOf(rec2);
                                                 var _savePadding = DisplayList[_savePos];
-                                                _savePadding.Height = (ay - ax);
+                                                _savePadding.Height = (gridBottom - cellHeight2);
                                             }
                                         }
                                     }
@@ -323,19 +323,19 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Swaps the display piece at ak for the Items entry with the same Key, where the last
-        /// match wins. If none matches, the display piece itself is passed to Remove. ak is reset
+        /// Swaps the display piece at selectedIndex for the Items entry with the same Key, where the last
+        /// match wins. If none matches, the display piece itself is passed to Remove. selectedIndex is reset
         /// before Refresh rebuilds the list.
         /// </summary>
         private void rectangleScale_Completed(object sender, EventArgs e)
         {
-            PlannerItem rem_Renamed = DisplayList[ak];
+            PlannerItem rem_Renamed = DisplayList[selectedIndex];
             foreach (var item in Items)
             {
                 if (item.Key == rem_Renamed.Key)
                     rem_Renamed = item;
             }
-            ak = -1;
+            selectedIndex = -1;
             Items.Remove(rem_Renamed);
             RaiseItemDeleted(new MonthPlanner.MonthPlannerItemEventArgs(rem_Renamed));
             Refresh();
@@ -358,7 +358,7 @@ namespace LannoVo
             
             if (edit)
             {
-                // The overlay's Clip must be set; its bounds, offset by bf and bg, bound the
+                // The overlay's Clip must be set; its bounds, offset by clipRightPadding and clipBottomPadding, bound the
                 // editor.
                 FrameworkElement _panel = (FrameworkElement)FindName(Name + "Overlay");
                 
@@ -367,11 +367,11 @@ namespace LannoVo
                 
                 // The position is stored before clamping, so closing returns the element to its
                 // original spot.
-                bd = _top;
-                be = _left;
+                itemSpacing = _top;
+                savedLeft = _left;
                 
-                var _bottom = _panel.Clip.Bounds.Height + _panel.Clip.Bounds.Top + bg;
-                var _right = _panel.Clip.Bounds.Width + _panel.Clip.Bounds.Left + bf;
+                var _bottom = _panel.Clip.Bounds.Height + _panel.Clip.Bounds.Top + clipBottomPadding;
+                var _right = _panel.Clip.Bounds.Width + _panel.Clip.Bounds.Left + clipRightPadding;
 
                 // Bottom and right are clamped first, then top and left, so top and left win when
                 // the editor is larger than the clip. For example, bottom 400, height 300 and top
@@ -380,10 +380,10 @@ namespace LannoVo
                     _top = _bottom - DetailEditHeight;
                 if (_left + DetailEditWidth > _right)
                     _left = _right - DetailEditWidth;
-                if (_top < bg + _panel.Clip.Bounds.Top)
-                    _top = bg + _panel.Clip.Bounds.Top;
-                if (_left < bf + _panel.Clip.Bounds.Left)
-                    _left = bf + _panel.Clip.Bounds.Left;
+                if (_top < clipBottomPadding + _panel.Clip.Bounds.Top)
+                    _top = clipBottomPadding + _panel.Clip.Bounds.Top;
+                if (_left < clipRightPadding + _panel.Clip.Bounds.Left)
+                    _left = clipRightPadding + _panel.Clip.Bounds.Left;
 
                 if (_top < 0)
                     _top = 0;
@@ -397,8 +397,8 @@ namespace LannoVo
             else
             {
                 // This restores the position stored by the last edit call.
-                _element.SetValue(Canvas.TopProperty, bd);
-                _element.SetValue(Canvas.LeftProperty, be);
+                _element.SetValue(Canvas.TopProperty, itemSpacing);
+                _element.SetValue(Canvas.LeftProperty, savedLeft);
             }
 
             // This replaces any earlier render transform, including the scale set by the delete

@@ -16,7 +16,7 @@ VisibleEndDate=GetCellDate(cellName,container);
 // Cell styles are applied before any selection fill, so the fills set below are not overwritten.
 ApplyCellStyles(this);
 string anchorHalf=StringDecoder.Decode(313114943);
-string anchorKey=anchorName.Replace(Name,LazyStringTable.DecodeString(313114910));
+string anchorKey=anchorName.Replace(Name,StringDecoder.Decode(313114910));
 // Cell keys have a 13-character prefix followed by "column X row", with an optional third
 // "X"-separated part naming the half of a split cell. For example, a suffix of "5X2X..." gives
 // column 5, row 2 and a half part.
@@ -35,7 +35,7 @@ if(IsReady&(anchorColumn!=5)){
 anchorRectangle=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114942),anchorColumn,StringDecoder.Decode(313114934),anchorRow));
 anchorRectangle.Fill=SelectionBrush;
 SyncHighlight(anchorRectangle);
-Canvas anchorCanvas=(Canvas)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114928),anchorColumn,LazyStringTable.DecodeString(313114934),anchorRow));
+Canvas anchorCanvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114928),anchorColumn,StringDecoder.Decode(313114934),anchorRow));
 anchorCanvas.Background=new SolidColorBrush(Colors.Transparent);
 }
 // When the anchor was not filled, this clears the stroke of a fresh Rectangle that is not in the
@@ -49,7 +49,7 @@ int startColumn=int.Parse(startParts[0]);
 int startRow=int.Parse(startParts[1]);
 int endColumn=int.Parse(endParts[0]);
 int endRow=int.Parse(endParts[1]);
-string endHalf=LazyStringTable.DecodeString(313114910);
+string endHalf=StringDecoder.Decode(313114910);
 if(endParts.GetLength(0)>2)
 {endHalf=endParts[2];
 }
@@ -87,11 +87,11 @@ rectangle.Fill=SelectionBrush;
 Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114930),column,StringDecoder.Decode(313114934),startRow));
 canvas.Background=new SolidColorBrush(Colors.Transparent);
 if(IsReady&(column==5)){
-canvas=(Canvas)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114928),column,LazyStringTable.DecodeString(313114934),startRow,LazyStringTable.DecodeString(313114932)));
+canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114928),column,StringDecoder.Decode(313114934),startRow,StringDecoder.Decode(313114932)));
 // If the prefixed name is not found, the lookup is retried without the Name prefix. A miss on both
 // lookups throws at the Background assignment.
 if(canvas==null)
-{canvas=(Canvas)container.FindName(string.Concat(LazyStringTable.DecodeString(313114928),column,LazyStringTable.DecodeString(313114934),startRow,LazyStringTable.DecodeString(313114932)));
+{canvas=(Canvas)container.FindName(string.Concat(StringDecoder.Decode(313114928),column,StringDecoder.Decode(313114934),startRow,StringDecoder.Decode(313114932)));
 }
 canvas.Background=new SolidColorBrush(Colors.Transparent);
 canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114930),column,StringDecoder.Decode(313114934),startRow,StringDecoder.Decode(313114928)));
@@ -124,10 +124,10 @@ HighlightInnerCell(container,column,row,endHalf,true);
 }
 }
 }
-cellName=cellName.Replace(Name,LazyStringTable.DecodeString(313114910));
+cellName=cellName.Replace(Name,StringDecoder.Decode(313114910));
 string targetKey=cellName.Substring(13,cellName.Length-13);
 string[] targetParts=targetKey.Split('X');
-Rectangle targetRectangle=(Rectangle)FindName(string.Concat(Name,LazyStringTable.DecodeString(313114933),targetParts[0],StringDecoder.Decode(313114934),targetParts[1]));
+Rectangle targetRectangle=(Rectangle)FindName(string.Concat(Name,StringDecoder.Decode(313114933),targetParts[0],StringDecoder.Decode(313114934),targetParts[1]));
 SyncHighlight(targetRectangle);
 // When the anchor's half part equals this marker, the visible end date moves one day past the
 // chosen cell.
@@ -141,13 +141,13 @@ private void HighlightEdgeCell(FrameworkElement container,int column,int row,str
 Rectangle rectangle=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114942),column,StringDecoder.Decode(313114934),row));
 Brush previousFill=rectangle.Fill;
 rectangle.Fill=SelectionBrush;
-Canvas canvas=(Canvas)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114928),column,LazyStringTable.DecodeString(313114934),row));
+Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114928),column,StringDecoder.Decode(313114934),row));
 canvas.Background=new SolidColorBrush(Colors.Transparent);
 if(IsReady&(column==5)){
 // The original fill is restored so a split cell never shows as fully selected unless both halves
 // are filled.
 rectangle.Fill=previousFill;
-if(half.Equals(LazyStringTable.DecodeString(313114938))){
+if(half.Equals(StringDecoder.Decode(313114938))){
 FillFirstHalf(container,column,row,true);
 }
 else{
@@ -160,7 +160,7 @@ FillSecondHalf(container,column,row,markBothParts);
 /// as the default.
 /// </summary>
 private void HighlightInnerCell(FrameworkElement container,int column,int row,string half,bool markBothParts){
-Rectangle rectangle=(Rectangle)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114933),column,LazyStringTable.DecodeString(313114934),row));
+Rectangle rectangle=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114933),column,StringDecoder.Decode(313114934),row));
 Brush previousFill=rectangle.Fill;
 rectangle.Fill=SelectionBrush;
 Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114930),column,StringDecoder.Decode(313114934),row));
@@ -179,12 +179,12 @@ private void FillFirstHalf(FrameworkElement container,int column,int row,bool ma
 Rectangle part=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114942),column,StringDecoder.Decode(313114934),row,StringDecoder.Decode(313114929)));
 part.Fill=SelectionBrush;
 if(markBothParts){
-part=(Rectangle)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114933),column,LazyStringTable.DecodeString(313114934),row,LazyStringTable.DecodeString(313114929)));
+part=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114933),column,StringDecoder.Decode(313114934),row,StringDecoder.Decode(313114929)));
 part.Fill=SelectionBrush;
 }
 }
 private void FillSecondHalf(FrameworkElement container,int column,int row,bool markBothParts){
-Rectangle part=(Rectangle)container.FindName(string.Concat(Name,LazyStringTable.DecodeString(313114933),column,LazyStringTable.DecodeString(313114934),row,LazyStringTable.DecodeString(313114932)));
+Rectangle part=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114933),column,StringDecoder.Decode(313114934),row,StringDecoder.Decode(313114932)));
 part.Fill=SelectionBrush;
 if(markBothParts){
 part=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114942),column,StringDecoder.Decode(313114934),row,StringDecoder.Decode(313114928)));

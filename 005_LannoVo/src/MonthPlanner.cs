@@ -156,8 +156,8 @@ namespace LannoVo
     /// Both properties are registered with a name from the string table and a static change
     /// callback. The callback has to work out the instance from its sender.
     /// </summary>
-    public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(LazyStringTable.DecodeString(313114923), typeof(IEnumerable), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsSourceChanged)));
-    public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register(LazyStringTable.DecodeString(313114922), typeof(PlannerItemList), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsChanged)));
+    public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(StringDecoder.Decode(313114923), typeof(IEnumerable), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsSourceChanged)));
+    public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register(StringDecoder.Decode(313114922), typeof(PlannerItemList), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsChanged)));
     int pendingIndex;
     string generatedName;
     public PlannerItemList DisplayList;
@@ -182,7 +182,7 @@ namespace LannoVo
       positionReference = null;
       // The loader is given this control, and it is set before any item list exists so that later
       // item changes have a binder to go through.
-      set_ItemsBinder(new PlannerItemLoader(this));
+      ItemsBinder = new PlannerItemLoader(this);
       Loaded += new RoutedEventHandler(MonthPlanner_Loaded);
       SizeChanged += new SizeChangedEventHandler(MonthPlanner_SizeChanged);
       // Appearance, size and list setup runs between BeginUpdate and StopUpdate, so the property

@@ -517,7 +517,7 @@ namespace LannoVo
                     {
                         SEDate date2 = this.exDates[num];
                         SEDate date3 = this.Dates[index];
-                        if (this.frequency == RecurrencyFrequency.Once)
+                        if (this.frequency == RecurrencyFrequency.None)
                         {
                             if ((date3.StartDate == date2.StartDate) && (date3.EndDate == date2.EndDate))
                             {
@@ -568,7 +568,7 @@ namespace LannoVo
             // rule parts. ParseExDates reads the full rule afterwards.
             if (rule.IndexOf(StringDecoder.Decode(313114924)) >= 0)
             {
-                string[] strArray4 = rule.Split(new char[] { Convert.ToChar(LazyStringTable.DecodeString(313114967)) });
+                string[] strArray4 = rule.Split(new char[] { Convert.ToChar(StringDecoder.Decode(313114967)) });
                 strArray3 = strArray4[0].Split(new char[] { Convert.ToChar(StringDecoder.Decode(313114923)) });
             }
             else
@@ -584,9 +584,9 @@ namespace LannoVo
                 }
                 else
                 {
-                    compose = LazyStringTable.DecodeString(313114910);
+                    compose = StringDecoder.Decode(313114910);
                 }
-                if (compose.IndexOf(LazyStringTable.DecodeString(313114966)) >= 0)
+                if (compose.IndexOf(StringDecoder.Decode(313114966)) >= 0)
                 {
                     // Drops a fixed 6-character prefix from the part name, so that a prefixed
                     // first part still matches the names below.
@@ -602,7 +602,7 @@ namespace LannoVo
                 }
                 if (compose == StringDecoder.Decode(313114921))
                 {
-                    if (str2 == LazyStringTable.DecodeString(313114965))
+                    if (str2 == StringDecoder.Decode(313114965))
                     {
                         this.frequency = RecurrencyFrequency.Hourly;
                     }
@@ -610,7 +610,7 @@ namespace LannoVo
                     {
                         this.frequency = RecurrencyFrequency.Daily;
                     }
-                    else if (str2 == LazyStringTable.DecodeString(313114964))
+                    else if (str2 == StringDecoder.Decode(313114964))
                     {
                         this.frequency = RecurrencyFrequency.Weekly;
                     }
@@ -618,7 +618,7 @@ namespace LannoVo
                     {
                         this.frequency = RecurrencyFrequency.Monthly;
                     }
-                    else if (str2 == LazyStringTable.DecodeString(313114963))
+                    else if (str2 == StringDecoder.Decode(313114963))
                     {
                         this.frequency = RecurrencyFrequency.Yearly;
                     }
@@ -628,7 +628,7 @@ namespace LannoVo
                     // Throws on a value that is not numeric.
                     this.count = int.Parse(str2);
                 }
-                if (compose == LazyStringTable.DecodeString(313114962))
+                if (compose == StringDecoder.Decode(313114962))
                 {
                     this.untilDate = IsoDate.ParseIsoDate(str2);
                 }
@@ -643,50 +643,50 @@ namespace LannoVo
                         this.interval = 1;
                     }
                 }
-                if (compose == LazyStringTable.DecodeString(313114961))
+                if (compose == StringDecoder.Decode(313114961))
                 {
                     // Builds a parallel list of numeric codes from the day string. Element k is
                     // read for the k-th day added to dayList, so the two lists stay in line only
                     // when the day string lists its days in the same order as the checks below.
                     string oldValue = str2.Trim();
-                    oldValue = oldValue.Replace(LazyStringTable.DecodeString(313114905), LazyStringTable.DecodeString(313114960));
+                    oldValue = oldValue.Replace(StringDecoder.Decode(313114905), StringDecoder.Decode(313114960));
                     oldValue = oldValue.Replace(StringDecoder.Decode(313114904), StringDecoder.Decode(313114964));
-                    oldValue = oldValue.Replace(LazyStringTable.DecodeString(313114904), LazyStringTable.DecodeString(313114975));
+                    oldValue = oldValue.Replace(StringDecoder.Decode(313114904), StringDecoder.Decode(313114975));
                     oldValue = oldValue.Replace(StringDecoder.Decode(313114886), StringDecoder.Decode(313114963));
-                    oldValue = oldValue.Replace(LazyStringTable.DecodeString(313114887), LazyStringTable.DecodeString(313114974));
+                    oldValue = oldValue.Replace(StringDecoder.Decode(313114887), StringDecoder.Decode(313114974));
                     oldValue = oldValue.Replace(StringDecoder.Decode(313114885), StringDecoder.Decode(313114962));
-                    oldValue = oldValue.Replace(LazyStringTable.DecodeString(313114886), LazyStringTable.DecodeString(313114973));
+                    oldValue = oldValue.Replace(StringDecoder.Decode(313114886), StringDecoder.Decode(313114973));
                     if (str2.IndexOf(StringDecoder.Decode(313114884)) >= 0)
                     {
-                        this.dayList.Add(LazyStringTable.DecodeString(313114960));
+                        this.dayList.Add(StringDecoder.Decode(313114960));
                     }
-                    if (str2.IndexOf(LazyStringTable.DecodeString(313114908)) >= 0)
+                    if (str2.IndexOf(StringDecoder.Decode(313114908)) >= 0)
                     {
                         this.dayList.Add(StringDecoder.Decode(313114964));
                     }
                     if (str2.IndexOf(StringDecoder.Decode(313114909)) >= 0)
                     {
-                        this.dayList.Add(LazyStringTable.DecodeString(313114975));
+                        this.dayList.Add(StringDecoder.Decode(313114975));
                     }
-                    if (str2.IndexOf(LazyStringTable.DecodeString(313114907)) >= 0)
+                    if (str2.IndexOf(StringDecoder.Decode(313114907)) >= 0)
                     {
                         this.dayList.Add(StringDecoder.Decode(313114963));
                     }
                     if (str2.IndexOf(StringDecoder.Decode(313114908)) >= 0)
                     {
-                        this.dayList.Add(LazyStringTable.DecodeString(313114974));
+                        this.dayList.Add(StringDecoder.Decode(313114974));
                     }
-                    if (str2.IndexOf(LazyStringTable.DecodeString(313114906)) >= 0)
+                    if (str2.IndexOf(StringDecoder.Decode(313114906)) >= 0)
                     {
                         this.dayList.Add(StringDecoder.Decode(313114962));
                     }
                     if (str2.IndexOf(StringDecoder.Decode(313114907)) >= 0)
                     {
-                        this.dayList.Add(LazyStringTable.DecodeString(313114973));
+                        this.dayList.Add(StringDecoder.Decode(313114973));
                     }
                     this.dayList.Index = 0;
                     this.days = str2;
-                    strArray = oldValue.Split(new char[] { Convert.ToChar(LazyStringTable.DecodeString(313114972)) });
+                    strArray = oldValue.Split(new char[] { Convert.ToChar(StringDecoder.Decode(313114972)) });
                     // Builds dayMask as a bit flag per weekday code, 1 through 7. For example,
                     // codes 2 and 4 give 2 + 8 = 10.
                     for (int k = 0; k < this.dayList.Count; k++)
@@ -727,15 +727,15 @@ namespace LannoVo
                         // code of 21 becomes 20, which sets dayNum[0] to 2. Codes whose text
                         // contains the given marker are skipped, and their slot stays 0, meaning
                         // any week.
-                        if ((int.Parse(strArray[k]) - 1).ToString().IndexOf(LazyStringTable.DecodeString(313114971)) < 0)
+                        if ((int.Parse(strArray[k]) - 1).ToString().IndexOf(StringDecoder.Decode(313114971)) < 0)
                         {
                             this.dayNum[(int.Parse(strArray[k]) - 1) % 10] = (int.Parse(strArray[k]) - 1) / 10;
                         }
                     }
                 }
-                if (compose == LazyStringTable.DecodeString(313114970))
+                if (compose == StringDecoder.Decode(313114970))
                 {
-                    char[] separator = new char[] { Convert.ToChar(LazyStringTable.DecodeString(313114972)) };
+                    char[] separator = new char[] { Convert.ToChar(StringDecoder.Decode(313114972)) };
                     strArray = str2.Split(separator);
                     int num6 = 0;
                     while (num6 < strArray.Length)
@@ -745,9 +745,9 @@ namespace LannoVo
                     }
                     this.hourList.Index = 0;
                 }
-                if (compose == LazyStringTable.DecodeString(313114969))
+                if (compose == StringDecoder.Decode(313114969))
                 {
-                    char[] chArray2 = new char[] { Convert.ToChar(LazyStringTable.DecodeString(313114972)) };
+                    char[] chArray2 = new char[] { Convert.ToChar(StringDecoder.Decode(313114972)) };
                     strArray = str2.Split(chArray2);
                     int num7 = 0;
                     while (num7 < strArray.Length)
@@ -780,7 +780,7 @@ namespace LannoVo
             string[] strArray2 = null;
             if (rrule.IndexOf(StringDecoder.Decode(313114961)) >= 0)
             {
-                string str = rrule.Substring(rrule.IndexOf(LazyStringTable.DecodeString(313114968)) + 9, rrule.Length - (rrule.IndexOf(LazyStringTable.DecodeString(313114968)) + 9));
+                string str = rrule.Substring(rrule.IndexOf(StringDecoder.Decode(313114968)) + 9, rrule.Length - (rrule.IndexOf(StringDecoder.Decode(313114968)) + 9));
                 if (str.IndexOf(StringDecoder.Decode(313114960)) < 0)
                 {
                     str = str + StringDecoder.Decode(313114960);
@@ -790,7 +790,7 @@ namespace LannoVo
                 strArray = str.Split(new char[] { Convert.ToChar(StringDecoder.Decode(313114960)) });
                 for (num = 0; num < strArray.Length; num++)
                 {
-                    if (strArray[num].IndexOf(LazyStringTable.DecodeString(313114951)) > 0)
+                    if (strArray[num].IndexOf(StringDecoder.Decode(313114951)) > 0)
                     {
                         strArray2 = strArray[num].Split(new char[] { Convert.ToChar(StringDecoder.Decode(313114972)) });
                         SEDate item = new SEDate {
@@ -856,7 +856,7 @@ namespace LannoVo
             }
             if (this.repeatCount > 0)
             {
-                str = str + LazyStringTable.DecodeString(313114950) + this.repeatCount.ToString();
+                str = str + StringDecoder.Decode(313114950) + this.repeatCount.ToString();
             }
             // An unset RepeatUntil takes the parsed end date. It stays MinValue only if there was
             // none, and in that case no end-date part is written.
@@ -866,12 +866,12 @@ namespace LannoVo
             }
             if (this.repeatUntil != DateTime.MinValue)
             {
-                str = str + LazyStringTable.DecodeString(313114949) + IsoDate.FormatIsoDate(this.repeatUntil);
+                str = str + StringDecoder.Decode(313114949) + IsoDate.FormatIsoDate(this.repeatUntil);
             }
             // An interval of 1 is left out.
             if (this.interval > 1)
             {
-                str = str + LazyStringTable.DecodeString(313114948) + this.interval.ToString();
+                str = str + StringDecoder.Decode(313114948) + this.interval.ToString();
             }
             if (this.monthList.Count > 0)
             {
@@ -884,7 +884,7 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = envVarValue + LazyStringTable.DecodeString(313114972) + this.monthList[num];
+                        envVarValue = envVarValue + StringDecoder.Decode(313114972) + this.monthList[num];
                     }
                 }
                 str = str + envVarValue;
@@ -901,7 +901,7 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = envVarValue + LazyStringTable.DecodeString(313114972) + this.hourList[num];
+                        envVarValue = envVarValue + StringDecoder.Decode(313114972) + this.hourList[num];
                     }
                 }
                 str = str + envVarValue;
@@ -910,9 +910,9 @@ namespace LannoVo
             // week number is written before the day name only when dayNum holds a positive value.
             if ((this.days != string.Empty) && (this.days != null))
             {
-                str = str + LazyStringTable.DecodeString(313114946);
+                str = str + StringDecoder.Decode(313114946);
                 str3 = string.Empty;
-                if (this.days.IndexOf(LazyStringTable.DecodeString(313114905)) >= 0)
+                if (this.days.IndexOf(StringDecoder.Decode(313114905)) >= 0)
                 {
                     if (this.dayNum[0] > 0)
                     {
@@ -920,15 +920,15 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = LazyStringTable.DecodeString(313114910);
+                        envVarValue = StringDecoder.Decode(313114910);
                     }
-                    if (str3 == LazyStringTable.DecodeString(313114910))
+                    if (str3 == StringDecoder.Decode(313114910))
                     {
-                        str3 = str3 + envVarValue + LazyStringTable.DecodeString(313114905);
+                        str3 = str3 + envVarValue + StringDecoder.Decode(313114905);
                     }
                     else
                     {
-                        str3 = str3 + LazyStringTable.DecodeString(313114972) + envVarValue + StringDecoder.Decode(313114884);
+                        str3 = str3 + StringDecoder.Decode(313114972) + envVarValue + StringDecoder.Decode(313114884);
                     }
                 }
                 if (this.days.IndexOf(StringDecoder.Decode(313114904)) >= 0)
@@ -947,10 +947,10 @@ namespace LannoVo
                     }
                     else
                     {
-                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + LazyStringTable.DecodeString(313114908);
+                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + StringDecoder.Decode(313114908);
                     }
                 }
-                if (this.days.IndexOf(LazyStringTable.DecodeString(313114904)) >= 0)
+                if (this.days.IndexOf(StringDecoder.Decode(313114904)) >= 0)
                 {
                     if (this.dayNum[2] > 0)
                     {
@@ -958,15 +958,15 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = LazyStringTable.DecodeString(313114910);
+                        envVarValue = StringDecoder.Decode(313114910);
                     }
-                    if (str3 == LazyStringTable.DecodeString(313114910))
+                    if (str3 == StringDecoder.Decode(313114910))
                     {
-                        str3 = str3 + envVarValue + LazyStringTable.DecodeString(313114904);
+                        str3 = str3 + envVarValue + StringDecoder.Decode(313114904);
                     }
                     else
                     {
-                        str3 = str3 + LazyStringTable.DecodeString(313114972) + envVarValue + StringDecoder.Decode(313114909);
+                        str3 = str3 + StringDecoder.Decode(313114972) + envVarValue + StringDecoder.Decode(313114909);
                     }
                 }
                 if (this.days.IndexOf(StringDecoder.Decode(313114886)) >= 0)
@@ -985,10 +985,10 @@ namespace LannoVo
                     }
                     else
                     {
-                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + LazyStringTable.DecodeString(313114907);
+                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + StringDecoder.Decode(313114907);
                     }
                 }
-                if (this.days.IndexOf(LazyStringTable.DecodeString(313114887)) >= 0)
+                if (this.days.IndexOf(StringDecoder.Decode(313114887)) >= 0)
                 {
                     if (this.dayNum[4] > 0)
                     {
@@ -996,15 +996,15 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = LazyStringTable.DecodeString(313114910);
+                        envVarValue = StringDecoder.Decode(313114910);
                     }
-                    if (str3 == LazyStringTable.DecodeString(313114910))
+                    if (str3 == StringDecoder.Decode(313114910))
                     {
-                        str3 = str3 + envVarValue + LazyStringTable.DecodeString(313114887);
+                        str3 = str3 + envVarValue + StringDecoder.Decode(313114887);
                     }
                     else
                     {
-                        str3 = str3 + LazyStringTable.DecodeString(313114972) + envVarValue + StringDecoder.Decode(313114908);
+                        str3 = str3 + StringDecoder.Decode(313114972) + envVarValue + StringDecoder.Decode(313114908);
                     }
                 }
                 if (this.days.IndexOf(StringDecoder.Decode(313114885)) >= 0)
@@ -1023,10 +1023,10 @@ namespace LannoVo
                     }
                     else
                     {
-                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + LazyStringTable.DecodeString(313114906);
+                        str3 = str3 + StringDecoder.Decode(313114960) + envVarValue + StringDecoder.Decode(313114906);
                     }
                 }
-                if (this.days.IndexOf(LazyStringTable.DecodeString(313114886)) >= 0)
+                if (this.days.IndexOf(StringDecoder.Decode(313114886)) >= 0)
                 {
                     if (this.dayNum[6] > 0)
                     {
@@ -1034,15 +1034,15 @@ namespace LannoVo
                     }
                     else
                     {
-                        envVarValue = LazyStringTable.DecodeString(313114910);
+                        envVarValue = StringDecoder.Decode(313114910);
                     }
-                    if (str3 == LazyStringTable.DecodeString(313114910))
+                    if (str3 == StringDecoder.Decode(313114910))
                     {
-                        str3 = str3 + envVarValue + LazyStringTable.DecodeString(313114886);
+                        str3 = str3 + envVarValue + StringDecoder.Decode(313114886);
                     }
                     else
                     {
-                        str3 = str3 + LazyStringTable.DecodeString(313114972) + envVarValue + StringDecoder.Decode(313114907);
+                        str3 = str3 + StringDecoder.Decode(313114972) + envVarValue + StringDecoder.Decode(313114907);
                     }
                 }
                 str = str + str3;

@@ -118,7 +118,7 @@ namespace LannoVo
         void RaiseItemEdited(PlannerItemEventArgs e)
         {
             isDragging = false;
-            if (Databinding != null && EditMode != PlannerEditMode.None)
+            if (Databinding != null && EditMode != EditModes.None)
             {
                 if (e.Item.DBItem) Databinding.Update(e.Item);
             }
@@ -376,7 +376,7 @@ namespace LannoVo
         void Planner_LostFocus(object sender, RoutedEventArgs e)
         {
             isRendering = false;
-            CellLostFocus();
+            DisplaySelectedCell();
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace LannoVo
                     dragResource = destY;
                 }
 
-                CellLostFocus();
+                DisplaySelectedCell();
 
                 if (OldgridSelectedRow != dragStartPosition || OldgridSelectedCol != dragEndPosition ||
                     OldgridSelectedEntry != dragResource)

@@ -90,7 +90,7 @@ namespace LannoVo
                                         // pointer becomes the last occupied cell. For example, a
                                         // drop on cell 7 gives EndPos 8.
                                         pi.EndPos = hord + 1;
-                                        pi.StartPos -= pi.Duration();
+                                        pi.StartPos -= pi.GetStartOffset();
 
                                         // If the change would produce an illegal overlap, it is
                                         // undone, the update block is closed, and the handler
@@ -171,7 +171,7 @@ namespace LannoVo
                                         posr = pi.ResPos;
 
                                         pi.EndPos = hord + 1;
-                                        pi.StartPos -= pi.Duration();
+                                        pi.StartPos -= pi.GetStartOffset();
 
                                         if (IllegalyOverlaps(pi))
                                         {
@@ -246,7 +246,7 @@ namespace LannoVo
                                         posr = pi.ResPos;
 
                                         pi.StartPos = hord;
-                                        pi.EndPos += pi.Duration2();
+                                        pi.EndPos += pi.GetEndOffset();
 
                                         if (IllegalyOverlaps(pi))
                                         {
@@ -324,7 +324,7 @@ namespace LannoVo
                                         posr = pi.ResPos;
 
                                         pi.StartPos = hord;
-                                        pi.EndPos += pi.Duration2();
+                                        pi.EndPos += pi.GetEndOffset();
 
                                         if (IllegalyOverlaps(pi))
                                         {
@@ -491,12 +491,12 @@ namespace LannoVo
                                                 {
                                                     if (!pi.FixedStartTime && !pi.FixedEndTime)
                                                     {
-                                                        pi.StartPos = resord - pi.Duration();
+                                                        pi.StartPos = resord - pi.GetStartOffset();
                                                         if (resord > orgstart)
                                                             pi.EndPos += resord - orgstart;
                                                         else
                                                             pi.EndPos -= orgstart - resord;
-                                                        pi.EndPos += pi.Duration2();
+                                                        pi.EndPos += pi.GetEndOffset();
                                                     }
                                                     changed = true;
                                                 }
@@ -603,7 +603,7 @@ namespace LannoVo
             // The name prefix is read again on every resize, because GetElementName and
             // SetElementName depend on it matching the control's current Name.
             namePrefix = this.Name;
-            GetDimensions();
+            EnsureUniqueName();
             Refresh();
         }
 
@@ -612,7 +612,7 @@ namespace LannoVo
             isHeaderVisible = true;
 
             namePrefix = this.Name;
-            GetDimensions();
+            EnsureUniqueName();
 
             // Keyboard and mouse handlers are attached on Loaded. If the control is loaded more
             // than once, each handler is added again.

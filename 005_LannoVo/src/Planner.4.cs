@@ -264,7 +264,7 @@ namespace LannoVo {
             #region The interior bit
             //the interior bit.
             Canvas cnvsInterior = new Canvas();
-            SetElementName(cnvsInterior, LazyStringTable.DecodeString(313114889));
+            SetElementName(cnvsInterior, StringDecoder.Decode(313114889));
             {
                 //calculate where to clip the interior bit
                 double clipLeft = 0, clipTop = 0, clipHeight = this.GetWidthOrDefault(), clipWidth = this.GetHeightOrDefault();
@@ -335,7 +335,7 @@ namespace LannoVo {
 
                 // The header is rebuilt after the interior is on the canvas and before the cells
                 // are created.
-                replanFullHeader();
+                DisplayReferenceData();
 
                 // One cell is built for every row and column pair, which gives rowCount *
                 // columnCount cells. The column index comes first in the call.
@@ -364,7 +364,7 @@ namespace LannoVo {
         /// </summary>
         void AddRowTimeLabel(Position type, int row, int numDays, Canvas interior)
         {
-            string name = LazyStringTable.DecodeString(313114956) + row;
+            string name = StringDecoder.Decode(313114956) + row;
             // Rows overlap by one pixel, so a row starts at row * (cellHeight - 1). For example,
             // row 3 with cellHeight 25 starts at 72.
             double top = row * cellHeight - row;
@@ -384,7 +384,7 @@ namespace LannoVo {
                 // For a repeated axis the label is shifted past numDays earlier axis copies, each
                 // overlapping by one pixel, plus the widths of the first numDays positions. A
                 // position with Size 0 or less counts as ColWidth.
-                name = LazyStringTable.DecodeString(313114956) + row + LazyStringTable.DecodeString(313114955) + numDays;
+                name = StringDecoder.Decode(313114956) + row + StringDecoder.Decode(313114955) + numDays;
                 left += (TimeAxisSize * numDays) - (numDays - 1);
 
                 //convert the number of days into pixel widths using the column widths
@@ -515,11 +515,11 @@ namespace LannoVo {
             double width = TimeAxisSize;
 
             if (type == Position.Last) {
-                name = LazyStringTable.DecodeString(313114954) + numDays;
+                name = StringDecoder.Decode(313114954) + numDays;
                 top = base.Height - width;
             }
             else if (row > 0) {
-                name = LazyStringTable.DecodeString(313114956) + row + LazyStringTable.DecodeString(313114955) + numDays;
+                name = StringDecoder.Decode(313114956) + row + StringDecoder.Decode(313114955) + numDays;
                 // A repeated axis is pushed down past row earlier copies, each overlapping by one
                 // pixel, plus the sizes of the first row positions.
                 top += width * row;
@@ -613,7 +613,7 @@ namespace LannoVo {
         void BuildGridLines()
         {
             Canvas cnvsHighlight = new Canvas();
-            SetElementName(cnvsHighlight, LazyStringTable.DecodeString(313114953));
+            SetElementName(cnvsHighlight, StringDecoder.Decode(313114953));
             // The overlay sits above the interior and the cells, so the time axis labels stay
             // visible over scrolled content.
             cnvsHighlight.SetValue(Canvas.ZIndexProperty, 1);

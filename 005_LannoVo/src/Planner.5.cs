@@ -168,7 +168,7 @@ namespace LannoVo
             g.SetValue(Canvas.TopProperty, dlgPosY);
 
             Rectangle rectx = new Rectangle();
-            SetElementName(rectx, LazyStringTable.DecodeString(313114939) + sName);
+            SetElementName(rectx, StringDecoder.Decode(313114939) + sName);
             rectx.Width = wi;
             rectx.Height = cellHeight;
             rectx.Stroke = borderBrush;
@@ -235,7 +235,7 @@ namespace LannoVo
             }
             if (item.InHeader)
             {
-                if ((DayMapping == DayMapType.Day) || (DayMapping == DayMapType.MultiDayResource))
+                if ((DayMapping == DayMapType.MultiDay) || (DayMapping == DayMapType.MultiDayResource))
                 {
                     // The span of a header item, measured in whole day lengths (EndTime -
                     // StartTime), gives how many columns it covers. Convert.ToInt32 rounds to the
@@ -266,7 +266,7 @@ namespace LannoVo
             // Rows outside 0..rowcnt-1 are skipped silently, and so is a missing area canvas.
             if ((row > -1) && (row < rowcnt))
             {
-                Canvas cvis = (Canvas)FindName(this.Name + LazyStringTable.DecodeString(313114889));
+                Canvas cvis = (Canvas)FindName(this.Name + StringDecoder.Decode(313114889));
                 if (cvis == null)
                     return;
                 Canvas dlgarea = (Canvas)cvis.Children[0];
@@ -370,14 +370,14 @@ namespace LannoVo
                         // Header items sit one cell height above the origin of the header canvas.
                         g = 0 - cellHeight;
 
-                        // Overlapping items divide the available space equally. Vert_CalcPos picks
-                        // the slot, and the +Vert_CalcPos term adds one pixel of gap per preceding
+                        // Overlapping items divide the available space equally. GetOverlapOffset picks
+                        // the slot, and the +GetOverlapOffset term adds one pixel of gap per preceding
                         // slot. Example: height 38 with 2 items gives 18 each, and slot 1 starts
                         // at 19.
-                        if ((item.AllowOverlap) && (item.ItemsCnt() > 1))
+                        if ((item.AllowOverlap) && (item.GetOverlapCount() > 1))
                         {
-                            h = h / item.ItemsCnt() - 1;
-                            g = g + (h * item.Vert_CalcPos() + item.Vert_CalcPos());
+                            h = h / item.GetOverlapCount() - 1;
+                            g = g + (h * item.GetOverlapOffset() + item.GetOverlapOffset());
                         }
                         if ((ShiftPrev > 0) && (TimeAxisRepeat))
                             wi = wi + TimeAxisSize * (ShiftNext - 1);
@@ -389,10 +389,10 @@ namespace LannoVo
                             // Subtracting headerHeight leaves a strip free in the cell so that the
                             // cell can still be clicked when items overlap.
                             wi = wi - headerHeight;
-                            if (item.ItemsCnt() > 1)
+                            if (item.GetOverlapCount() > 1)
                             {
-                                wi = wi / item.ItemsCnt() - 1;
-                                dlgPosX = dlgPosX + (wi * item.Vert_CalcPos() + item.Vert_CalcPos());
+                                wi = wi / item.GetOverlapCount() - 1;
+                                dlgPosX = dlgPosX + (wi * item.GetOverlapOffset() + item.GetOverlapOffset());
                             }
                         }
                     }
@@ -424,10 +424,10 @@ namespace LannoVo
                     if (item.AllowOverlap)
                     {
                         h = h - headerHeight;
-                        if (item.ItemsCnt() > 1)
+                        if (item.GetOverlapCount() > 1)
                         {
-                            h = h / item.ItemsCnt() - 1;
-                            g = g + (h * item.Vert_CalcPos() + item.Vert_CalcPos());
+                            h = h / item.GetOverlapCount() - 1;
+                            g = g + (h * item.GetOverlapOffset() + item.GetOverlapOffset());
                         }
                     }
 
@@ -457,7 +457,7 @@ namespace LannoVo
                 item.SetValue(Canvas.LeftProperty, dlgPosX + 1);
                 // Detail items get no interaction handlers. Other items are subscribed on every
                 // call, so placing the same item again adds duplicate handlers.
-                if (!item.IsDetail())
+                if (!item.GetSuppressRefresh())
                 {
                     item.DeleteButtonMouseDown += new EventHandler<System.Windows.Input.MouseButtonEventArgs>(delb_MouseLeftButtonDown);
                     item.DeleteButtonMouseUp += new EventHandler<System.Windows.Input.MouseButtonEventArgs>(delb_MouseLeftButtonUp);
@@ -476,7 +476,7 @@ namespace LannoVo
 
                     item.EditorLostFocus += new EventHandler<RoutedEventArgs>(ed_LostFocus);
 
-                    item.SetState(true);
+                    item.SetSuppressRefresh(true);
                 }
 
                 if (item.ToolTip != null)
@@ -583,7 +583,7 @@ namespace LannoVo
                 }
 
             }
-            else if (EditMode == EditModes.Popup)
+            else if (EditMode == EditModes.Detail)
             {
                 // Resetting lastEditIndex lets the next popup edit of the same item open again.
                 lastEditIndex = -1;
@@ -749,7 +749,7 @@ namespace LannoVo
                                 dt.Start();
                             }
                         }
-                        else if (EditMode == EditModes.Popup)
+                        else if (EditMode == EditModes.Detail)
                         {
                             int i = EditIndex;
                             // A child item edits through its parent's index. If the parent is not

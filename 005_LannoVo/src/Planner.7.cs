@@ -122,10 +122,10 @@ namespace LannoVo
             DrawLinks(false);
 
             // The scale-in animation runs only when CompletionPosition is First. Inside this block
-            // the check for Left or Last can therefore never be true.
+            // the check for Both or Last can therefore never be true.
             if (this.CompletionPosition == Position.First)
             {
-                if (this.HeaderPosition == Position.First || this.HeaderPosition == Position.Left)
+                if (this.HeaderPosition == Position.First || this.HeaderPosition == Position.Both)
                 {
                     UIElement uiElement = null;
                     for (int i = 0; i < this.Positions.Count; i++)
@@ -141,7 +141,7 @@ namespace LannoVo
                         {
                             PlayScaleInAnimation(uiElement, (double)uiElement.GetValue(FrameworkElement.WidthProperty));
                         }
-                        if (this.CompletionPosition == Position.Left || this.CompletionPosition == Position.Last)
+                        if (this.CompletionPosition == Position.Both || this.CompletionPosition == Position.Last)
                         {
                             uiElement = (UIElement)this.FindName(this.Name + "HeaderRect2" + i);
                             if (uiElement != null)
@@ -215,14 +215,14 @@ namespace LannoVo
             // mode, the header otherwise.
             if (this.Mode == SelectionMode.Vertical)
             {
-                if (this.TimeAxisPosition == Position.First || this.TimeAxisPosition == Position.Left)
+                if (this.TimeAxisPosition == Position.First || this.TimeAxisPosition == Position.Both)
                 {
                     canvLeft = (double)this.TimeAxisSize;
                 }
             }
             else
             {
-                if (this.HeaderPosition == Position.First || this.HeaderPosition == Position.Left)
+                if (this.HeaderPosition == Position.First || this.HeaderPosition == Position.Both)
                 {
                     canvLeft = (double)this.HeaderSize;
                 }
@@ -393,7 +393,7 @@ namespace LannoVo
         /// </summary>
         public void SetScrollPositionVertical(double Value)
         {
-            ScrollBar scrollBar = (ScrollBar)this.FindName(this.Name + LazyStringTable.DecodeString(313114945));
+            ScrollBar scrollBar = (ScrollBar)this.FindName(this.Name + StringDecoder.Decode(313114945));
             if (scrollBar != null)
             {
                 if (scrollBar.Maximum < Value)
@@ -402,14 +402,14 @@ namespace LannoVo
                     Value = 0;
                 scrollBar.Value = Value;
 
-                Canvas outerCanvas = (Canvas)this.FindName(this.Name + LazyStringTable.DecodeString(313114889));
+                Canvas outerCanvas = (Canvas)this.FindName(this.Name + StringDecoder.Decode(313114889));
                 Canvas innerCanvas = (Canvas)outerCanvas.Children[0];
                 // Moving the inner canvas by -Value scrolls the content. The header or axis canvas
                 // is moved by the same amount so it stays aligned.
                 innerCanvas.SetValue(Canvas.TopProperty, -Value);
 
                 if (this.Mode == SelectionMode.Vertical)
-                    outerCanvas = (Canvas)this.FindName(this.Name + LazyStringTable.DecodeString(313114953));
+                    outerCanvas = (Canvas)this.FindName(this.Name + StringDecoder.Decode(313114953));
                 else
                     outerCanvas = (Canvas)this.FindName(this.Name + "HeaderCanvas");
                 innerCanvas = (Canvas)outerCanvas.Children[0];
@@ -445,7 +445,7 @@ namespace LannoVo
                 if (this.Mode == SelectionMode.Vertical)
                     outerCanvas = (Canvas)this.FindName(this.Name + "HeaderCanvas");
                 else
-                    outerCanvas = (Canvas)this.FindName(this.Name + LazyStringTable.DecodeString(313114953));
+                    outerCanvas = (Canvas)this.FindName(this.Name + StringDecoder.Decode(313114953));
                 innerCanvas = (Canvas)outerCanvas.Children[0];
                 innerCanvas.SetValue(Canvas.LeftProperty, -Value);
 
@@ -469,9 +469,9 @@ namespace LannoVo
                 // Requires a Parent. Only Grid and Canvas parents are searched for siblings.
                 string parentType = this.Parent.GetType().ToString().ToUpper();
                 Panel parentPanel = null;
-                if (parentType.Contains(LazyStringTable.DecodeString(313115001)))
+                if (parentType.Contains(StringDecoder.Decode(313115001)))
                     parentPanel = this.Parent as Grid;
-                else if (parentType.Contains(LazyStringTable.DecodeString(313115000)))
+                else if (parentType.Contains(StringDecoder.Decode(313115000)))
                     parentPanel = this.Parent as Canvas;
 
                 if (parentPanel != null)

@@ -553,22 +553,31 @@ namespace LannoVo
             {
             }
 
-            public byte Red
+            public byte Red()
             {
-                get { return redValue; }
-                set { redValue = value; }
+                return redValue;
+            }
+            public void Red(byte value)
+            {
+                redValue = value;
             }
 
-            public byte Green
+            public byte Green()
             {
-                get { return greenValue; }
-                set { greenValue = value; }
+                return greenValue;
+            }
+            public void Green(byte value)
+            {
+                greenValue = value;
             }
 
-            public byte Blue
+            public byte Blue()
             {
-                get { return blueValue; }
-                set { blueValue = value; }
+                return blueValue;
+            }
+            public void Blue(byte value)
+            {
+                blueValue = value;
             }
         }
 
@@ -857,14 +866,16 @@ namespace LannoVo
             MultiDay,
             MultiResource,
             MultiDayResource,
-            MultiResourceDay
+            MultiResourceDay,
+            Standard
         }
 
         public enum EditModes
         {
             Detail,
             InPlace,
-            PopupDetail
+            PopupDetail,
+            None
         }
 
         public enum HeaderType

@@ -174,8 +174,8 @@ namespace LannoVo {
             Items = new PlannerItemList(this);
             Groups = new PlannerGroupList(this);
             Positions = new PlannerPositionList(this);
-            displayFormatValue = LazyStringTable.DecodeString(313114983);
-            subtitleText = LazyStringTable.DecodeString(313114982);
+            displayFormatValue = StringDecoder.Decode(313114983);
+            subtitleText = StringDecoder.Decode(313114982);
             selectedDate = DateTime.Today;
             activeDayMap = DayMapType.MultiResource;
             dayCount = 1;
@@ -191,7 +191,7 @@ namespace LannoVo {
             // One position is created up front, so Positions is never empty after construction and
             // the column divisor below is at least 1.
             PlannerPosition position = new PlannerPosition(this);
-            position.ID = LazyStringTable.DecodeString(313114947);
+            position.ID = StringDecoder.Decode(313114947);
             // The column caption is the selected date in the header display format.
             position.Name = selectedDate.ToString(HeaderDisplayFormat);
             Positions.Add(position);
@@ -228,7 +228,7 @@ namespace LannoVo {
             AddStop(barGradient, Color.FromArgb(255, 21, 217, 55), 0.9);
             AddStop(barGradient, Color.FromArgb(255, 18, 190, 41), 1d);
 
-            AttachLayoutHelper(new PlannerItemLoader(this));
+            ItemLoader = new PlannerItemLoader(this);
             RecalculateGridSize();
             int columns = 1;
             // A single position and no positions both give one column.

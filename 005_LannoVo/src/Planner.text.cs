@@ -36,7 +36,7 @@ namespace LannoVo
                 this.dragStartPosition = -1;
                 this.dragEndPosition = -1;
                 this.dragResource = -1;
-                this.ᜈ();
+                this.DisplaySelectedCell();
                 this.isDragging = false;
             }
             // Both loops run up to and including the counts, so any cell in the extra last row or
@@ -45,7 +45,7 @@ namespace LannoVo
             {
                 for (int col = 0; col <= this.columnCount; col++)
                 {
-                    Shape cell = (Shape)base.FindName(base.Name + LazyStringTable.DecodeString(313114933) + col + LazyStringTable.DecodeString(313114934) + row);
+                    Shape cell = (Shape)base.FindName(base.Name + StringDecoder.Decode(313114933) + col + StringDecoder.Decode(313114934) + row);
                     if (cell != null)
                     {
                         cell.Fill = new SolidColorBrush(Colors.Transparent);
@@ -98,7 +98,7 @@ namespace LannoVo
                 return;
             }
             ScrollBar verticalScrollBar = (this.FindName(base.Name + StringDecoder.Decode(313114946)) as ScrollBar);
-            ScrollBar horizontalScrollBar = (this.FindName(base.Name + LazyStringTable.DecodeString(313114958)) as ScrollBar);
+            ScrollBar horizontalScrollBar = (this.FindName(base.Name + StringDecoder.Decode(313114958)) as ScrollBar);
             int first = -1;
             int last = -1;
             int oldStart = this.dragStartPosition;
@@ -205,7 +205,7 @@ namespace LannoVo
                 }
                 for (int index = first; index <= last; index++)
                 {
-                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + this.dragResource + LazyStringTable.DecodeString(313114934) + index);
+                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + this.dragResource + StringDecoder.Decode(313114934) + index);
                     if (cell != null)
                     {
                         cell.Fill = this.gridBrush;
@@ -307,7 +307,7 @@ namespace LannoVo
                     }
                 }
             }
-            this.ᜈ();
+            this.DisplaySelectedCell();
             // Selection changed is raised only when the clamped position actually moved, so
             // pressing into a border stays silent.
             if (oldStart != this.dragStartPosition || oldEnd != this.dragEndPosition || oldResource != this.dragResource)
@@ -505,17 +505,17 @@ namespace LannoVo
                     // whole board span, rounded. Example: a 2-day booking on a 1-day board spans 2
                     // columns, starting at ResPos.
                     int span = Convert.ToInt32(timeSpan.TotalMilliseconds / (this.EndTime - this.StartTime).TotalMilliseconds);
-                    current.ᜐ(current.ResPos);
-                    current.ᜎᜄ(current.ResPos + span);
+                    current.SetDisplayStart(current.ResPos);
+                    current.SetResourceIndex(current.ResPos + span);
                 }
                 else
                 {
-                    current.ᜐ(current.StartPos);
-                    current.ᜎᜄ(current.EndPos);
+                    current.SetDisplayStart(current.StartPos);
+                    current.SetResourceIndex(current.EndPos);
                 }
                 // Resets the changed flag before layout so that only the comparisons below can set
                 // it.
-                current.ᜅ(false);
+                current.SetRefreshPending(false);
             }
             for (int i = 0; i < this.Items.Count; i++)
             {
@@ -534,29 +534,29 @@ namespace LannoVo
                                 // positions. Each overlap stretches both items to the union of
                                 // their extents, so chains of overlapping items end up sharing one
                                 // extent.
-                                int first = item.ᜄ();
-                                int last = item.ᜆ();
+                                int first = item.GetDisplayStart();
+                                int last = item.GetResourceIndex();
                                 if (i != j)
                                 {
                                     for (int position = first; position < last; position++)
                                     {
-                                        if (other.ᜄ() <= position && other.ᜆ() > position)
+                                        if (other.GetDisplayStart() <= position && other.GetResourceIndex() > position)
                                         {
-                                            if (other.ᜄ() < item.ᜄ())
+                                            if (other.GetDisplayStart() < item.GetDisplayStart())
                                             {
-                                                item.ᜐ(other.ᜄ());
+                                                item.SetDisplayStart(other.GetDisplayStart());
                                             }
                                             else
                                             {
-                                                other.ᜐ(item.ᜄ());
+                                                other.SetDisplayStart(item.GetDisplayStart());
                                             }
-                                            if (other.ᜆ() > item.ᜆ())
+                                            if (other.GetResourceIndex() > item.GetResourceIndex())
                                             {
-                                                item.ᜎᜄ(other.ᜆ());
+                                                item.SetResourceIndex(other.GetResourceIndex());
                                             }
                                             else
                                             {
-                                                other.ᜎᜄ(item.ᜆ());
+                                                other.SetResourceIndex(item.GetResourceIndex());
                                             }
                                             overlapCount++;
                                             // Counts at most one overlap per other item, however
@@ -573,21 +573,21 @@ namespace LannoVo
                             {
                                 if (this.CoversPosition(other, position))
                                 {
-                                    if (other.ᜄ() < item.ᜄ())
+                                    if (other.GetDisplayStart() < item.GetDisplayStart())
                                     {
-                                        item.ᜐ(other.ᜄ());
+                                        item.SetDisplayStart(other.GetDisplayStart());
                                     }
                                     else
                                     {
-                                        other.ᜐ(item.ᜄ());
+                                        other.SetDisplayStart(item.GetDisplayStart());
                                     }
-                                    if (other.ᜆ() > item.ᜆ())
+                                    if (other.GetResourceIndex() > item.GetResourceIndex())
                                     {
-                                        item.ᜎᜄ(other.ᜆ());
+                                        item.SetResourceIndex(other.GetResourceIndex());
                                     }
                                     else
                                     {
-                                        other.ᜎᜄ(item.ᜆ());
+                                        other.SetResourceIndex(item.GetResourceIndex());
                                     }
                                     overlapCount++;
                                     break;
@@ -598,8 +598,8 @@ namespace LannoVo
                     // Marks the item as changed only when its overlap count differs from the
                     // stored one, so unchanged items keep their layout. The count includes the
                     // item itself, which is why a lone item gets 1.
-                    item.ᜅ(item.ᜀ() != overlapCount + 1);
-                    item.ᜋ(overlapCount + 1);
+                    item.SetRefreshPending(item.GetOverlapCount() != overlapCount + 1);
+                    item.SetOverlapCount(overlapCount + 1);
                 }
             }
             int positionCount;
@@ -632,15 +632,15 @@ namespace LannoVo
             {
                 if (this.IsInRequestedBand(current, headerItems) && current.CanBeDisplayed() && (current.AllowOverlap && !current.BackgroundItem))
                 {
-                    int from = current.ᜄ();
-                    if (current.ᜄ() < 0)
+                    int from = current.GetDisplayStart();
+                    if (current.GetDisplayStart() < 0)
                     {
                         from = 0;
                     }
-                    int to = current.ᜆ();
+                    int to = current.GetResourceIndex();
                     // Clamps to the grid so that items extending past the visible span do not
                     // index outside the array.
-                    if (current.ᜆ() > positionCount)
+                    if (current.GetResourceIndex() > positionCount)
                     {
                         to = positionCount;
                     }
@@ -654,9 +654,9 @@ namespace LannoVo
                     {
                         // The red channel holds the largest overlap count of any item covering
                         // this cell. The count is stored as a byte, so values above 255 wrap.
-                        if (resource < resourceCount && current.ᜀ() > (int)cells[resource, position].Red())
+                        if (resource < resourceCount && current.GetOverlapCount() > (int)cells[resource, position].Red())
                         {
-                            cells[resource, position].Red((byte)current.ᜀ());
+                            cells[resource, position].Red((byte)current.GetOverlapCount());
                         }
                     }
                 }
@@ -703,13 +703,13 @@ namespace LannoVo
                         slot = 0;
                     }
                     int maxOverlap = 0;
-                    from = current2.ᜄ();
-                    if (current2.ᜄ() < 0)
+                    from = current2.GetDisplayStart();
+                    if (current2.GetDisplayStart() < 0)
                     {
                         from = 0;
                     }
-                    to = current2.ᜆ();
-                    if (current2.ᜆ() > positionCount)
+                    to = current2.GetResourceIndex();
+                    if (current2.GetResourceIndex() > positionCount)
                     {
                         to = positionCount;
                     }
@@ -720,20 +720,20 @@ namespace LannoVo
                             maxOverlap = (int)cells[resource, position].Red();
                         }
                     }
-                    current2.ᜋ(maxOverlap);
+                    current2.SetOverlapCount(maxOverlap);
                     // While the depth under the item is still below its overlap count, it is
                     // placed on the next free level. Otherwise it goes into the reused slot
                     // recorded in blue. In both cases it is flagged as changed when its position
                     // moves.
-                    if (level < current2.ᜀ())
+                    if (level < current2.GetOverlapCount())
                     {
-                        current2.ᜅ(current2.ᜇ() || current2.ᜌ() != level);
-                        current2.ᜑ(level);
+                        current2.SetRefreshPending(current2.GetRefreshPending() || current2.GetOverlapOffset() != level);
+                        current2.SetOverlapOffset(level);
                     }
                     else
                     {
-                        current2.ᜅ(current2.ᜇ() || current2.ᜌ() != slot);
-                        current2.ᜑ(slot);
+                        current2.SetRefreshPending(current2.GetRefreshPending() || current2.GetOverlapOffset() != slot);
+                        current2.SetOverlapOffset(slot);
                     }
                     from = current2.StartPos;
                     if (current2.StartPos < 0)
@@ -747,7 +747,7 @@ namespace LannoVo
                     }
                     // Only an item that took a reused slot advances the blue channel, so the next
                     // item in the same cells picks the following slot.
-                    if (level >= current2.ᜀ())
+                    if (level >= current2.GetOverlapCount())
                     {
                         slot++;
                         for (int position = from; position < to; position++)
@@ -758,7 +758,7 @@ namespace LannoVo
                             }
                         }
                     }
-                    if (level < current2.ᜀ())
+                    if (level < current2.GetOverlapCount())
                     {
                         level++;
                     }
@@ -790,10 +790,10 @@ namespace LannoVo
                     }
                     // Caps the item's overlap count at the deepest level actually used in its row,
                     // so side-by-side widths are not narrower than needed.
-                    if (current3.ᜀ() > maxLevel)
+                    if (current3.GetOverlapCount() > maxLevel)
                     {
-                        current3.ᜅ(current3.ᜇ() || current3.ᜀ() != maxLevel);
-                        current3.ᜋ(maxLevel);
+                        current3.SetRefreshPending(current3.GetRefreshPending() || current3.GetOverlapCount() != maxLevel);
+                        current3.SetOverlapCount(maxLevel);
                     }
                 }
             }
@@ -870,7 +870,7 @@ namespace LannoVo
                 }
                 // Percentages are appended one per resource after a separator. ReadPackedValue
                 // reads them back by index plus one, because the text starts with the separator.
-                this.captionFormat = this.captionFormat + LazyStringTable.DecodeString(313114957) + percentage;
+                this.captionFormat = this.captionFormat + StringDecoder.Decode(313114957) + percentage;
             }
         }
 
@@ -900,7 +900,7 @@ namespace LannoVo
             // Calls nest: each DisableUI increments a depth that EnableUI must bring back down.
             // The overlay and the wait cursor are shown only when the overlay element exists.
             this.disableDepth++;
-            FrameworkElement frameworkElement = this.FindName(base.Name + LazyStringTable.DecodeString(313114888)) as FrameworkElement;
+            FrameworkElement frameworkElement = this.FindName(base.Name + StringDecoder.Decode(313114888)) as FrameworkElement;
             if (frameworkElement != null)
             {
                 this.isEditorShown = false;
