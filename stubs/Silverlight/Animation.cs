@@ -9,17 +9,6 @@ using System.Windows.Markup;
 
 namespace System.Windows.Media.Animation
 {
-    public enum FillBehavior { HoldEnd, Stop }
-
-    public struct RepeatBehavior
-    {
-        public RepeatBehavior(double count) { Count = count; HasCount = true; IsForever = false; }
-        public double Count { get; private set; }
-        public bool HasCount { get; private set; }
-        public bool IsForever { get; private set; }
-        public static RepeatBehavior Forever { get { return new RepeatBehavior { IsForever = true }; } }
-    }
-
     public abstract class Timeline : DependencyObject
     {
         internal static readonly DependencyProperty TargetProperty = DependencyProperty.RegisterAttached("Target", typeof(DependencyObject), typeof(Timeline), null);
@@ -30,9 +19,6 @@ namespace System.Windows.Media.Animation
         public TimeSpan? BeginTime { get; set; }
         public Duration Duration { get; set; }
         public double SpeedRatio { get; set; }
-        public bool AutoReverse { get; set; }
-        public RepeatBehavior RepeatBehavior { get; set; }
-        public FillBehavior FillBehavior { get; set; }
         public event EventHandler Completed;
 
         /// <summary>The element whose name scope TargetName is looked up in (set by the XAML loader).</summary>
@@ -58,15 +44,12 @@ namespace System.Windows.Media.Animation
 
         public static void SetTarget(Timeline timeline, DependencyObject target) { timeline.SetValue(TargetProperty, target); }
         public static void SetTargetName(Timeline element, string name) { element.SetValue(TargetNameProperty, name); }
-        public static string GetTargetName(Timeline element) { return (string)element.GetValue(TargetNameProperty); }
         public static void SetTargetProperty(Timeline element, PropertyPath path) { element.SetValue(TargetPropertyProperty, path); }
-        public static PropertyPath GetTargetProperty(Timeline element) { return (PropertyPath)element.GetValue(TargetPropertyProperty); }
 
         public void Begin()
         {
             Stop();
             Run(this, null, null, null);
-            if (RepeatBehavior.IsForever) return;
             int g = ++generation;
             System.Windows.Threading.Dispatcher.Current.BeginInvoke(() => { if (g == generation) RaiseCompleted(); });
         }
@@ -112,11 +95,6 @@ namespace System.Windows.Media.Animation
             foreach (var h in held) h.Key.ClearAnimatedValue(h.Value);
             held.Clear();
         }
-
-        public void Pause() { }
-        public void Resume() { }
-        public void Seek(TimeSpan offset) { }
-        public void SkipToFill() { }
     }
 
     internal interface IAnimation { object EndValue(object current); }
@@ -125,71 +103,13 @@ namespace System.Windows.Media.Animation
     {
         public double? From { get; set; }
         public double? To { get; set; }
-        public double? By { get; set; }
         object IAnimation.EndValue(object current)
         {
             if (To.HasValue) return To.Value;
-            double start = From ?? (current is double ? (double)current : 0);
-            return start + (By ?? 0);
+            return From ?? current;
         }
     }
 
-    public sealed class ColorAnimation : Timeline, IAnimation
-    {
-        public Color? From { get; set; }
-        public Color? To { get; set; }
-        object IAnimation.EndValue(object current) { return To ?? From ?? current; }
-    }
-
-    public sealed class PointAnimation : Timeline, IAnimation
-    {
-        public Point? From { get; set; }
-        public Point? To { get; set; }
-        object IAnimation.EndValue(object current) { return To ?? From ?? current; }
-    }
-
-    public struct KeyTime
-    {
-        public TimeSpan TimeSpan { get; set; }
-        public static KeyTime FromTimeSpan(TimeSpan timeSpan) { return new KeyTime { TimeSpan = timeSpan }; }
-        public static implicit operator KeyTime(TimeSpan timeSpan) { return FromTimeSpan(timeSpan); }
-    }
-
-    public abstract class DoubleKeyFrame : DependencyObject
-    {
-        public double Value { get; set; }
-        public KeyTime KeyTime { get; set; }
-    }
-
-    public sealed class LinearDoubleKeyFrame : DoubleKeyFrame { }
-    public sealed class DiscreteDoubleKeyFrame : DoubleKeyFrame { }
-    public sealed class SplineDoubleKeyFrame : DoubleKeyFrame { }
-    public sealed class DoubleKeyFrameCollection : Collection<DoubleKeyFrame> { }
-
-    [ContentProperty("KeyFrames")]
-    public sealed class DoubleAnimationUsingKeyFrames : Timeline, IAnimation
-    {
-        readonly DoubleKeyFrameCollection frames = new DoubleKeyFrameCollection();
-        public DoubleKeyFrameCollection KeyFrames { get { return frames; } }
-        object IAnimation.EndValue(object current) { return frames.Count == 0 ? current : frames.OrderBy(f => f.KeyTime.TimeSpan).Last().Value; }
-    }
-
-    public abstract class ObjectKeyFrame : DependencyObject
-    {
-        public object Value { get; set; }
-        public KeyTime KeyTime { get; set; }
-    }
-
-    public sealed class DiscreteObjectKeyFrame : ObjectKeyFrame { }
-    public sealed class ObjectKeyFrameCollection : Collection<ObjectKeyFrame> { }
-
-    [ContentProperty("KeyFrames")]
-    public sealed class ObjectAnimationUsingKeyFrames : Timeline, IAnimation
-    {
-        readonly ObjectKeyFrameCollection frames = new ObjectKeyFrameCollection();
-        public ObjectKeyFrameCollection KeyFrames { get { return frames; } }
-        object IAnimation.EndValue(object current) { return frames.Count == 0 ? current : frames.OrderBy(f => f.KeyTime.TimeSpan).Last().Value; }
-    }
 }
 
 namespace System.Windows

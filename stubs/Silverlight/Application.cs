@@ -19,12 +19,9 @@ namespace System.Windows
         public Application()
         {
             Current = this;
-            Host = new SilverlightHost();
         }
 
         public static Application Current { get; private set; }
-
-        public SilverlightHost Host { get; private set; }
 
         public UIElement RootVisual
         {
@@ -54,16 +51,10 @@ namespace System.Windows
 
         // ---- the plug-in's part (called by the host) ----
 
-        public void RaiseStartup(IDictionary<string, string> initParams)
+        public void RaiseStartup()
         {
             var h = Startup;
-            if (h != null) h(this, new StartupEventArgs(initParams ?? new Dictionary<string, string>()));
-        }
-
-        public void RaiseExit()
-        {
-            var h = Exit;
-            if (h != null) h(this, EventArgs.Empty);
+            if (h != null) h(this, new StartupEventArgs());
         }
 
         /// <summary>Hands an exception to UnhandledException; returns whether a handler marked it handled.</summary>
@@ -75,21 +66,6 @@ namespace System.Windows
             h(this, e);
             return e.Handled;
         }
-    }
-
-    public class SilverlightHost
-    {
-        public SilverlightHost() { Content = new Content(); }
-        public Content Content { get; private set; }
-        public bool IsVersionSupported(string versionStr) { return true; }
-    }
-
-    public class Content
-    {
-        public double ActualWidth { get { var r = Application.Current == null ? null : Application.Current.RootVisual as FrameworkElement; return r == null ? 0 : r.ActualWidth; } }
-        public double ActualHeight { get { var r = Application.Current == null ? null : Application.Current.RootVisual as FrameworkElement; return r == null ? 0 : r.ActualHeight; } }
-        public bool IsFullScreen { get; set; }
-        public event EventHandler Resized;
     }
 
     public class Deployment : DependencyObject
@@ -127,23 +103,16 @@ namespace System.Windows
         public Style() { Setters = new SetterBaseCollection(); }
         public Style(Type targetType) : this() { TargetType = targetType; }
         public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
         public SetterBaseCollection Setters { get; private set; }
-        public bool IsSealed { get { return false; } }
-        public void Seal() { }
 
         internal void ApplyTo(DependencyObject d)
         {
-            if (BasedOn != null) BasedOn.ApplyTo(d);
             foreach (var s in Setters.OfType<Setter>())
                 if (s.Property != null) d.SetStyleValue(s.Property, s.Value);
         }
     }
 
-    public abstract class SetterBase : DependencyObject
-    {
-        public bool IsSealed { get { return false; } }
-    }
+    public abstract class SetterBase : DependencyObject { }
 
     public sealed class SetterBaseCollection : System.Collections.ObjectModel.Collection<SetterBase> { }
 
@@ -170,8 +139,6 @@ namespace System.Windows
         }
     }
 
-    public class ResourceDictionaryCollection : System.Collections.ObjectModel.Collection<ResourceDictionary> { }
-
     [ContentProperty("States")]
     public sealed class VisualStateGroup : DependencyObject
     {
@@ -179,7 +146,6 @@ namespace System.Windows
         public string Name { get; set; }
         public IList States { get; private set; }
         public VisualState CurrentState { get; internal set; }
-        public IList Transitions { get { return new List<object>(); } }
     }
 
     [ContentProperty("Storyboard")]

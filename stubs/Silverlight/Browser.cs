@@ -5,15 +5,7 @@ using System.Collections.Generic;
 
 namespace System.Windows.Browser
 {
-    public abstract class ScriptObject
-    {
-        public virtual object Invoke(string name, params object[] args) { return null; }
-        public object GetProperty(string name) { object v; return properties.TryGetValue(name, out v) ? v : null; }
-        public void SetProperty(string name, object value) { properties[name] = value; }
-        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-    }
-
-    public sealed class HtmlWindow : ScriptObject
+    public sealed class HtmlWindow
     {
         readonly List<string> navigated = new List<string>();
         readonly List<string> evaluated = new List<string>();
@@ -27,42 +19,28 @@ namespace System.Windows.Browser
         public IList<string> Navigated { get { return navigated; } }
         /// <summary>Stand-in only: the scripts Eval was given, in order.</summary>
         public IList<string> Evaluated { get { return evaluated; } }
-        /// <summary>Stand-in only: the texts Alert and Confirm showed, in order.</summary>
+        /// <summary>Stand-in only: the texts Confirm showed, in order.</summary>
         public IList<string> Messages { get { return messages; } }
 
         public bool Confirm(string confirmText) { messages.Add(confirmText); return ConfirmAnswer; }
-        public void Alert(string alertText) { messages.Add(alertText); }
         public object Eval(string code) { evaluated.Add(code); return null; }
         public void Navigate(Uri navigateToUri) { navigated.Add(navigateToUri.OriginalString); }
         public HtmlWindow Navigate(Uri navigateToUri, string target) { navigated.Add(navigateToUri.OriginalString); return this; }
-        public void NavigateToBookmark(string bookmark) { navigated.Add("#" + bookmark); }
     }
 
-    public sealed class HtmlElement : ScriptObject
+    public sealed class HtmlElement
     {
         internal HtmlElement() { }
         /// <summary>Stand-in only: how many times Focus was called.</summary>
         public int FocusCount { get; private set; }
         public void Focus() { FocusCount++; }
-        public string Id { get; set; }
-    }
-
-    public sealed class HtmlDocument : ScriptObject
-    {
-        internal HtmlDocument() { QueryString = new Dictionary<string, string>(); }
-        public IDictionary<string, string> QueryString { get; private set; }
-        public Uri DocumentUri { get { return new Uri("http://127.0.0.1/"); } }
     }
 
     public static class HtmlPage
     {
         static HtmlWindow window = new HtmlWindow();
         static HtmlElement plugin = new HtmlElement();
-        static HtmlDocument document = new HtmlDocument();
         public static HtmlWindow Window { get { return window; } }
         public static HtmlElement Plugin { get { return plugin; } }
-        public static HtmlDocument Document { get { return document; } }
-        public static bool IsEnabled { get { return true; } }
-        public static void RegisterScriptableObject(string scriptKey, object instance) { }
     }
 }

@@ -30,7 +30,6 @@ namespace System.Windows
 
     public class DependencyProperty
     {
-        public static readonly object UnsetValue = new object();
         static readonly Dictionary<Type, Dictionary<string, DependencyProperty>> registry = new Dictionary<Type, Dictionary<string, DependencyProperty>>();
 
         internal string Name;
@@ -106,10 +105,9 @@ namespace System.Windows
 
         public Dispatcher Dispatcher { get { return Dispatcher.Current; } }
 
-        public bool CheckAccess() { return true; }
-
         public object GetValue(DependencyProperty dp)
         {
+            Dispatcher.Touch();
             object v;
             if (animated.TryGetValue(dp, out v)) return v;
             if (local.TryGetValue(dp, out v)) return v;
@@ -118,12 +116,6 @@ namespace System.Windows
         }
 
         internal virtual object GetDefaultValue(DependencyProperty dp) { return dp.GetDefault(); }
-
-        public object ReadLocalValue(DependencyProperty dp)
-        {
-            object v;
-            return local.TryGetValue(dp, out v) ? v : DependencyProperty.UnsetValue;
-        }
 
         internal bool HasLocalValue(DependencyProperty dp) { return local.ContainsKey(dp); }
 
@@ -144,6 +136,7 @@ namespace System.Windows
 
         void Change(DependencyProperty dp, Action apply)
         {
+            Dispatcher.Touch();
             object old = GetValue(dp);
             apply();
             object now = GetValue(dp);

@@ -14,16 +14,7 @@ namespace System.Windows.Input
             Point o = UIElement.AbsolutePosition(relativeTo);
             return new Point(hostPoint.X - o.X, hostPoint.Y - o.Y);
         }
-        public StylusDevice StylusDevice { get { return new StylusDevice(); } }
     }
-
-    public sealed class StylusDevice
-    {
-        public bool Inverted { get { return false; } }
-        public TabletDeviceType DeviceType { get { return TabletDeviceType.Mouse; } }
-    }
-
-    public enum TabletDeviceType { Mouse, Stylus, Touch }
 
     public class MouseButtonEventArgs : MouseEventArgs, IHandled
     {
@@ -31,22 +22,13 @@ namespace System.Windows.Input
         public bool Handled { get; set; }
     }
 
-    public class MouseWheelEventArgs : MouseEventArgs, IHandled
-    {
-        internal MouseWheelEventArgs(Point hostPoint, int delta) : base(hostPoint) { Delta = delta; }
-        public int Delta { get; private set; }
-        public bool Handled { get; set; }
-    }
-
     public delegate void MouseEventHandler(object sender, MouseEventArgs e);
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
-    public delegate void MouseWheelEventHandler(object sender, MouseWheelEventArgs e);
 
     public class KeyEventArgs : RoutedEventArgs, IHandled
     {
-        internal KeyEventArgs(Key key) { Key = key; PlatformKeyCode = (int)key; }
+        internal KeyEventArgs(Key key) { Key = key; }
         public Key Key { get; private set; }
-        public int PlatformKeyCode { get; private set; }
         public bool Handled { get; set; }
     }
 
@@ -63,15 +45,6 @@ namespace System.Windows.Input
         Multiply = 78, Add, Subtract, Decimal, Divide, Unknown = 255
     }
 
-    [Flags]
-    public enum ModifierKeys { None = 0, Alt = 1, Control = 2, Shift = 4, Windows = 8, Apple = 8 }
-
-    public static class Keyboard
-    {
-        /// <summary>The modifier keys held: set by the Raise* key and mouse methods for the length of the event.</summary>
-        public static ModifierKeys Modifiers { get; internal set; }
-    }
-
     public sealed class Cursor
     {
         readonly string name;
@@ -82,21 +55,12 @@ namespace System.Windows.Input
     public static class Cursors
     {
         public static Cursor Arrow { get { return new Cursor("Arrow"); } }
-        public static Cursor Hand { get { return new Cursor("Hand"); } }
         public static Cursor Wait { get { return new Cursor("Wait"); } }
-        public static Cursor IBeam { get { return new Cursor("IBeam"); } }
-        public static Cursor SizeNS { get { return new Cursor("SizeNS"); } }
-        public static Cursor SizeWE { get { return new Cursor("SizeWE"); } }
-        public static Cursor None { get { return new Cursor("None"); } }
-        public static Cursor Stylus { get { return new Cursor("Stylus"); } }
     }
-
-    public enum KeyboardNavigationMode { Local, Cycle, Once }
 
     public static class FocusManager
     {
         static UIElement focused;
-        public static object GetFocusedElement() { return focused; }
         internal static void SetFocus(UIElement e)
         {
             if (focused == e) return;

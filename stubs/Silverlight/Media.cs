@@ -64,8 +64,6 @@ namespace System.Windows.Media
     {
         public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(Brush), new PropertyMetadata(1.0));
         public double Opacity { get { return (double)GetValue(OpacityProperty); } set { SetValue(OpacityProperty, value); } }
-        public Transform Transform { get; set; }
-        public Transform RelativeTransform { get; set; }
     }
 
     public sealed class SolidColorBrush : Brush
@@ -77,9 +75,6 @@ namespace System.Windows.Media
         public override string ToString() { return Color.ToString(); }
     }
 
-    public enum BrushMappingMode { Absolute, RelativeToBoundingBox }
-    public enum GradientSpreadMethod { Pad, Reflect, Repeat }
-    public enum ColorInterpolationMode { SRgbLinearInterpolation, ScRgbLinearInterpolation }
 
     public sealed class GradientStop : DependencyObject
     {
@@ -95,14 +90,11 @@ namespace System.Windows.Media
     {
         GradientStopCollection stops = new GradientStopCollection();
         public GradientStopCollection GradientStops { get { return stops; } set { stops = value; } }
-        public BrushMappingMode MappingMode { get; set; }
-        public GradientSpreadMethod SpreadMethod { get; set; }
-        public ColorInterpolationMode ColorInterpolationMode { get; set; }
     }
 
     public sealed class LinearGradientBrush : GradientBrush
     {
-        public LinearGradientBrush() { EndPoint = new Point(1, 1); MappingMode = BrushMappingMode.RelativeToBoundingBox; }
+        public LinearGradientBrush() { EndPoint = new Point(1, 1); }
         public LinearGradientBrush(GradientStopCollection gradientStopCollection, double angle) : this()
         {
             GradientStops = gradientStopCollection;
@@ -111,14 +103,6 @@ namespace System.Windows.Media
         }
         public Point StartPoint { get; set; }
         public Point EndPoint { get; set; }
-    }
-
-    public sealed class RadialGradientBrush : GradientBrush
-    {
-        public Point Center { get; set; }
-        public Point GradientOrigin { get; set; }
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
     }
 
     public abstract class ImageSource : DependencyObject { }
@@ -133,11 +117,7 @@ namespace System.Windows.Media
     }
 
     public enum Stretch { None, Fill, Uniform, UniformToFill }
-    public enum PenLineCap { Flat, Square, Round, Triangle }
-    public enum PenLineJoin { Miter, Bevel, Round }
     public enum FillRule { EvenOdd, Nonzero }
-    public enum AlignmentX { Left, Center, Right }
-    public enum AlignmentY { Top, Center, Bottom }
 
     public sealed class PointCollection : Collection<Point> { }
     public sealed class DoubleCollection : Collection<double> { }
@@ -151,19 +131,12 @@ namespace System.Windows.Media
             return r;
         }
         public abstract bool TryTransform(Point inPoint, out Point outPoint);
-        public abstract GeneralTransform Inverse { get; }
-        public Rect TransformBounds(Rect rect)
-        {
-            Point a = Transform(new Point(rect.Left, rect.Top)), b = Transform(new Point(rect.Right, rect.Bottom));
-            return new Rect(a, b);
-        }
     }
 
     public abstract class Transform : GeneralTransform
     {
         internal abstract Point Apply(Point p);
         public override bool TryTransform(Point inPoint, out Point outPoint) { outPoint = Apply(inPoint); return true; }
-        public override GeneralTransform Inverse { get { throw new NotSupportedException("Inverse of this transform."); } }
     }
 
     public sealed class TranslateTransform : Transform
@@ -173,7 +146,6 @@ namespace System.Windows.Media
         public double X { get { return (double)GetValue(XProperty); } set { SetValue(XProperty, value); } }
         public double Y { get { return (double)GetValue(YProperty); } set { SetValue(YProperty, value); } }
         internal override Point Apply(Point p) { return new Point(p.X + X, p.Y + Y); }
-        public override GeneralTransform Inverse { get { return new TranslateTransform { X = -X, Y = -Y }; } }
     }
 
     public sealed class ScaleTransform : Transform
@@ -213,14 +185,11 @@ namespace System.Windows.Media
     public abstract class Geometry : DependencyObject
     {
         public abstract Rect Bounds { get; }
-        public Transform Transform { get; set; }
     }
 
     public sealed class RectangleGeometry : Geometry
     {
         public Rect Rect { get; set; }
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
         public override Rect Bounds { get { return Rect; } }
     }
 
@@ -246,7 +215,7 @@ namespace System.Windows.Media
 
         static void Collect(UIElement e, Point p, List<UIElement> hits)
         {
-            if (e == null || e.Visibility != Visibility.Visible || !e.IsHitTestVisible) return;
+            if (e == null || e.Visibility != Visibility.Visible) return;
             if (e.Bounds().Contains(p)) hits.Add(e);
             foreach (var c in e.TreeChildren.Select((c, i) => new { c, i }).OrderBy(x => Canvas.GetZIndex(x.c)).ThenBy(x => x.i))
                 Collect(c.c, p, hits);
@@ -256,14 +225,7 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    public abstract class BitmapSource : ImageSource
-    {
-        public int PixelWidth { get; protected set; }
-        public int PixelHeight { get; protected set; }
-        public void SetSource(System.IO.Stream streamSource) { }
-    }
-
-    public sealed class BitmapImage : BitmapSource
+    public sealed class BitmapImage : ImageSource
     {
         public BitmapImage() { }
         public BitmapImage(Uri uriSource) { UriSource = uriSource; }

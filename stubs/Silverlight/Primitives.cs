@@ -7,12 +7,8 @@ using System.Windows.Markup;
 
 namespace System.Windows.Controls.Primitives
 {
-    public enum ClickMode { Release, Press, Hover }
-
     public abstract class ButtonBase : ContentControl
     {
-        public ClickMode ClickMode { get; set; }
-        public bool IsPressed { get; internal set; }
         public event RoutedEventHandler Click;
 
         /// <summary>The user clicked the button (raised by the host or a test).</summary>
@@ -30,26 +26,14 @@ namespace System.Windows.Controls.Primitives
         internal override void OnMouseLeftButtonUpInternal(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonUpInternal(e);
-            if (!e.Handled && ClickMode == ClickMode.Release) { e.Handled = true; RaiseClick(); }
+            if (!e.Handled) { e.Handled = true; RaiseClick(); }
         }
     }
 
     public class ToggleButton : ButtonBase
     {
-        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false, OnIsCheckedPropertyChanged));
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false));
         public bool? IsChecked { get { return (bool?)GetValue(IsCheckedProperty); } set { SetValue(IsCheckedProperty, value); } }
-        public bool IsThreeState { get; set; }
-        public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
-        public event RoutedEventHandler Indeterminate;
-
-        static void OnIsCheckedPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var t = (ToggleButton)d;
-            var v = (bool?)e.NewValue;
-            var h = v == true ? t.Checked : v == false ? t.Unchecked : t.Indeterminate;
-            if (h != null) h(t, new RoutedEventArgs { OriginalSource = t });
-        }
 
         protected override void OnClick()
         {
@@ -59,8 +43,7 @@ namespace System.Windows.Controls.Primitives
 
         protected virtual void OnToggle()
         {
-            if (IsChecked == true) IsChecked = IsThreeState ? (bool?)null : false;
-            else IsChecked = IsChecked.HasValue;
+            IsChecked = IsChecked != true;
         }
     }
 
@@ -84,8 +67,8 @@ namespace System.Windows.Controls.Primitives
             int o = (int)e.OldValue, n = (int)e.NewValue;
             var removed = o >= 0 && o < items.Count ? new[] { items[o] } : new object[0];
             var added = n >= 0 && n < items.Count ? new[] { items[n] } : new object[0];
-            foreach (var li in removed.OfType<ListBoxItem>()) li.IsSelected = false;
-            foreach (var li in added.OfType<ListBoxItem>()) li.IsSelected = true;
+            foreach (var li in removed.OfType<ComboBoxItem>()) li.IsSelected = false;
+            foreach (var li in added.OfType<ComboBoxItem>()) li.IsSelected = true;
             var h = s.SelectionChanged;
             if (h != null) h(s, new SelectionChangedEventArgs(removed, added) { OriginalSource = s });
         }
@@ -95,7 +78,7 @@ namespace System.Windows.Controls.Primitives
     {
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(RangeBase), null);
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0));
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), new PropertyMetadata(OnValuePropertyChanged));
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), null);
         public static readonly DependencyProperty SmallChangeProperty = DependencyProperty.Register("SmallChange", typeof(double), typeof(RangeBase), new PropertyMetadata(0.1));
         public static readonly DependencyProperty LargeChangeProperty = DependencyProperty.Register("LargeChange", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0));
         public double Minimum { get { return (double)GetValue(MinimumProperty); } set { SetValue(MinimumProperty, value); } }
@@ -104,14 +87,6 @@ namespace System.Windows.Controls.Primitives
         public double Value { get { return Math.Max(Minimum, Math.Min(Maximum, (double)GetValue(ValueProperty))); } set { SetValue(ValueProperty, value); } }
         public double SmallChange { get { return (double)GetValue(SmallChangeProperty); } set { SetValue(SmallChangeProperty, value); } }
         public double LargeChange { get { return (double)GetValue(LargeChangeProperty); } set { SetValue(LargeChangeProperty, value); } }
-        public event RoutedPropertyChangedEventHandler<double> ValueChanged;
-
-        static void OnValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var r = (RangeBase)d;
-            var h = r.ValueChanged;
-            if (h != null) h(r, new RoutedPropertyChangedEventArgs<double>((double)e.OldValue, (double)e.NewValue) { OriginalSource = r });
-        }
     }
 
     public enum ScrollEventType { SmallDecrement, SmallIncrement, LargeDecrement, LargeIncrement, ThumbPosition, ThumbTrack, First, Last, EndScroll }
@@ -142,27 +117,4 @@ namespace System.Windows.Controls.Primitives
         }
     }
 
-    [ContentProperty("Child")]
-    public sealed class Popup : FrameworkElement
-    {
-        UIElement child;
-        bool isOpen;
-        public UIElement Child { get { return child; } set { DetachChild(child); child = value; AttachChild(value); } }
-        public double HorizontalOffset { get; set; }
-        public double VerticalOffset { get; set; }
-        public bool IsOpen
-        {
-            get { return isOpen; }
-            set
-            {
-                if (isOpen == value) return;
-                isOpen = value;
-                var h = value ? Opened : Closed;
-                if (h != null) h(this, EventArgs.Empty);
-            }
-        }
-        public event EventHandler Opened;
-        public event EventHandler Closed;
-        internal override IEnumerable<UIElement> TreeChildren { get { if (child != null) yield return child; } }
-    }
 }

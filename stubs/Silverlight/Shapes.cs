@@ -16,20 +16,9 @@ namespace System.Windows.Shapes
         public double StrokeThickness { get { return (double)GetValue(StrokeThicknessProperty); } set { SetValue(StrokeThicknessProperty, value); } }
         public DoubleCollection StrokeDashArray { get { return (DoubleCollection)GetValue(StrokeDashArrayProperty); } set { SetValue(StrokeDashArrayProperty, value); } }
         public Stretch Stretch { get { return (Stretch)GetValue(StretchProperty); } set { SetValue(StretchProperty, value); } }
-        public double StrokeDashOffset { get; set; }
-        public PenLineCap StrokeDashCap { get; set; }
-        public PenLineCap StrokeStartLineCap { get; set; }
-        public PenLineCap StrokeEndLineCap { get; set; }
-        public PenLineJoin StrokeLineJoin { get; set; }
     }
 
-    public sealed class Rectangle : Shape
-    {
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
-    }
-
-    public sealed class Ellipse : Shape { }
+    public sealed class Rectangle : Shape { }
 
     public sealed class Line : Shape
     {

@@ -26,13 +26,12 @@ namespace System.Windows.Threading
 
         internal static Dispatcher Current { get { return current; } }
 
-        public bool CheckAccess() { return true; }
-
         public DispatcherOperation BeginInvoke(Action a) { return Enqueue(a, new object[0]); }
         public DispatcherOperation BeginInvoke(Delegate d, params object[] args) { return Enqueue(d, args ?? new object[0]); }
 
         DispatcherOperation Enqueue(Delegate d, object[] args)
         {
+            Touch();
             var op = new DispatcherOperation(d, args);
             lock (queue) queue.Enqueue(op);
             posted.Set();
@@ -46,7 +45,11 @@ namespace System.Windows.Threading
 
         /// <summary>Asynchronous operations started on the UI context and not yet completed (pending WCF calls).</summary>
         public int PendingOperations { get { return pendingOperations; } }
-        public void OperationStarted() { Interlocked.Increment(ref pendingOperations); }
+        public void OperationStarted() { Interlocked.Increment(ref pendingOperations); posted.Set(); }
+
+        /// <summary>How long the queue must stay empty, with nothing pending, to count as idle (the host sets it once service calls are
+        /// in use, as a call may start on a worker thread a moment after the UI code asked for it).</summary>
+        public TimeSpan SettleTime { get; set; }
         public void OperationCompleted() { Interlocked.Decrement(ref pendingOperations); posted.Set(); }
 
         /// <summary>Runs one queued item, if any. An exception goes to Application.UnhandledException; unhandled, it is rethrown.</summary>
@@ -58,47 +61,76 @@ namespace System.Windows.Threading
                 if (queue.Count == 0) return false;
                 op = queue.Dequeue();
             }
-            try { op.method.DynamicInvoke(op.args); }
-            catch (System.Reflection.TargetInvocationException ex)
+            try
             {
+                lock (uiLock)
+                {
+                    var a = op.method as Action;
+                    if (a != null) a(); else op.method.DynamicInvoke(op.args);
+                }
+            }
+            catch (Exception ex)
+            {
+                var inner = ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
                 var app = Application.Current;
-                if (app == null || !app.RaiseUnhandledException(ex.InnerException)) throw new InvalidOperationException("Unhandled exception on the UI queue: " + ex.InnerException.Message, ex.InnerException);
+                if (app == null || !app.RaiseUnhandledException(inner)) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(inner).Throw();
             }
             return true;
         }
 
         readonly List<Thread> handedOver = new List<Thread>();
+        DateTime handedOverAt;
+        static Thread uiThread;
+        static readonly object uiLock = new object();
+        static long lastForeignTouch;
 
-        /// <summary>A worker thread runs completion work that belongs on the UI queue: the pump runs nothing until that thread is idle again.</summary>
-        public void HandOver(Thread worker)
+        /// <summary>Makes the calling thread the UI thread (the host's).</summary>
+        public void BindToCurrentThread() { uiThread = Thread.CurrentThread; }
+
+        /// <summary>Called where other threads use UI objects: such a use waits while a queued UI item runs, and keeps the pump
+        /// from starting new items while that thread is busy (completion handlers of service calls act as if on the UI thread).</summary>
+        internal static void Touch()
         {
-            lock (handedOver) handedOver.Add(worker);
+            var ui = uiThread;
+            if (ui == null || Thread.CurrentThread == ui) return;
+            Interlocked.Exchange(ref lastForeignTouch, DateTime.UtcNow.Ticks);
+            lock (uiLock) { }
         }
 
-        static bool Parked(Thread t) { return !t.IsAlive || (t.ThreadState & (ThreadState.WaitSleepJoin | ThreadState.Stopped)) != 0; }
+        /// <summary>Runs host code (the plug-in raising events) as UI work: after handed-over workers are done, holding the UI lock.</summary>
+        public void RunAsUi(Action action, TimeSpan bound)
+        {
+            if (uiThread == null) BindToCurrentThread();
+            WaitForHandedOver(DateTime.UtcNow + bound);
+            lock (uiLock) action();
+        }
+
+        /// <summary>A worker thread runs completion work that belongs on the UI queue: the pump runs nothing until it has left UI
+        /// objects alone for a while.</summary>
+        public void HandOver(Thread worker)
+        {
+            lock (handedOver) { handedOver.Add(worker); handedOverAt = DateTime.UtcNow; }
+        }
 
         void WaitForHandedOver(DateTime until)
         {
+            var quiet = TimeSpan.FromMilliseconds(100);
             while (DateTime.UtcNow < until)
             {
                 lock (handedOver)
                 {
                     if (handedOver.Count == 0) return;
-                    var parked = handedOver.Where(Parked).ToList();
-                    if (parked.Count > 0)
-                    {
-                        Thread.Sleep(10);
-                        foreach (var t in parked) if (Parked(t)) handedOver.Remove(t);
-                        continue;
-                    }
+                    var now = DateTime.UtcNow;
+                    if (now - handedOverAt >= quiet && now - new DateTime(Interlocked.Read(ref lastForeignTouch)) >= quiet) { handedOver.Clear(); return; }
                 }
-                Thread.Sleep(5);
+                Thread.Sleep(2);
             }
         }
 
         /// <summary>Runs queued items and due timers until the queue is empty and no operation is pending (waits up to the bound for those).</summary>
         public bool PumpUntilIdle(TimeSpan bound)
         {
+            if (uiThread == null) BindToCurrentThread();
             var until = DateTime.UtcNow + bound;
             while (true)
             {
@@ -109,7 +141,11 @@ namespace System.Windows.Threading
                 bool queued;
                 lock (queue) queued = queue.Count > 0;
                 if (queued) continue;
-                if (pendingOperations <= 0) return true;
+                if (pendingOperations <= 0)
+                {
+                    if (SettleTime <= TimeSpan.Zero || !posted.WaitOne(SettleTime)) return true;
+                    continue;
+                }
                 var left = until - DateTime.UtcNow;
                 if (left <= TimeSpan.Zero) return false;
                 posted.WaitOne(left < TimeSpan.FromMilliseconds(50) ? left : TimeSpan.FromMilliseconds(50));

@@ -21,8 +21,6 @@ namespace System.Windows
         public Size(double width, double height) { Width = width; Height = height; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public static Size Empty { get { return new Size(double.NegativeInfinity, double.NegativeInfinity); } }
-        public bool IsEmpty { get { return Width < 0; } }
         public override string ToString() { return Width.ToString(CultureInfo.InvariantCulture) + "," + Height.ToString(CultureInfo.InvariantCulture); }
     }
 
@@ -39,19 +37,7 @@ namespace System.Windows
         public double Top { get { return Y; } }
         public double Right { get { return X + Width; } }
         public double Bottom { get { return Y + Height; } }
-        public static Rect Empty { get { return new Rect(double.PositiveInfinity, double.PositiveInfinity, double.NegativeInfinity, double.NegativeInfinity); } }
-        public bool IsEmpty { get { return Width < 0; } }
         public bool Contains(Point p) { return p.X >= X && p.X <= X + Width && p.Y >= Y && p.Y <= Y + Height; }
-        public void Intersect(Rect r)
-        {
-            double l = Math.Max(X, r.X), t = Math.Max(Y, r.Y), rr = Math.Min(Right, r.Right), b = Math.Min(Bottom, r.Bottom);
-            if (rr < l || b < t) this = Empty; else this = new Rect(l, t, rr - l, b - t);
-        }
-        public void Union(Rect r)
-        {
-            double l = Math.Min(X, r.X), t = Math.Min(Y, r.Y), rr = Math.Max(Right, r.Right), b = Math.Max(Bottom, r.Bottom);
-            this = new Rect(l, t, rr - l, b - t);
-        }
         public override string ToString() { return X + "," + Y + "," + Width + "," + Height; }
     }
 
@@ -64,16 +50,6 @@ namespace System.Windows
         public double Right { get; set; }
         public double Bottom { get; set; }
         public override string ToString() { return Left + "," + Top + "," + Right + "," + Bottom; }
-    }
-
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniformRadius) : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius) { }
-        public CornerRadius(double topLeft, double topRight, double bottomRight, double bottomLeft) { TopLeft = topLeft; TopRight = topRight; BottomRight = bottomRight; BottomLeft = bottomLeft; }
-        public double TopLeft { get; set; }
-        public double TopRight { get; set; }
-        public double BottomRight { get; set; }
-        public double BottomLeft { get; set; }
     }
 
     public enum GridUnitType { Auto, Pixel, Star }
@@ -108,8 +84,6 @@ namespace System.Windows
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextAlignment { Center, Left, Right, Justify }
     public enum TextWrapping { Wrap = 2, NoWrap = 1 }
-    public enum TextTrimming { None, WordEllipsis }
-    public enum FlowDirection { LeftToRight, RightToLeft }
 
     public struct FontWeight
     {
@@ -133,22 +107,6 @@ namespace System.Windows
         public static FontWeight Bold { get { return W(700, "Bold"); } }
         public static FontWeight ExtraBold { get { return W(800, "ExtraBold"); } }
         public static FontWeight Black { get { return W(900, "Black"); } }
-    }
-
-    public struct FontStyle
-    {
-        internal string Name;
-        public override string ToString() { return Name; }
-        public static bool operator ==(FontStyle a, FontStyle b) { return a.Name == b.Name; }
-        public static bool operator !=(FontStyle a, FontStyle b) { return a.Name != b.Name; }
-        public override bool Equals(object o) { return o is FontStyle && ((FontStyle)o).Name == Name; }
-        public override int GetHashCode() { return (Name ?? "").GetHashCode(); }
-    }
-
-    public static class FontStyles
-    {
-        public static FontStyle Normal { get { return new FontStyle { Name = "Normal" }; } }
-        public static FontStyle Italic { get { return new FontStyle { Name = "Italic" }; } }
     }
 
     public struct FontStretch
@@ -189,8 +147,7 @@ namespace System.Windows
 
     public class StartupEventArgs : EventArgs
     {
-        internal StartupEventArgs(System.Collections.Generic.IDictionary<string, string> initParams) { InitParams = initParams; }
-        public System.Collections.Generic.IDictionary<string, string> InitParams { get; private set; }
+        internal StartupEventArgs() { }
     }
 
     public delegate void StartupEventHandler(object sender, StartupEventArgs e);

@@ -16,10 +16,7 @@ namespace System.Windows
         public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement), new PropertyMetadata(Visibility.Visible));
         public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
         public static readonly DependencyProperty RenderTransformProperty = DependencyProperty.Register("RenderTransform", typeof(Transform), typeof(UIElement), null);
-        public static readonly DependencyProperty RenderTransformOriginProperty = DependencyProperty.Register("RenderTransformOrigin", typeof(Point), typeof(UIElement), null);
         public static readonly DependencyProperty ClipProperty = DependencyProperty.Register("Clip", typeof(Geometry), typeof(UIElement), null);
-        public static readonly DependencyProperty IsHitTestVisibleProperty = DependencyProperty.Register("IsHitTestVisible", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
-        public static readonly DependencyProperty OpacityMaskProperty = DependencyProperty.Register("OpacityMask", typeof(Brush), typeof(UIElement), null);
 
         internal UIElement parent;
         internal bool isLoaded;
@@ -28,40 +25,26 @@ namespace System.Windows
         public Visibility Visibility { get { return (Visibility)GetValue(VisibilityProperty); } set { SetValue(VisibilityProperty, value); } }
         public double Opacity { get { return (double)GetValue(OpacityProperty); } set { SetValue(OpacityProperty, value); } }
         public Transform RenderTransform { get { return (Transform)GetValue(RenderTransformProperty); } set { SetValue(RenderTransformProperty, value); } }
-        public Point RenderTransformOrigin { get { return (Point)GetValue(RenderTransformOriginProperty); } set { SetValue(RenderTransformOriginProperty, value); } }
         public Geometry Clip { get { return (Geometry)GetValue(ClipProperty); } set { SetValue(ClipProperty, value); } }
-        public bool IsHitTestVisible { get { return (bool)GetValue(IsHitTestVisibleProperty); } set { SetValue(IsHitTestVisibleProperty, value); } }
-        public Brush OpacityMask { get { return (Brush)GetValue(OpacityMaskProperty); } set { SetValue(OpacityMaskProperty, value); } }
 
-        public Size DesiredSize { get { return RenderSize; } }
-        public Size RenderSize { get { var fe = this as FrameworkElement; return fe == null ? new Size() : new Size(fe.ActualWidth, fe.ActualHeight); } }
+
 
         public event MouseButtonEventHandler MouseLeftButtonDown;
         public event MouseButtonEventHandler MouseLeftButtonUp;
         public event MouseEventHandler MouseMove;
         public event MouseEventHandler MouseEnter;
         public event MouseEventHandler MouseLeave;
-        public event MouseWheelEventHandler MouseWheel;
         public event KeyEventHandler KeyDown;
         public event KeyEventHandler KeyUp;
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
-        public event MouseEventHandler LostMouseCapture;
 
         public bool CaptureMouse() { captured = this; return true; }
         public void ReleaseMouseCapture()
         {
-            if (captured != this) return;
-            captured = null;
-            var h = LostMouseCapture;
-            if (h != null) h(this, new MouseEventArgs(new Point()) { OriginalSource = this });
+            if (captured == this) captured = null;
         }
 
-        public void Measure(Size availableSize) { }
-        public void Arrange(Rect finalRect) { }
-        public void UpdateLayout() { }
-        public void InvalidateMeasure() { }
-        public void InvalidateArrange() { }
 
         public GeneralTransform TransformToVisual(UIElement visual)
         {
@@ -76,6 +59,7 @@ namespace System.Windows
 
         internal void AttachChild(UIElement child)
         {
+            Dispatcher.Touch();
             if (child == null) return;
             if (child.parent != null && child.parent != this && child.parent is Panel && ((Panel)child.parent).Children.Contains(child))
                 throw new InvalidOperationException("Element is already the child of another element.");
@@ -141,8 +125,8 @@ namespace System.Windows
         internal Rect Bounds()
         {
             Point p = AbsolutePosition(this);
-            Size s = RenderSize;
-            return new Rect(p.X, p.Y, s.Width, s.Height);
+            var fe = this as FrameworkElement;
+            return fe == null ? new Rect(p.X, p.Y, 0, 0) : new Rect(p.X, p.Y, fe.ActualWidth, fe.ActualHeight);
         }
 
         // ---- events: the host or a test raises them; routed ones bubble up the tree until handled ----
@@ -162,28 +146,16 @@ namespace System.Windows
         /// <summary>MouseEnter and MouseLeave reach this element only (they do not bubble).</summary>
         public void RaiseMouseEnter(Point hostPoint) { var e = new MouseEventArgs(hostPoint) { OriginalSource = this }; Fire(MouseEnter, this, e); }
         public void RaiseMouseLeave(Point hostPoint) { var e = new MouseEventArgs(hostPoint) { OriginalSource = this }; Fire(MouseLeave, this, e); }
-        public void RaiseMouseWheel(Point hostPoint, int delta) { Bubble(new MouseWheelEventArgs(hostPoint, delta), (u, e) => Fire(u.MouseWheel, u, e)); }
-        /// <summary>Raises KeyDown on this element with the given modifiers held (Keyboard.Modifiers), bubbling up.</summary>
-        public void RaiseKeyDown(Key key, ModifierKeys modifiers = ModifierKeys.None)
-        {
-            Keyboard.Modifiers = modifiers;
-            try { Bubble(new KeyEventArgs(key), (u, e) => { u.OnKeyDownInternal(e); Fire(u.KeyDown, u, e); }); }
-            finally { Keyboard.Modifiers = ModifierKeys.None; }
-        }
-        public void RaiseKeyUp(Key key, ModifierKeys modifiers = ModifierKeys.None)
-        {
-            Keyboard.Modifiers = modifiers;
-            try { Bubble(new KeyEventArgs(key), (u, e) => { u.OnKeyUpInternal(e); Fire(u.KeyUp, u, e); }); }
-            finally { Keyboard.Modifiers = ModifierKeys.None; }
-        }
+        /// <summary>Raises KeyDown on this element, bubbling up until handled.</summary>
+        public void RaiseKeyDown(Key key) { Bubble(new KeyEventArgs(key), (u, e) => { u.OnKeyDownInternal(e); Fire(u.KeyDown, u, e); }); }
+        public void RaiseKeyUp(Key key) { Bubble(new KeyEventArgs(key), (u, e) => { u.OnKeyUpInternal(e); Fire(u.KeyUp, u, e); }); }
 
         internal void RaiseGotFocus() { Bubble(new RoutedEventArgs(), (u, e) => { u.OnGotFocusInternal(e); var h = u.GotFocus; if (h != null) h(u, e); }); }
         internal void RaiseLostFocus() { Bubble(new RoutedEventArgs(), (u, e) => { u.OnLostFocusInternal(e); var h = u.LostFocus; if (h != null) h(u, e); }); }
 
-        static void Fire<T>(Delegate handlers, UIElement sender, T e)
-        {
-            if (handlers != null) handlers.DynamicInvoke(sender, e);
-        }
+        static void Fire(MouseButtonEventHandler h, UIElement sender, MouseButtonEventArgs e) { if (h != null) h(sender, e); }
+        static void Fire(MouseEventHandler h, UIElement sender, MouseEventArgs e) { if (h != null) h(sender, e); }
+        static void Fire(KeyEventHandler h, UIElement sender, KeyEventArgs e) { if (h != null) h(sender, e); }
 
         void Bubble<T>(T e, Action<UIElement, T> raise) where T : RoutedEventArgs
         {
@@ -205,10 +177,6 @@ namespace System.Windows
     {
         public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
         public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
-        public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register("MinWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty MinHeightProperty = DependencyProperty.Register("MinHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty MaxWidthProperty = DependencyProperty.Register("MaxWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
-        public static readonly DependencyProperty MaxHeightProperty = DependencyProperty.Register("MaxHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
         public static readonly DependencyProperty ActualWidthProperty = DependencyProperty.Register("ActualWidth", typeof(double), typeof(FrameworkElement), null);
         public static readonly DependencyProperty ActualHeightProperty = DependencyProperty.Register("ActualHeight", typeof(double), typeof(FrameworkElement), null);
         public static readonly DependencyProperty MarginProperty = DependencyProperty.Register("Margin", typeof(Thickness), typeof(FrameworkElement), null);
@@ -219,7 +187,6 @@ namespace System.Windows
         public static readonly DependencyProperty DataContextProperty = DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement), null);
         public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement), new PropertyMetadata(OnStyleChanged));
         public static readonly DependencyProperty CursorProperty = DependencyProperty.Register("Cursor", typeof(Cursor), typeof(FrameworkElement), null);
-        public static readonly DependencyProperty FlowDirectionProperty = DependencyProperty.Register("FlowDirection", typeof(FlowDirection), typeof(FrameworkElement), null);
 
         ResourceDictionary resources;
         bool sizeChangedQueued;
@@ -231,10 +198,6 @@ namespace System.Windows
 
         public double Width { get { return (double)GetValue(WidthProperty); } set { SetValue(WidthProperty, value); } }
         public double Height { get { return (double)GetValue(HeightProperty); } set { SetValue(HeightProperty, value); } }
-        public double MinWidth { get { return (double)GetValue(MinWidthProperty); } set { SetValue(MinWidthProperty, value); } }
-        public double MinHeight { get { return (double)GetValue(MinHeightProperty); } set { SetValue(MinHeightProperty, value); } }
-        public double MaxWidth { get { return (double)GetValue(MaxWidthProperty); } set { SetValue(MaxWidthProperty, value); } }
-        public double MaxHeight { get { return (double)GetValue(MaxHeightProperty); } set { SetValue(MaxHeightProperty, value); } }
         public Thickness Margin { get { return (Thickness)GetValue(MarginProperty); } set { SetValue(MarginProperty, value); } }
         public HorizontalAlignment HorizontalAlignment { get { return (HorizontalAlignment)GetValue(HorizontalAlignmentProperty); } set { SetValue(HorizontalAlignmentProperty, value); } }
         public VerticalAlignment VerticalAlignment { get { return (VerticalAlignment)GetValue(VerticalAlignmentProperty); } set { SetValue(VerticalAlignmentProperty, value); } }
@@ -242,7 +205,6 @@ namespace System.Windows
         public object Tag { get { return GetValue(TagProperty); } set { SetValue(TagProperty, value); } }
         public Style Style { get { return (Style)GetValue(StyleProperty); } set { SetValue(StyleProperty, value); } }
         public Cursor Cursor { get { return (Cursor)GetValue(CursorProperty); } set { SetValue(CursorProperty, value); } }
-        public FlowDirection FlowDirection { get { return (FlowDirection)GetValue(FlowDirectionProperty); } set { SetValue(FlowDirectionProperty, value); } }
 
         /// <summary>DataContext is inherited from the parent when not set here.</summary>
         public object DataContext
@@ -281,7 +243,7 @@ namespace System.Windows
                 else if (Stretched(horizontal)) v = StretchedFromParent(horizontal);
                 else v = Natural(horizontal);
             }
-            return Math.Max(horizontal ? MinWidth : MinHeight, Math.Min(horizontal ? MaxWidth : MaxHeight, v));
+            return v;
         }
 
         bool Stretched(bool horizontal)
@@ -328,7 +290,6 @@ namespace System.Windows
 
         public event RoutedEventHandler Loaded;
         public event SizeChangedEventHandler SizeChanged;
-        public event EventHandler LayoutUpdated;
 
         /// <summary>Loaded, then (as after the first layout pass) a queued SizeChanged.</summary>
         internal void OnLoaded()

@@ -515,7 +515,6 @@ namespace System.Windows
                 if (t == typeof(Color)) return Color.Parse(s);
                 var n = s.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x == "Auto" ? double.NaN : double.TryParse(x, NumberStyles.Float, ci, out double dv) ? dv : double.NaN).ToArray();
                 if (t == typeof(Thickness)) return n.Length == 1 ? new Thickness(n[0]) : n.Length == 2 ? new Thickness(n[0], n[1], n[0], n[1]) : new Thickness(n[0], n[1], n[2], n[3]);
-                if (t == typeof(CornerRadius)) return n.Length == 1 ? new CornerRadius(n[0]) : new CornerRadius(n[0], n[1], n[2], n[3]);
                 if (t == typeof(Point)) return new Point(n[0], n[1]);
                 if (t == typeof(Size)) return new Size(n[0], n[1]);
                 if (t == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
@@ -531,13 +530,10 @@ namespace System.Windows
                 if (typeof(ImageSource).IsAssignableFrom(t)) return new BitmapImage(new Uri(s, UriKind.RelativeOrAbsolute));
                 if (t == typeof(FontFamily)) return new FontFamily(s);
                 if (t == typeof(FontWeight)) return typeof(FontWeights).GetProperty(s).GetValue(null, null);
-                if (t == typeof(FontStyle)) return typeof(FontStyles).GetProperty(s).GetValue(null, null);
                 if (t == typeof(FontStretch)) return typeof(FontStretches).GetProperty(s).GetValue(null, null);
                 if (t == typeof(System.Windows.Input.Cursor)) return typeof(System.Windows.Input.Cursors).GetProperty(s).GetValue(null, null);
                 if (t == typeof(TimeSpan)) return TimeSpan.Parse(s, ci);
-                if (t == typeof(KeyTime)) return KeyTime.FromTimeSpan(TimeSpan.Parse(s, ci));
                 if (t == typeof(Duration)) return s == "Automatic" ? Duration.Automatic : s == "Forever" ? Duration.Forever : new Duration(TimeSpan.Parse(s, ci));
-                if (t == typeof(RepeatBehavior)) return s == "Forever" ? RepeatBehavior.Forever : new RepeatBehavior(double.Parse(s.TrimEnd('x'), ci));
                 if (t == typeof(PropertyPath)) return new PropertyPath(s);
                 if (t == typeof(Type)) return ResolveTypeName(s, el);
                 var tc = System.ComponentModel.TypeDescriptor.GetConverter(t);

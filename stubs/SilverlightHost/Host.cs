@@ -85,7 +85,9 @@ namespace SilverlightHost
         {
             AppDomain domain;
             lock (domains) { if (!domains.TryGetValue(host, out domain)) return; domains.Remove(host); }
+            string config = domain.SetupInformation.ConfigurationFile;
             AppDomain.Unload(domain);
+            if (config != null && Path.GetFileName(config).StartsWith(UiQueue.TempPrefix, StringComparison.Ordinal)) File.Delete(config);
         }
 
         /// <summary>Runs code against the app in its domain as the user or browser would (exceptions go to UnhandledException first), then pumps.
@@ -105,15 +107,16 @@ namespace SilverlightHost
             assemblyPath = Path.GetFullPath(assemblyPath);
             appDirectory = Path.GetDirectoryName(assemblyPath);
             SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext());
+            Dispatcher.Main.BindToCurrentThread();
             var asm = Assembly.LoadFrom(assemblyPath);
             var appType = asm.GetTypes().FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
             if (appType == null) throw new InvalidOperationException("No Application subclass in " + asm.GetName().Name + ".");
             try { App = (Application)Activator.CreateInstance(appType); }
             catch (TargetInvocationException ex) { throw ex.InnerException; }
-            AsPlugin(() => App.RaiseStartup(null));
+            AsPlugin(() => App.RaiseStartup());
             Pump();
             RootVisual = App.RootVisual as FrameworkElement;
-            if (RootVisual == null) throw new InvalidOperationException("Startup set no RootVisual.");
+            if (RootVisual == null) return; // the page shows nothing (an error handled in UnhandledException shows in the window records)
             RootVisual.SetHostSize(Width, Height);
             AsPlugin(() => RootVisual.RaiseLoaded());
             Pump();
@@ -122,7 +125,7 @@ namespace SilverlightHost
         /// <summary>An exception in app code called by the plug-in goes to Application.UnhandledException; unhandled, it stops the host.</summary>
         void AsPlugin(Action a)
         {
-            try { a(); }
+            try { Dispatcher.Main.RunAsUi(a, Bound); }
             catch (Exception ex)
             {
                 if (!App.RaiseUnhandledException(ex)) throw;
@@ -138,7 +141,7 @@ namespace SilverlightHost
         /// <summary>Clicks the named button (found with FindName from the root), then pumps.</summary>
         public void Click(string name)
         {
-            var b = RootVisual.FindName(name) as ButtonBase;
+            var b = RootVisual == null ? null : RootVisual.FindName(name) as ButtonBase;
             if (b == null) throw new ArgumentException("No button named " + name + ".");
             AsPlugin(b.RaiseClick);
             Pump();
@@ -148,6 +151,7 @@ namespace SilverlightHost
         public string PrintTree()
         {
             var sb = new StringBuilder();
+            if (RootVisual == null) sb.AppendLine("(no root visual)");
             Print(RootVisual, 0, sb);
             foreach (var m in HtmlPage.Window.Messages) sb.AppendLine("window message: " + m);
             foreach (var n in HtmlPage.Window.Navigated) sb.AppendLine("window navigate: " + n);

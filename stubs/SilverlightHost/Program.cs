@@ -16,6 +16,7 @@ namespace SilverlightHost
             {
                 var host = Host.CreateInDomain(args[0], args.Length > 1 ? args[1] : null);
                 Console.Write(host.PrintTree());
+                Host.Unload(host);
                 return 0;
             }
             catch (Exception ex)

@@ -22,25 +22,43 @@ namespace SilverlightHost
         protected override object CreateBehavior() { return new UiQueue(); }
     }
 
-    public sealed class UiQueue : IEndpointBehavior, IClientMessageInspector
+    public sealed class UiQueue : IEndpointBehavior
     {
         public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters) { }
-        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime) { clientRuntime.MessageInspectors.Add(this); }
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher) { }
         public void Validate(ServiceEndpoint endpoint) { }
 
-        public object BeforeSendRequest(ref Message request, System.ServiceModel.IClientChannel channel)
+        /// <summary>Runs on the UI thread as the client's first call opens its channel: that call is counted from here, since
+        /// Mono sends it from a worker thread only after building the channel. Later calls are counted when they are sent,
+        /// and the pump waits SettleTime for them to start.</summary>
+        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
             Dispatcher.Main.OperationStarted();
-            return null;
+            clientRuntime.MessageInspectors.Add(new Inspector());
+            if (Dispatcher.Main.SettleTime < SettleTime) Dispatcher.Main.SettleTime = SettleTime;
         }
 
-        /// <summary>The reply is in: the rest of this worker thread's work (the completion handlers) counts as UI work until it is done.</summary>
-        public void AfterReceiveReply(ref Message reply, object correlationState)
+        static readonly TimeSpan SettleTime = TimeSpan.FromMilliseconds(250);
+
+        sealed class Inspector : IClientMessageInspector
         {
-            Dispatcher.Main.HandOver(Thread.CurrentThread);
-            Dispatcher.Main.OperationCompleted();
+            int precounted = 1;
+
+            public object BeforeSendRequest(ref Message request, System.ServiceModel.IClientChannel channel)
+            {
+                if (Interlocked.Exchange(ref precounted, 0) == 0) Dispatcher.Main.OperationStarted();
+                return null;
+            }
+
+            /// <summary>The reply is in: the rest of this worker thread's work (the completion handlers) counts as UI work until it is done.</summary>
+            public void AfterReceiveReply(ref Message reply, object correlationState)
+            {
+                Dispatcher.Main.HandOver(Thread.CurrentThread);
+                Dispatcher.Main.OperationCompleted();
+            }
         }
+
+        internal const string TempPrefix = "silverlight-host-";
 
         /// <summary>Writes a copy of the ClientConfig that adds this behaviour to each endpoint; returns its path.</summary>
         internal static string WriteConfig(string clientConfigPath)
@@ -53,7 +71,7 @@ namespace SilverlightHost
             sm.Add(new XElement("behaviors", new XElement("endpointBehaviors",
                 new XElement("behavior", new XAttribute("name", "silverlightUiQueue"), new XElement("silverlightUiQueue")))));
             foreach (var ep in sm.Descendants("endpoint")) ep.SetAttributeValue("behaviorConfiguration", "silverlightUiQueue");
-            var path = Path.Combine(Path.GetTempPath(), "silverlight-host-" + Guid.NewGuid().ToString("N") + ".config");
+            var path = Path.Combine(Path.GetTempPath(), TempPrefix + Guid.NewGuid().ToString("N") + ".config");
             doc.Save(path);
             return path;
         }

@@ -97,7 +97,7 @@ namespace ElbeNo
             BRIRENEXPlanner.FieldFirstEndTime = "FirstEndTime";
             BRIRENEXPlanner.FieldFirstStartTime = "FirstStartTime";
             BRIRENEXPlanner.FieldRecurrency = "Recurrency";
-            BRIRENEXPlanner.EditMode = Planner.EditModes.EditForm;
+            BRIRENEXPlanner.EditMode = Planner.EditModes.PopupDetail;
 
             BRIRENEXPlanner.ItemEditing += new EventHandler<Planner.PlannerItemOffsetEventArgs>(BRIRENEXPlanner_ItemEditing);
             // create an edit form and handle its OKClick and CancelClick events
@@ -115,7 +115,7 @@ namespace ElbeNo
         void BRIRENEXPlanner_ItemEditing(object sender, LannoVo.Planner.PlannerItemOffsetEventArgs e)
         {
             // show the edit form when the BRIRENEXPlanner component requests the edit form.
-            if (BRIRENEXPlanner.EditMode == LannoVo.Planner.EditModes.EditForm)
+            if (BRIRENEXPlanner.EditMode == LannoVo.Planner.EditModes.PopupDetail)
                 editform.EditItem(e.Item, e.Offset);
         }
 
@@ -212,16 +212,16 @@ namespace ElbeNo
             BRIRENEXPlanner.BeginUpdate();
             // Item captions are set while updates are held, and StopUpdate ends the hold for each
             // retrieved item.
-            e.Item.CaptionType = PlannerItem.CaptionTypes.Item;
+            e.Item.CaptionType = PlannerItem.CaptionTypes.Text;
             BRIRENEXPlanner.StopUpdate();
         }
 
         private void cbCompletion_Click(object sender, RoutedEventArgs e)
         {
             if (cbCompletion.IsChecked == true)
-                BRIRENEXPlanner.CompletionPosition = Planner.Position.Top;
+                BRIRENEXPlanner.CompletionPosition = Planner.Position.First;
             else
-                BRIRENEXPlanner.CompletionPosition = Planner.Position.Bottom;
+                BRIRENEXPlanner.CompletionPosition = Planner.Position.Last;
         }
 
         private void cbOccupiedTimes_Click(object sender, RoutedEventArgs e)
