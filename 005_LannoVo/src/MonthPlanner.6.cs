@@ -943,7 +943,7 @@ namespace LannoVo
         /// <summary>Will enable the visual UI of the control.</summary>
         public void EnableUI()
         {
-            FrameworkElement ctl = FindName(Name + "UIEnabled") as FrameworkElement;
+            FrameworkElement ctl = FindName(Name + "backgroundrect") as FrameworkElement;
             if (ctl != null)
             {
                 ctl.Visibility = Visibility.Collapsed;
@@ -953,7 +953,7 @@ namespace LannoVo
         /// <summary>Will disable the visual UI of the control.</summary>
         public void DisableUI()
         {
-            FrameworkElement ctl = FindName(Name + "UIDisabled") as FrameworkElement;
+            FrameworkElement ctl = FindName(Name + "backgroundrect") as FrameworkElement;
             if (ctl != null)
             {
                 ctl.Visibility = Visibility.Visible;
