@@ -1,10 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
-using System.Threading;
 using Xunit;
 using SolsaVan.OnlinePlannerDemo3ServiceReference;
 using VelvoTra.OnlineSLPlannerDataService;
@@ -16,32 +13,15 @@ namespace ProjectTests
     {
         static readonly DateTime Day = new DateTime(2009, 3, 2);
 
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         static EndpointAddress Address(int port, string service)
         {
             return new EndpointAddress("http://127.0.0.1:" + port + "/" + service + ".svc");
         }
 
-        // Runs one XxxAsync call and waits for its XxxCompleted event. With no SynchronizationContext
-        // the completion is posted to the thread pool, so this thread can block on it.
+        // One XxxAsync call through ServiceTests.Call, which must complete without an error.
         static T Call<T>(Action<EventHandler<T>> subscribe, Action call) where T : AsyncCompletedEventArgs
         {
-            T result = null;
-            ManualResetEvent done = new ManualResetEvent(false);
-            EventHandler<T> handler = (s, e) => { result = e; done.Set(); };
-            subscribe(handler);
-            SynchronizationContext old = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            try { call(); } finally { SynchronizationContext.SetSynchronizationContext(old); }
-            Assert.True(done.WaitOne(20000), "no reply");
+            T result = ServiceTests.Call(subscribe, call);
             Assert.Null(result.Error);
             return result;
         }
@@ -59,7 +39,7 @@ namespace ProjectTests
         [Fact]
         public void PlannerDemo3_InsertedItemsOverlappingTheWindowComeBackFromGetItems()
         {
-            int port = FreePort();
+            int port = ServiceTests.FreePort();
             ServiceHost host = SolsaVan.Web.PlannerDemo3Service.Start(port);
             try
             {
@@ -80,7 +60,7 @@ namespace ProjectTests
         [Fact]
         public void PlannerDemo3_UpdateEventAndDeleteEventChangeTheStoredItems()
         {
-            int port = FreePort();
+            int port = ServiceTests.FreePort();
             ServiceHost host = SolsaVan.Web.PlannerDemo3Service.Start(port);
             try
             {
@@ -105,7 +85,7 @@ namespace ProjectTests
         [Fact]
         public void DataServiceSLPlanner_GetItemsReturnsTheUsersItemsOverlappingTheWindow()
         {
-            int port = FreePort();
+            int port = ServiceTests.FreePort();
             ServiceHost host = VelvoTra.Web.DataServiceSLPlanner.Start(port);
             try
             {
@@ -125,7 +105,7 @@ namespace ProjectTests
         [Fact]
         public void DataServiceSLPlanner_UpdateEventAndDeleteEventChangeTheStoredItems()
         {
-            int port = FreePort();
+            int port = ServiceTests.FreePort();
             ServiceHost host = VelvoTra.Web.DataServiceSLPlanner.Start(port);
             try
             {

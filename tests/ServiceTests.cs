@@ -39,7 +39,7 @@ namespace ProjectTests
             SynchronizationContext old = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             try { call(); } finally { SynchronizationContext.SetSynchronizationContext(old); }
-            Assert.True(done.WaitOne(30000), "no reply");
+            Assert.True(done.WaitOne(20000), "no reply");
             return result;
         }
 
