@@ -53,6 +53,8 @@ namespace VallaNix
                 ClearDBItems();
                 PlannerItem pi;
                 DataView dv = this.DataContext as DataView;
+                if (dv == null)
+                    return;
                 this.BeginUpdate();
 
                 // A row that fails a cast or a column lookup is skipped by the empty catch. Items

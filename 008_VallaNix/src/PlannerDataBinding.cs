@@ -47,6 +47,7 @@ namespace VallaNix
 
         private PropertyInfo[] _dataProperties;
         private FieldInfo[] _dataFields;
+        private IEnumerable _dataSource;
         IPlanner _owner;
         
         public PlannerDataConnection(IPlanner owner)
@@ -143,10 +144,11 @@ namespace VallaNix
         {
             get
             {
-                return null;
+                return _dataSource;
             }
             set
             {
+                _dataSource = value;
             }
         }
 
@@ -286,6 +288,7 @@ namespace VallaNix
             // BeginUpdate and StopUpdate bracket the whole reload. An exception inside the loop
             // leaves the owner in update mode and skips PlannerItemsRetrieved.
             _owner.BeginUpdate();
+            this.DataSource = value;
             INotifyCollectionChanged notify = value as INotifyCollectionChanged;
             if (notify != null)
             {

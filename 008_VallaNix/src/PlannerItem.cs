@@ -489,7 +489,7 @@ namespace VallaNix
                 // bottom handles. Each handle is also gated by its own fixed-time flag.
                 if ((int)Owner.Mode == (int)(Planner.SelectionMode.Horizontal))
                 {
-                    if (FixedStartTime == false)
+                    if (FixedEndTime == false)
                     {
                         if (resizeRight != null)
                         {
@@ -497,7 +497,7 @@ namespace VallaNix
                             resizeRight.MouseLeftButtonDown += new MouseButtonEventHandler(sizeRight_MouseLeftButtonDown);
                         }
                     }
-                    if (FixedEndTime == false)
+                    if (FixedStartTime == false)
                     {
                         if (resizeLeft != null)
                         {
@@ -1996,12 +1996,12 @@ namespace VallaNix
             {
                 if ((int)Owner.Mode == (int)(Planner.SelectionMode.Horizontal))
                 {
-                    if (FixedStartTime == false)
+                    if (FixedEndTime == false)
                     {
                         if (resizeRight != null)
                             resizeRight.Visibility = Visibility.Visible;
                     }
-                    if (FixedEndTime == false)
+                    if (FixedStartTime == false)
                     {
                         if (resizeLeft != null)
                             resizeLeft.Visibility = Visibility.Visible;
