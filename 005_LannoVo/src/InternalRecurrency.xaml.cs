@@ -267,7 +267,7 @@ namespace LannoVo
             for (int i = 0; i < this.FrequencyBox.Items.Count; i++)
             {
                 ComboBoxItem item = this.FrequencyBox.Items[i] as ComboBoxItem;
-                if (item.Content.ToString() == oPlanRecurr.Frequency.ToString())
+                if (string.Equals(item.Content.ToString(), oPlanRecurr.Frequency.ToString(), StringComparison.OrdinalIgnoreCase))
                     this.FrequencyBox.SelectedIndex = i;
             }
             this.IntervalBox.Text = oPlanRecurr.Interval.ToString();
