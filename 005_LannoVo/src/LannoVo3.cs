@@ -138,8 +138,8 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// The setter stores the position directly and raises no Replace notification, unlike the
-        /// typed indexer.
+        /// The setter passes the position to the typed indexer, which raises the Replace
+        /// notification.
         /// </summary>
         Object IList.this[int index]
         {
@@ -153,7 +153,7 @@ namespace LannoVo
                 if (item == null)
                     throw new ArgumentException();
 
-                this.FItems[index] = item;
+                this[index] = item;
             }
         }
 
@@ -239,8 +239,9 @@ namespace LannoVo
                 {
                     if (value == null)
                         throw new ArgumentNullException("value");
+                    PlannerPosition oldItem = this.FItems[index];
                     this.FItems[index] = value;
-                    this.DoCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+                    this.DoCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
                 }
             }
         }
