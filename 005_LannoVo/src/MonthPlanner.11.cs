@@ -163,7 +163,7 @@ namespace LannoVo
             int wkDay0 = Array.IndexOf(dayNames, iDteFirst.DayOfWeek.ToString());
             if (this.FirstDayOfWeek != System.DayOfWeek.Monday)
             {
-                wkDay0 += Array.IndexOf(dayNames, this.FirstDayOfWeek.ToString());
+                wkDay0 = (wkDay0 - Array.IndexOf(dayNames, this.FirstDayOfWeek.ToString()) + dayNames.Length) % dayNames.Length;
             }
             if (wkDay0 > 0)
             {
