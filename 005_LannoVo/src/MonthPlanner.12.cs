@@ -84,11 +84,10 @@ namespace LannoVo
             {
                 int j = 0;
 
-                // The parent type is matched by the text of its type name, so any parent whose
-                // type name contains GRID goes down this branch. The cast to Grid then yields null
-                // for a type that is not a Grid, and reading Children throws. A null Parent also
+                // The parent type is matched by the text of its type name, and only a parent whose
+                // type name contains GRID and that is a Grid goes down this branch. A null Parent
                 // throws here, so this must run only after the control is placed in the tree.
-                if (this.Parent.GetType().ToString().ToUpper().Contains("GRID"))
+                if (this.Parent.GetType().ToString().ToUpper().Contains("GRID") && this.Parent is Grid)
                 {
                     Grid g = this.Parent as Grid;
                     for (int i = 0; i < g.Children.Count; i++)
