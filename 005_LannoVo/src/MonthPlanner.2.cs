@@ -275,7 +275,7 @@ partial class MonthPlanner : Canvas, IPlanner
                     gdMain.Children.Add(_mcc);
                     // headerFormat always ends up holding the name of the last rectangle placed.
                     headerFormat = _rect.Name;
-                    if ((i == 1) | (i == (DateTime.DaysInMonth(currMonth.Year, currMonth.Month) - 1)))
+                    if ((i == 1) | (i >= (DateTime.DaysInMonth(currMonth.Year, currMonth.Month) - 1)))
                     {
                         if (firsttext == 0)
                         {
