@@ -246,7 +246,7 @@ namespace LannoVo
             // The drag flags are cleared first, so the fallback path below runs unless a bound
             // item was hit.
             isDragging = false;
-            isKeyboardDragging = true;
+            isKeyboardDragging = false;
             if (Object2Bdragged != null)
             {
                 if (IsReady)
@@ -257,9 +257,6 @@ namespace LannoVo
                         if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114938)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114939)))
                         {
                             Rectangle usched = new Rectangle();
-                            // The date is taken from a fresh, unnamed rectangle, so this start
-                            // date is provisional until the hit item sets usched.
-                            VisibleStartDate = GetCellDate(usched.Name, Object2Bdragged);
                             isDragging = true;
 
                             // Styles are reset before the selection fill is applied. Otherwise the
@@ -288,6 +285,7 @@ namespace LannoVo
                             anchorName = usched.Name;
                             currentName = anchorName;
                             anchorName2 = anchorName;
+                            VisibleStartDate = GetCellDate(usched.Name, Object2Bdragged);
                             if (mct.Equals(StringDecoder.Decode(313114939)))
                             {
                                 // For this half-type the start moves one day later, matching the
