@@ -194,7 +194,7 @@ namespace LannoVo
                                 // month's first week line, since col must be past startCol.
                                 if (row - 1 == -1 && col > startCol)
                                 {
-                                    HighlightDay(columnCount - 1, col);
+                                    HighlightDay(columnCount - 1, col - 1);
                                 }
                                 // Left from the month's first day leaves the month and selects the
                                 // last day of the previous month.
