@@ -160,7 +160,7 @@ namespace LannoVo
                                 }
                             }
 
-                            int indx = this.DisplayList.IndexOf(origItem);
+                            int indx = this.Items.IndexOf(origItem);
 
                             //now update the item
                             PlannerItem selItemPosition = Items[indx];
@@ -264,10 +264,10 @@ namespace LannoVo
                                   double days = 0;
                                   if (selPiToMove.StartTime != selPiToMove.EndTime)
                                   {
-                                      // This is a difference of day-of-month numbers. An item from
-                                      // the 3rd to the 5th gives 2, and an item starting and
-                                      // ending at the same instant gives 0.
-                                      days = selPiToMove.EndTime.Day - selPiToMove.StartTime.Day;
+                                      // This is a difference of calendar dates. An item from the
+                                      // 3rd to the 5th gives 2, also across a month end, and an
+                                      // item starting and ending at the same instant gives 0.
+                                      days = (selPiToMove.EndTime.Date - selPiToMove.StartTime.Date).Days;
                                   }
 
                                   //now update the item
@@ -285,7 +285,7 @@ namespace LannoVo
                                       selItemPosition.RecurrencyStartTime = selItemPosition.StartTime;
                                       selItemPosition.RecurrencyStartTimeFirst = selItemPosition.StartTime;
                                       selItemPosition.RecurrencyEndTime = selItemPosition.RecurrencyEndTime.AddDays(days);
-                                      selItemPosition.RecurrencyEndTimeFirst = this.StartTime.AddDays(days);
+                                      selItemPosition.RecurrencyEndTimeFirst = selItemPosition.EndTime;
                                   }
 
                                   this.RaiseItemMoved(new MonthPlannerItemEventArgs(selItemPosition));
@@ -850,10 +850,11 @@ namespace LannoVo
                 BeginUpdate();
                 PlannerItem pi = this.DisplayList[hoverColumnIndex];
 
-                // With data binding, a piece without DataContext has nothing to edit. This return
-                // also skips StopUpdate.
+                // With data binding, a piece without DataContext has nothing to edit. StopUpdate
+                // is called before this return.
                 if (Databinding != null && pi.DataContext == null)
                 {
+                    this.StopUpdate();
                     return;
                 }
                 // Read-only and background items never open an editor.
