@@ -42,7 +42,7 @@ namespace LannoVo
                             if (saveStartTime > StartTime)
                                 saveStartTime = saveStartTime.AddMonths(-1);
                 }
-                else if (currTime.Month > saveStartTime.Month)
+                else if (currTime.Year * 12 + currTime.Month > saveStartTime.Year * 12 + saveStartTime.Month)
                     j += 1;
                 
                 // If the previous row ended on or after the last day of this date's month, the
