@@ -343,11 +343,11 @@ namespace LannoVo
                 num = date.Day;
                 // Cycles through the listed months within the same year and keeps the day of
                 // month. A day that the target month does not have, such as the 31st in a 30-day
-                // month, throws from the DateTime constructor.
+                // month, becomes the last day of that month.
                 if (this.monthList.Index < this.monthList.Count)
                 {
                     num2 = int.Parse(this.monthList[this.monthList.Index]);
-                    now = new DateTime(year, num2, num, date.Hour, date.Minute, date.Second);
+                    now = new DateTime(year, num2, Math.Min(num, DateTime.DaysInMonth(year, num2)), date.Hour, date.Minute, date.Second);
                     this.monthList.Index++;
                     // This test always holds after the increment, so the branch always returns.
                     if (this.monthList.Index <= this.monthList.Count)
@@ -359,7 +359,7 @@ namespace LannoVo
                 {
                     this.monthList.Index = 0;
                     num2 = int.Parse(this.monthList[this.monthList.Index]);
-                    date = new DateTime(year, num2, num, date.Hour, date.Minute, date.Second);
+                    date = new DateTime(year, num2, Math.Min(num, DateTime.DaysInMonth(year, num2)), date.Hour, date.Minute, date.Second);
                     this.monthList.Index++;
                 }
             }
@@ -494,7 +494,12 @@ namespace LannoVo
                 // added, and it ends the loop.
                 do
                 {
+                    DateTime previous = current;
                     current = this.NextOccurrence(current, this.frequency, this.interval);
+                    if ((this.frequency == RecurrencyFrequency.None) && (current <= previous))
+                    {
+                        break;
+                    }
                     if (current.Date <= this.untilDate.Date)
                     {
                         item = new SEDate {
@@ -507,13 +512,12 @@ namespace LannoVo
                 while (current.Date <= this.untilDate.Date);
                 // Takes out every entry that matches an excluded date. For Once rules the full
                 // timestamps must be equal; for other frequencies only the calendar dates of start
-                // and end must match. The loop reads Dates[0] before it checks the count, so it
-                // relies on Dates never being empty. Removing the last entry leaves it empty for
-                // the next excluded date.
+                // and end must match. The loop checks the count before it reads an entry, so an
+                // empty Dates is simply skipped.
                 for (num = 0; num < this.exDates.Count; num++)
                 {
                     int index = 0;
-                    do
+                    while (index < this.Dates.Count)
                     {
                         SEDate date2 = this.exDates[num];
                         SEDate date3 = this.Dates[index];
@@ -537,7 +541,6 @@ namespace LannoVo
                             this.Dates.RemoveAt(index);
                         }
                     }
-                    while (index < this.Dates.Count);
                 }
             }
         }
