@@ -1017,6 +1017,7 @@ namespace LannoVo
                                 activeItem = null;
                                 isApplyingToolTip = false;
                                 isPressed = false;
+                                StopUpdate();
                                 return;
                             }
 
