@@ -413,6 +413,9 @@ namespace LannoVo
                                         int orgstart = pi.StartPos;
                                         int orgend = pi.EndPos;
                                         int orgres = pi.ResPos;
+                                        bool orginheader = pi.InHeader;
+                                        var orgstarttime = pi.StartTime;
+                                        var orgendtime = pi.EndTime;
 
                                         String[] st = pname.Substring(4, pname.Length - 4).Split('X');
 
@@ -516,9 +519,12 @@ namespace LannoVo
 
                                         // The overlap check covers all of the changes above. When
                                         // it fails, start, end and resource are rolled back;
-                                        // InHeader, StartTime and EndTime keep their new values.
+                                        // InHeader, StartTime and EndTime are restored as well.
                                         if (IllegalyOverlaps(pi))
                                         {
+                                            pi.InHeader = orginheader;
+                                            pi.StartTime = orgstarttime;
+                                            pi.EndTime = orgendtime;
                                             pi.StartPos = orgstart;
                                             pi.EndPos = orgend;
                                             pi.ResPos = orgres;
@@ -710,9 +716,12 @@ namespace LannoVo
             item.EndTime = PosToTimeStamp(item.EndPos + 1,
                 item.ResPos, null,true);
 
-            // This early return skips EndUpdate, so the BeginUpdate above is left unbalanced.
+            // This early return closes the update block opened by the BeginUpdate above.
             if (IllegalyOverlaps(item))
+            {
+                EndUpdate();
                 return;
+            }
          
             AllowType at = AllowType.AllowWithoutConfirmation;
 
@@ -915,6 +924,7 @@ namespace LannoVo
             TransformGroup trxform = new TransformGroup();
 
             trxform.Children.Add(translatetr);
+            trxform.Children.Add(new ScaleTransform());
 
             rectangle.RenderTransform = trxform;
 
@@ -927,18 +937,17 @@ namespace LannoVo
             xformAnimation.BeginTime = new TimeSpan(0, 0, 0);
             xformAnimation.Duration = new TimeSpan(0, 0, 1);
 
-            // The scale values are the raw pixel sizes, such as rectwidth or DetailEditWidth, used
-            // as ScaleX and ScaleY factors. The path targets Scale on a group that holds only a
-            // TranslateTransform.
+            // The scale values are the target pixel sizes divided by the element's current size,
+            // used as ScaleX and ScaleY factors on the ScaleTransform in the group.
             if (expand)
             {
-                xformAnimation.From = rectwidth;
-                xformAnimation.To = DetailEditWidth;
+                xformAnimation.From = 1;
+                xformAnimation.To = DetailEditWidth / rectwidth;
             }
             else
             {
-                xformAnimation.From = DetailEditWidth;
-                xformAnimation.To = oldwidth;
+                xformAnimation.From = DetailEditWidth / rectwidth;
+                xformAnimation.To = oldwidth / rectwidth;
             }
 
             Storyboard.SetTarget(xformAnimation, rectangle);
@@ -954,13 +963,13 @@ namespace LannoVo
 
             if (expand)
             {
-                xformAnimation.From = rectheight;
-                xformAnimation.To = DetailEditHeight;
+                xformAnimation.From = 1;
+                xformAnimation.To = DetailEditHeight / rectheight;
             }
             else
             {
-                xformAnimation.From = DetailEditHeight;
-                xformAnimation.To = oldheight;
+                xformAnimation.From = DetailEditHeight / rectheight;
+                xformAnimation.To = oldheight / rectheight;
             }
 
             Storyboard.SetTarget(xformAnimation, rectangle);
