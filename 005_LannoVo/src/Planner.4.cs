@@ -169,8 +169,12 @@ namespace LannoVo {
                 }
                 else if (HeaderPosition == Position.First)
                     Left = this.GetHeightOrDefault() - sbH.Height;
-                else if (HeaderPosition == Position.Last)
+                else if (HeaderPosition == Position.Last) {
                     Left = this.GetHeightOrDefault() - FullHeaderSize - sbH.Height;
+
+                    if (hasVisibleHeaderItem)
+                        Left += cellHeight;
+                }
                 else
                     Left = this.GetHeightOrDefault() - sbH.Height;
 
@@ -516,7 +520,7 @@ namespace LannoVo {
 
             if (type == Position.Last) {
                 name = StringDecoder.Decode(313114954) + numDays;
-                top = base.Height - width;
+                top = this.GetHeightOrDefault() - width;
             }
             else if (row > 0) {
                 name = StringDecoder.Decode(313114956) + row + StringDecoder.Decode(313114955) + numDays;
@@ -655,6 +659,9 @@ namespace LannoVo {
                 }
 
                 //canvas
+                if (clipHeight < 0)
+                    clipHeight = 0;
+
                 cnvsHighlight.Clip = new RectangleGeometry() { Rect = new Rect(0, clipTop, this.GetWidthOrDefault() + TimeAxisSize + 20, clipHeight) };
 
                 interior.Width = cnvsHighlight.Width;
