@@ -291,8 +291,8 @@ namespace LannoVo
                             // columns, minus one pixel each for the shared borders.
                             for (int shft = 0; shft < ShiftNext; shft++)
                             {
-                                if (Positions[row % Positions.Count].Size > 0)
-                                    wi += Positions[row % Positions.Count].Size - 1;
+                                if (Positions[(row + shft) % Positions.Count].Size > 0)
+                                    wi += Positions[(row + shft) % Positions.Count].Size - 1;
                                 else
                                     wi += DefaultCellWidth - 1;
                             }
@@ -319,10 +319,9 @@ namespace LannoVo
                             wi = 0;
                             for (int shft = 0; shft < ShiftNext; shft++)
                             {
-                                // The Size test uses row + shft, but the added width always comes
-                                // from Positions[row].
+                                // The Size test and the added width both use Positions[row + shft].
                                 if (Positions[row + shft].Size > 0)
-                                    wi += Positions[row].Size - 1;
+                                    wi += Positions[row + shft].Size - 1;
                                 else
                                     wi += DefaultCellWidth - 1;
                             }
@@ -613,7 +612,7 @@ namespace LannoVo
                 ContentPresenter cp = ctl.GetEditTemplate();
                 if (cp != null)
                 {
-                    ctl.Content = null;
+                    cp.Content = null;
                 }
             }
             EditIndex = -1;
@@ -700,10 +699,12 @@ namespace LannoVo
                 if (Databinding != null)
                 {
                     // When data binding is active, an item without a DataContext cannot be edited.
-                    // This return exits without StopUpdate, so the BeginUpdate above stays
-                    // unbalanced.
+                    // Updates are resumed before this early return.
                     if ((ctl as FrameworkElement).DataContext == null)
+                    {
+                        StopUpdate();
                         return;
+                    }
                 }
 
 
