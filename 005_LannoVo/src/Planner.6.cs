@@ -128,6 +128,8 @@ namespace LannoVo
                     h -= TimeAxisSize;
                 }
 
+                if (h < 0)
+                    h = 0;
                 gridPanel.Clip = new RectangleGeometry() { Rect = new Rect(0d, y1, GetWidthOrDefault() + FullHeaderSize + borderWidth, h) };
                 innerGridPanel.Width = gridPanel.Width;
                 innerGridPanel.Height = gridPanel.Height;
@@ -227,14 +229,14 @@ namespace LannoVo
                     if (renderLink)
                     {
                         // Item elements are found by their index in Items, so the element names
-                        // must follow the current order of Items. If the source element is not
-                        // found, tmpItem is null and its reads below fail.
+                        // must follow the current order of Items. If either element is not
+                        // found, nothing more is drawn on this pass.
                         PlannerItem tmpItem = (PlannerItem)this.FindName(this.Name + "_Item" + Items.IndexOf(item));
                         PlannerItem linkTmpItem = (PlannerItem)this.FindName(this.Name + "_Item" + Items.IndexOf(LinkedItem));
 
                         // This return ends the whole loop, so no later link in Items is drawn on
                         // this pass.
-                        if (linkTmpItem == null)
+                        if (tmpItem == null || linkTmpItem == null)
                             return;
 
                         // Line names come from linkIndex, which counts only drawn links. A redraw
@@ -571,6 +573,12 @@ namespace LannoVo
             PlannerItem p2 = item;
             bool repeat = true;
 
+            // The forward chain is collected once. The backward pass leaves its items to the
+            // forward pass, so a cycle through the moved item is shifted once and ends.
+            List<PlannerItem> forward = new List<PlannerItem>();
+            for (PlannerItem q = p1; q.LinkedItem != null && q.LinkedItem != p1 && q.LinkedItem.Key != q.Key && !forward.Contains(q.LinkedItem); q = q.LinkedItem)
+                forward.Add(q.LinkedItem);
+
             // Backward pass: find an item whose LinkedItem is p2, shift it, and make it the new
             // p2. The foreach breaks after each match because the loop body changes p2, so the
             // scan starts again from the top of Items until no item links to p2.
@@ -583,7 +591,7 @@ namespace LannoVo
                     {
 
                         // The Key checks stop an item that links to itself from matching forever.
-                        if (subItem.LinkedItem.Key == p2.Key && subItem != p2 && subItem.Key != p2.Key )
+                        if (subItem.LinkedItem.Key == p2.Key && subItem != p2 && subItem.Key != p2.Key && subItem != p1 && !forward.Contains(subItem))
                         {
                             repeat = true;
                             p2 = subItem;
@@ -689,22 +697,17 @@ namespace LannoVo
                 }
             }
 
-            // Forward pass: follow LinkedItem from the moved item. It stops at a missing link,
-            // when the chain returns to the moved item, or at an item whose link has the same Key
-            // as itself.
-            PlannerItem p3 = item;
-
-            while (p3.LinkedItem != null && (p3.LinkedItem != p1 && p3.LinkedItem.Key != p3.Key))
+            // Forward pass: shift each item of the chain collected above. The chain stops at a
+            // missing link, when it returns to the moved item or to an item already in it, or at
+            // an item whose link has the same Key as itself.
+            foreach (PlannerItem linkItem in forward)
             {
-                PlannerItem linkItem = p3.LinkedItem;
-
                 switch (p1.LinkType)
                 {
                     case PlannerItem.LinkTypes.StartStart:
                         {
-                            // StartStart here shifts by the end delta, not by the start delta as
-                            // in the backward pass.
-                            linkItem.StartTime = linkItem.StartTime.AddMilliseconds((-(nPos - p1.EndPos)) * Interval.TotalMilliseconds);
+                            // StartStart here shifts by the start delta, as in the backward pass.
+                            linkItem.StartTime = linkItem.StartTime.AddMilliseconds((-(pos - p1.StartPos)) * Interval.TotalMilliseconds);
                             linkItem.Update();
                             CommitItemChange(new PlannerItemEventArgs(linkItem), true, true);
                         }
@@ -745,7 +748,6 @@ namespace LannoVo
                         }
                         break;
                 }
-                p3 = linkItem;
             }
 
 
