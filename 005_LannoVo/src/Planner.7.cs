@@ -200,7 +200,7 @@ namespace LannoVo
         #region private void DisplayReferenceData()
         private void DisplayReferenceData()
         {
-            string CompanyURL = "<a href='http://www.dorbenia.co.uk'>elnodor software</a>";
+            string CompanyURL = "http://www.dorbenia.co.uk";
             HyperlinkButton linkButton = new HyperlinkButton();
             linkButton.NavigateUri = new Uri(CompanyURL);
             linkButton.Content = "elnodor software";
