@@ -92,9 +92,9 @@ namespace LannoVo
 
                 if (TimeAxisRepeat == true)
                 {
-                    // With a repeated time axis, one axis strip sits before each group, so every
-                    // earlier group shifts this header by one TimeAxisSize.
-                    defaultleft += TimeAxisSize * i;
+                    // With a repeated time axis, one axis strip sits before each position, so every
+                    // earlier position shifts this header by one TimeAxisSize.
+                    defaultleft += TimeAxisSize * lmt;
                 }
             }
             else
@@ -191,7 +191,7 @@ namespace LannoVo
                 if (TimeAxisRepeat == true)
                 {
                     // This grows by one axis strip for each position of the group, while the left
-                    // offset grows by one strip per earlier group. The two use different counts.
+                    // offset grows by one strip per earlier position. The two use the same unit.
                     divhorheader.Width += TimeAxisSize * group.Positions;
                 }
 
