@@ -173,11 +173,13 @@ namespace LannoVo
                     {
                         throw new ArgumentNullException("value");
                     }
+                    PlannerGroup oldGroup = m_wrapped[index];
                     m_wrapped[index] = value;
                     this.OnCollectionChanged(
                         new NotifyCollectionChangedEventArgs(
                             NotifyCollectionChangedAction.Replace,
                             value,
+                            oldGroup,
                             index));
                 }
             }
