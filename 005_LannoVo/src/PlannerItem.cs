@@ -839,11 +839,12 @@ namespace LannoVo
                 resourceId = Owner.Positions[ResPos].ID;
             }
             // Fields are written directly rather than through the properties, so no Refresh runs
-            // per value during construction.
+            // per value during construction; only Text goes through its property, to be shown.
             m_ResPos = ResPos;
             m_EndTime = EndTime;
             m_StartTime = StartTime;
             text = Text;
+            this.Text = Text;
             if (Owner.ItemStyle != null)
             {
                 this.Style = Owner.ItemStyle;
@@ -881,6 +882,7 @@ namespace LannoVo
             endPos = EndPos;
             startPos = StartPos;
             text = Text;
+            this.Text = Text;
             if (Owner.ItemStyle != null)
             {
                 this.Style = Owner.ItemStyle;
@@ -1157,12 +1159,12 @@ namespace LannoVo
                     if (!FixedStartTime && (resizeLeft != null))
                     {
                         resizeLeft.Visibility = Visibility.Visible;
-                        resizeLeft.MouseLeftButtonDown += new MouseButtonEventHandler(sizeRight_MouseLeftButtonDown);
+                        resizeLeft.MouseLeftButtonDown += new MouseButtonEventHandler(sizeLeft_MouseLeftButtonDown);
                     }
                     if (!FixedEndTime && (resizeRight != null))
                     {
                         resizeRight.Visibility = Visibility.Visible;
-                        resizeRight.MouseLeftButtonDown += new MouseButtonEventHandler(sizeLeft_MouseLeftButtonDown);
+                        resizeRight.MouseLeftButtonDown += new MouseButtonEventHandler(sizeRight_MouseLeftButtonDown);
                     }
                 }
                 else
@@ -1556,7 +1558,7 @@ namespace LannoVo
 
             if (EndTime > se)
             {
-                EndPos = plannerSite.TimeStampToPos(EndTime, ResPos, true);
+                EndPos = plannerSite.TimeStampToPos(se, ResPos, true);
                 staticEndPos = (plannerSite.TimeStampToPos(EndTime, ResPos, true) - EndPos);
             }
             else
