@@ -193,8 +193,9 @@ namespace LannoVo
                 {
                     if (value == null)
                         throw new ArgumentNullException("value");
+                    PlannerItem oldItem = this.FItems[index];
                     this.FItems[index] = value;
-                    this.DoCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+                    this.DoCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
                 }
             }
         }
