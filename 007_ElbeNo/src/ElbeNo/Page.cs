@@ -146,6 +146,8 @@ namespace ElbeNo
 
         private void Calendar1_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (!Calendar1.SelectedDate.HasValue)
+                return;
             BRIRENEXPlanner.BeginUpdate();
             //recalculate the starttime and endtime positions and the active time positions.
             BRIRENEXPlanner.StartTime = Calendar1.SelectedDate.Value.AddHours(8);
