@@ -183,7 +183,7 @@ namespace LannoVo
         {
             // The data context is set before the null check, so a null item also clears the form
             // bindings.
-            LayoutRoot.DataContext = PlannerItem.DataContext;
+            LayoutRoot.DataContext = PlannerItem != null ? PlannerItem.DataContext : null;
             _plannerItem = PlannerItem;
 
             if (PlannerItem != null)
