@@ -43,10 +43,10 @@ namespace LannoVo
 
             plannerItem.DataContext = p;
 
-            // Only one pending insert is tracked; a second Insert before the first completes
-            // overwrites this, so the first reply assigns its ID to the later item.
+            // The item travels as the call's user state, so each reply assigns its ID to the
+            // item that started that call.
             insertedItem = plannerItem;
-            svc.InsertItemAsync(p);
+            svc.InsertItemAsync(p, plannerItem);
         }
 
         /// <summary>
@@ -149,9 +149,10 @@ namespace LannoVo
         {
             if (e.Error == null)
             {
-                if (insertedItem != null)
+                PlannerItem item = e.UserState as PlannerItem;
+                if (item != null)
                 {
-                    SLPlannerItem p = insertedItem.DataContext as SLPlannerItem;
+                    SLPlannerItem p = item.DataContext as SLPlannerItem;
                     // The ID the service assigns is written onto the record kept in DataContext,
                     // so later Update and Delete calls send the stored identifier.
                     p.ID = e.Result;
@@ -160,7 +161,8 @@ namespace LannoVo
                     itemsSource.Add(p);
                     dbPlanner.ItemsSource = null;
                     dbPlanner.ItemsSource = itemsSource;
-                    insertedItem = null;
+                    if (insertedItem == item)
+                        insertedItem = null;
                 }
             }            
         }
