@@ -24,6 +24,7 @@ namespace VallaNix
         /// </summary>
         object ServiceReference;
         Type ServiceReferenceType;
+        Delegate ReadEventHandler;
         /// <summary>
         /// Each Completed event is looked up by name; a client that lacks one of them is skipped
         /// without error.
@@ -136,15 +137,20 @@ namespace VallaNix
         }
 
         /// <summary>
-        /// The handler is added again on every call, so repeated reads make earlier handlers run
-        /// for each later completion.
+        /// The handler from the previous call is removed before the new one is added, so only
+        /// the latest handler runs on each completion.
         /// </summary>
         public void Read(Delegate eventHandler)
         {
             EventInfo eventInfo = ServiceReferenceType.GetEvent("GetEventsCompleted");
             if (eventInfo != null)
             {
+                if (ReadEventHandler != null)
+                {
+                    eventInfo.RemoveEventHandler(ServiceReference, ReadEventHandler);
+                }
                 eventInfo.AddEventHandler(ServiceReference, eventHandler);
+                ReadEventHandler = eventHandler;
             }
 
             MethodInfo method = ServiceReferenceType.GetMethod("GetEventsAsync", new Type[] { typeof(DateTime), typeof(DateTime) });
