@@ -56,18 +56,17 @@ namespace VallaNix
         {
             String XMLString = FormToRecurrency();
 
-            // Only an item with no recurrence yet gets its first-occurrence and range times
-            // computed here. An item that already has a rule keeps its stored range times and only
-            // the rule string is replaced.
-            if (_plannerItem.Recurrency == String.Empty)
+            // The first-occurrence and range times are computed here. An item with no recurrence
+            // yet uses its own times as the first occurrence. An item that already has a rule
+            // uses its stored first occurrence.
             {
                 PlanRecurr PlanRecurr = new PlanRecurr();
-                PlanRecurr.StartTime = _plannerItem.StartTime;
-                PlanRecurr.EndTime = _plannerItem.EndTime;
+                bool isNew = _plannerItem.Recurrency == String.Empty;
+                PlanRecurr.StartTime = isNew ? _plannerItem.StartTime : _plannerItem.RecurrencyStartTimeFirst;
+                PlanRecurr.EndTime = isNew ? _plannerItem.EndTime : _plannerItem.RecurrencyEndTimeFirst;
 
-                // Generate fills MinTime and MaxTime from the rule, using the item's own start and
-                // end as the first occurrence, so StartTime and EndTime must be set before this
-                // call.
+                // Generate fills MinTime and MaxTime from the rule, using StartTime and EndTime set
+                // above as the first occurrence, so they must be set before this call.
                 PlanRecurr.Generate(XMLString);
 
                 _plannerItem.RecurrencyStartTimeFirst = PlanRecurr.StartTime;
