@@ -313,9 +313,9 @@ namespace VallaNix
                     gMonth.Children.Add(cvSmallDay2);
                     lastDayOfMonth = rSmallDay2.Name;     
                     // In a combined cell f is the first of two days, so the month's last day falls
-                    // into this cell when f equals DaysInMonth - 1. The first match sets
+                    // into this cell when f equals DaysInMonth - 1 or DaysInMonth. The first match sets
                     // firstDayOfMonthID and later matches set lastDayOfMonthID.
-                    if (f == 1 | f == System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) - 1)
+                    if (f == 1 | f >= System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) - 1)
                     {
                         if (iActiveDayOfMonth == 0)
                         {
@@ -507,7 +507,6 @@ namespace VallaNix
             RowDefinition rKW06 = new RowDefinition();
             rKW06.Height = new GridLength(gMonth.Height / 6);
             gKW.RowDefinitions.Add(rKW06);
-            int iNewYear = 0;
             int iMaxRow =0;
             //Maximale Zeilenanzahl
             char[] spltID;
@@ -536,14 +535,9 @@ namespace VallaNix
                 TextBlock tbWeekNumber = new TextBlock();
                 DateTime calendarDate2 = new DateTime(this.StartMonth.Year, this.StartMonth.Month, 1);
     
-                // Week numbers count up from the week of the 1st, one per row. Any number above 52
-                // restarts at 1, 2, … for the rows that follow.
-                int iWeekNumber = weekNumber(calendarDate2) + f;
-                if (iWeekNumber > 52)
-                {
-                    iWeekNumber = 1 + iNewYear;
-                    iNewYear++;
-                }
+                // Each row shows the ISO week of the date f weeks after the 1st, so the count
+                // wraps at the real end of the ISO year (week 52 or 53).
+                int iWeekNumber = weekNumber(calendarDate2.AddDays(7 * f));
                 
                 tbWeekNumber.Text = "wk." + iWeekNumber;
                 tbWeekNumber.HorizontalAlignment = HorizontalAlignment.Center;
