@@ -191,9 +191,6 @@ namespace VallaNix
                         if ((GetNameProperty(element as System.Windows.FrameworkElement).Contains("Day")) & (GetNameProperty(element as System.Windows.FrameworkElement).Contains("Rectangle")))
                         {
                             System.Windows.Shapes.Rectangle rRect = new System.Windows.Shapes.Rectangle();
-                            // This runs before rRect is assigned from FindName, so it is given the
-                            // name of a new, unnamed rectangle.
-                            SelectionStartDate = CalculateDate(rRect.Name, fe);
                             ClickedInsideWeekend = true;
                             RecolorRectangles(this);
                             string date = GetNameProperty(element as System.Windows.FrameworkElement).Replace(this.Name, "");
@@ -215,6 +212,7 @@ namespace VallaNix
                                 rRect.Fill = SelectionBrush;
                                 SetFocusIndicator(rRect);
                             }
+                            SelectionStartDate = CalculateDate(rRect.Name, fe);
                             _trackingMouseMove = true;
                             startDragID = rRect.Name;
                             stopDragID = startDragID;
@@ -508,7 +506,7 @@ namespace VallaNix
                                 // month's last day instead.
                                 if ((col - 1 == -1) & (row > fdRow))
                                 {
-                                    UpdateSelection(numberOfDays - 1, row);
+                                    UpdateSelection(numberOfDays - 1, row - 1);
                                 }
                                 if (((row == fdRow) & (col - 1) < fdCol))
                                 {
