@@ -126,9 +126,8 @@ namespace VallaNix
 								}
 							}
 
-							// The index is taken from DisplayList but used in Items. This step
-							// depends on both lists holding the item at the same position.
-							int curTarget = this.DisplayList.IndexOf(bla);
+							// The index is taken from Items, the same list it is used in.
+							int curTarget = this.Items.IndexOf(bla);
 
 							PlannerItem target = this.Items[curTarget];
 							// Keeps the original time of day and moves only the date, then adds
@@ -207,10 +206,10 @@ namespace VallaNix
 									TimeSpan extendedTimeSpan = ed - sd;
 
 									int newDaySpan = 0;
-									// The day count comes from day-of-month only. An item from the
-									// 30th to the 2nd gives -28.
+									// The day count comes from the calendar dates, so it also holds
+									// across a month end.
 									if (bla.StartTime != bla.EndTime)
-										newDaySpan = bla.EndTime.Day - bla.StartTime.Day;
+										newDaySpan = (bla.EndTime.Date - bla.StartTime.Date).Days;
 
 									int curTarget = this.Items.IndexOf(bla);
 
@@ -233,7 +232,7 @@ namespace VallaNix
 										target.RecurrencyStartTimeFirst = target.StartTime;
 
 										target.RecurrencyEndTime = target.RecurrencyEndTime.AddDays(newDaySpan);
-										target.RecurrencyEndTimeFirst = this.StartTime.AddDays(newDaySpan);
+										target.RecurrencyEndTimeFirst = target.EndTime;
 									}
 
 									OnItemMoved(new MonthPlannerItemEventArgs(target));
@@ -358,9 +357,9 @@ namespace VallaNix
 							int curTarget = this.Items.IndexOf(bla);
 							bla.EndTime = ed;
 
-							// The target is chosen by the selected index, not by the key search.
-							// The key result only sets the index for next time.
-							PlannerItem target = this.Items[this._selectedIndexDL];
+							// The target is the entry found by the key search, and its index is
+							// kept as the selected index.
+							PlannerItem target = this.Items[curTarget];
 							DateTime old = target.StartTime;
 							bool changed = false;
 
@@ -443,7 +442,7 @@ namespace VallaNix
 					tmpBla.StartTime = pi2.StartTime;
 					tmpBla.EndTime = ed;
 
-					PlannerItem target = this.Items[this._selectedIndexDL];
+					PlannerItem target = tmpBla;
 					target.StartTime = pi2.StartTime;
 					target.EndTime = ed;
 
@@ -667,9 +666,12 @@ namespace VallaNix
 				PlannerItem item = this.DisplayList[_editIndexDL];
 
 				// With data binding on, an item that has no data context cannot be edited and is
-				// skipped. This return leaves the update begun above unfinished.
+				// skipped. The update begun above is finished before returning.
 				if (this.Databinding != null && item.DataContext == null)
+				{
+					StopUpdate();
 					return;
+				}
 
 				if (!item.ReadOnly)
 				{
