@@ -623,8 +623,8 @@ namespace VallaNix
             Boolean foundRectEnd = false;
             // When an item starts in an earlier month and ends in a later one, its end cell is
             // forced to the last column of row 5, the bottom-right cell.
-            if (plannerItem.StartTime.Month < this.StartTime.Month &
-                plannerItem.EndTime.Month > this.StartTime.Month)
+            if (plannerItem.StartTime.Year * 12 + plannerItem.StartTime.Month < this.StartTime.Year * 12 + this.StartTime.Month &
+                plannerItem.EndTime.Year * 12 + plannerItem.EndTime.Month > this.StartTime.Year * 12 + this.StartTime.Month)
             {
                 rectIDend = "RectangleCELL" + ((this.numberOfDays - 1).ToString()) + "X5";
                 foundRectEnd = true;
