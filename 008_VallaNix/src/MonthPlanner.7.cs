@@ -161,7 +161,7 @@ namespace VallaNix
                 }
                 else
                 {
-                    if (mStart.Month > resStart.Month)
+                    if (mStart.Year * 12 + mStart.Month > resStart.Year * 12 + resStart.Month)
                     {
                         add++;
                     }
