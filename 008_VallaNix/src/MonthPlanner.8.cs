@@ -160,7 +160,7 @@ namespace VallaNix
                 {
                   objTen.Fill = rectangleFill;
 
-                  if (addedEnding.Equals("DayTwo"))
+                  if (secondStatus.Equals("DayTwo"))
                   {
                     Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
                     objwat.Fill = SelectionBrush;
@@ -170,7 +170,7 @@ namespace VallaNix
                   }
                   else
                   {
-                    // Only DayOne is filled on this row unless the stop cell was a DayTwo half.
+                    // Only DayOne is filled on this row unless the start cell was a DayTwo half.
                     Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
                     objwat.Fill = SelectionBrush;
                   }
@@ -416,9 +416,9 @@ namespace VallaNix
         SetFocusIndicator(objt);
 
         //Calcuate the values in smallWeekMode
-        if (secondStatus.Equals("DayTwo") && SmallWeekend == true)
+        if (addedEnding.Equals("DayTwo") && SmallWeekend == true)
         {
-          // In compact weekend mode, a drag that started on the DayTwo half moves the end date one
+          // In compact weekend mode, a drag that ended on the DayTwo half moves the end date one
           // day later. For example, if CalculateDate returned a Saturday, the end date becomes the
           // Sunday.
           SelectionEndDate = SelectionEndDate.AddDays(1);
