@@ -569,8 +569,8 @@ namespace VallaNix
 
     /// <summary>
     /// Gives the control a name only once. The name is used as the prefix of every cell name looked
-    /// up with FindName. The index is the position of the last other MonthPlanner among the
-    /// parent's children, and 0 otherwise.
+    /// up with FindName. The index is the control's own position among the parent's children, and
+    /// 0 otherwise.
     /// </summary>
     private void SetUniqueID()
     {
@@ -583,7 +583,7 @@ namespace VallaNix
           for (int i = 0; i < grid.Children.Count; i++)
           {
             string typeName = grid.Children[i].GetType().ToString();
-            if ((typeName == "LannoVo.MonthPlanner" || typeName == "VallaNix.MonthPlanner") && grid.Children[i] != this)
+            if ((typeName == "LannoVo.MonthPlanner" || typeName == "VallaNix.MonthPlanner") && grid.Children[i] == this)
             {
               index = i;
             }
@@ -595,7 +595,7 @@ namespace VallaNix
           for (int i = 0; i < canvas.Children.Count; i++)
           {
             string typeName = canvas.Children[i].GetType().ToString();
-            if ((typeName == "LannoVo.MonthPlanner" || typeName == "VallaNix.MonthPlanner") && canvas.Children[i] != this)
+            if ((typeName == "LannoVo.MonthPlanner" || typeName == "VallaNix.MonthPlanner") && canvas.Children[i] == this)
             {
               index = i;
             }
