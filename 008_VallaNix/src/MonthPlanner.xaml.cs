@@ -340,12 +340,13 @@ namespace VallaNix
     {
       Boolean res = false;
       DateTime date = new DateTime(StartMonth.Year, StartMonth.Month, 1);
-      // This gives the index of the month's first weekday within the days array. When the first
-      // day of the week is not Monday, the index of FirstDayOfWeek is added to it.
+      // This gives the index of the month's first weekday within the days array, counted from the
+      // index of FirstDayOfWeek so that the first day of the week maps to 0.
       int ii = Array.IndexOf(days, ((DayOfWeek)date.DayOfWeek).ToString());
-      if (FirstDayOfWeek != DayOfWeek.Monday)
+      ii -= Array.IndexOf(days, ((DayOfWeek)FirstDayOfWeek).ToString());
+      if (ii < 0)
       {
-        ii += Array.IndexOf(days, ((DayOfWeek)FirstDayOfWeek).ToString());
+        ii += 7;
       }
       // The result is true whenever the combined index is positive. The later "+ 6" check cannot
       // change that, because a positive value stays positive.
@@ -488,7 +489,7 @@ namespace VallaNix
               {
                 if (!isSmallWeekend)
                 {
-                  tempCanv.Background = ActiveMonthHeaderBackBrush;
+                  tempCanv.Background = InactiveMonthHeaderBackBrush;
                 }
               }
               else
