@@ -253,6 +253,13 @@ namespace VallaNix
             recurrency.Days = string.Empty;
             recurrency.DayNum = new int[7] { 0, 0, 0, 0, 0, 0, 0 };
             recurrency.Generate(freq);
+            // A negative ordinal, counted from the month's end, has no entry in cbRec and shows as
+            // no selection.
+            for (int k = 0; k < 7; k++)
+            {
+                if (recurrency.DayNum[k] < 0)
+                    recurrency.DayNum[k] = 0;
+            }
 
             for (int i = 0; i < cbFrequency.Items.Count; i++)
             {

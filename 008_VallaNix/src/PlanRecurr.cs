@@ -47,6 +47,14 @@ public class PlanRecurr {
 	return (int)aDate.DayOfWeek;
   }
 
+  bool DayNumMatches(DateTime aDate)
+  {
+	int n = _dayNum[IntDay(aDate)];
+	if (n < 0)
+	  return (aDate.AddDays(-7 * n).Month != aDate.Month) && (aDate.AddDays(-7 * (n + 1)).Month == aDate.Month);
+	return n == WeekDayInMonth(aDate);
+  }
+
   /// <summary>
   /// Maps a weekday to a single bit, with Sunday as 1 and Saturday as 64. This matches the weights
   /// that Parse adds into _dayset.
@@ -184,9 +192,11 @@ public class PlanRecurr {
 	// apply hour rule, but first - are we in some list?
 	if (_hourList.Count > 0) {
 	  l = aDate.Hour;
-	  // While entries remain in the hour list, each call returns the same day at the next listed
-	  // hour, without stepping the frequency. Once the list is used up, the cursor wraps to the
-	  // first hour and the normal step follows.
+	  // Each call returns the same day at the next listed hour later than aDate's hour, without
+	  // stepping the frequency. Once no later hour is left, the cursor wraps to the first hour and
+	  // the normal step follows.
+	  while ((_hourList.Index < _hourList.Count) && (Int32.Parse(_hourList[_hourList.Index]) <= aDate.Hour))
+		_hourList.Index++;
 	  if (_hourList.Index < _hourList.Count) {
 		l = Int32.Parse(_hourList[_hourList.Index]);
 
@@ -224,7 +234,7 @@ public class PlanRecurr {
 		{
 		  if ((e == r) || (Freq == RecurrencyFrequency.Weekly) || (Freq == RecurrencyFrequency.Daily)) {
 			// A _dayNum entry of 0 means any occurrence of that weekday qualifies. A value n means
-			// only the nth occurrence in the month qualifies, as checked by WeekDayInMonth.
+			// only the nth occurrence in the month qualifies, counted from the end when n is negative.
 			if (_dayNum[IntDay(aDate)] == 0) {
 			  // For Weekly rules with an Interval above 1, the extra (Interval-1) weeks are
 			  // skipped only when the scan lands on Saturday, the last day of a week.
@@ -236,7 +246,7 @@ public class PlanRecurr {
 				return aDate; 
 			}
 			else {
-			  if (_dayNum[IntDay(aDate)] == WeekDayInMonth(aDate))
+			  if (DayNumMatches(aDate))
 			  {
 				 if (Freq == RecurrencyFrequency.Weekly)
 				  if (Interval > 1)
@@ -275,10 +285,12 @@ public class PlanRecurr {
 
 	  // The month list works like the hour list, with the same day and year moved into the next
 	  // listed month. A day that does not exist in the target month, such as the 31st in a 30-day
-	  // month, makes the DateTime constructor throw.
+	  // month, is moved back to that month's last day.
+	  while ((_monthList.Index < _monthList.Count) && (Int32.Parse(_monthList[_monthList.Index]) <= aDate.Month))
+		_monthList.Index++;
 	  if (_monthList.Index < _monthList.Count) {
 		e = Int32.Parse(_monthList[_monthList.Index]);
-		dt = new DateTime(i, e, d, aDate.Hour, aDate.Minute, aDate.Second);
+		dt = new DateTime(i, e, Math.Min(d, DateTime.DaysInMonth(i, e)), aDate.Hour, aDate.Minute, aDate.Second);
 
 		_monthList.Index++;
 
@@ -288,7 +300,7 @@ public class PlanRecurr {
 	  else {
 		_monthList.Index = 0;
 		e = Int32.Parse(_monthList[_monthList.Index]);
-		aDate = new DateTime(i,e,d, aDate.Hour, aDate.Minute, aDate.Second);
+		aDate = new DateTime(i,e,Math.Min(d, DateTime.DaysInMonth(i, e)), aDate.Hour, aDate.Minute, aDate.Second);
 		_monthList.Index++;
 	  }
 	}
@@ -325,7 +337,7 @@ public class PlanRecurr {
 		  return aDate;
 		}
 		else 
-		  if (_dayNum[IntDay(aDate)] == WeekDayInMonth(aDate))
+		  if (DayNumMatches(aDate))
 		  {
 			return aDate;
 		  }
@@ -347,7 +359,7 @@ public class PlanRecurr {
 			  return aDate; 
 			}
 			else 
-			  if (_dayNum[IntDay(aDate)] == WeekDayInMonth(aDate))
+			  if (DayNumMatches(aDate))
 			  {
 				return aDate;
 			  }
@@ -389,15 +401,16 @@ public class PlanRecurr {
 
 	// With neither COUNT nor UNTIL, dates are generated up to the TimeSpan property if it is set,
 	// and otherwise up to ten years past StartTime.
+	DateTime until = _until;
 	if ((_rCount == 0) && (_until == DateTime.MinValue))
 	{
 	  if (_timeSpan == DateTime.MinValue)
 	  {
-		_until = this.StartTime;
-		_until = _until.AddYears(10);
+		until = this.StartTime;
+		until = until.AddYears(10);
 	  }
 	  else
-		_until = _timeSpan;
+		until = _timeSpan;
 	}
 	else
 	  _repeatUntil = _until;
@@ -422,16 +435,19 @@ public class PlanRecurr {
 
 	// generate dates
 	do {
+	  DateTime prev = dt;
 	  dt = ApplyFreq(dt, _freq, _interval);
+	  if (dt <= prev)
+		break;
 
-	  if ( dt.Date <= _until.Date ) {
+	  if ( dt.Date <= until.Date ) {
 		sd = new SEDate();
 		sd.StartDate = dt;
 		sd.EndDate = dt.Add(ts);
 
 		Dates.Add(sd);   
 	  }
-	} while( dt.Date <= _until.Date );
+	} while( dt.Date <= until.Date );
 
 	// apply ex dates - remove them from sorted list
 	for ( i = 0; i < _exDates.Count; i ++) {
@@ -607,6 +623,8 @@ public class PlanRecurr {
 		  // same order.
 		  if ((Convert.ToInt32(ttt2[j])-1).ToString().IndexOf("-") < 0)
 			_dayNum[(Convert.ToInt32(ttt2[j])-1) % 10] = (Convert.ToInt32(ttt2[j])-1) / 10;
+		  else
+			_dayNum[(-Convert.ToInt32(ttt2[j])-1) % 10] = -((-Convert.ToInt32(ttt2[j])-1) / 10);
 		}
 	  }
 
@@ -752,7 +770,7 @@ public class PlanRecurr {
 	  if (_days.IndexOf("SU") >= 0) {
 		// A nonzero _dayNum is written as an ordinal prefix, such as "2TU". Days are always
 		// written in Sunday-to-Saturday order.
-		if (_dayNum[0] > 0)
+		if (_dayNum[0] != 0)
 		  sdn = _dayNum[0].ToString();
 		else
 		  sdn = "";
@@ -765,7 +783,7 @@ public class PlanRecurr {
 
 	  if (_days.IndexOf("MO") >= 0)
 	  {
-		if (_dayNum[1] > 0)
+		if (_dayNum[1] != 0)
 		  sdn = _dayNum[1].ToString();
 		else
 		  sdn = "";
@@ -778,7 +796,7 @@ public class PlanRecurr {
 
 	  if (_days.IndexOf("TU") >= 0)
 	  {
-		if (_dayNum[2] > 0)
+		if (_dayNum[2] != 0)
 		  sdn = _dayNum[2].ToString();
 		else
 		  sdn = "";
@@ -790,7 +808,7 @@ public class PlanRecurr {
 	  }
 
 	  if (_days.IndexOf("WE") >= 0) {
-		if (_dayNum[3] > 0)
+		if (_dayNum[3] != 0)
 		  sdn = _dayNum[3].ToString();
 		else
 		  sdn = "";
@@ -802,7 +820,7 @@ public class PlanRecurr {
 	  }
 
 	  if (_days.IndexOf("TH") >= 0) {
-		if (_dayNum[4] > 0)
+		if (_dayNum[4] != 0)
 		  sdn = _dayNum[4].ToString();
 		else
 		  sdn = "";
@@ -814,7 +832,7 @@ public class PlanRecurr {
 	  }
 
 	  if (_days.IndexOf("FR") >= 0) {
-		if (_dayNum[5] > 0)
+		if (_dayNum[5] != 0)
 		  sdn = _dayNum[5].ToString();
 		else
 		  sdn = "";
@@ -826,7 +844,7 @@ public class PlanRecurr {
 	  }
 
 	  if (_days.IndexOf("SA") >= 0) {
-		if (_dayNum[6] > 0)
+		if (_dayNum[6] != 0)
 		  sdn = _dayNum[6].ToString();
 		else
 		  sdn = "";
@@ -886,17 +904,17 @@ class DateUtil
   }
 
   /// <summary>
-  /// Reads the compact form yyyyMMddTHHmmss. Index 8 is the 'T' separator and is skipped. Shorter
-  /// input throws.
+  /// Reads the compact form yyyyMMddTHHmmss. Index 8 is the 'T' separator and is skipped. A date
+  /// alone, yyyyMMdd, gives midnight, and other shorter input throws.
   /// </summary>
   public static DateTime IsoToDateTime(string s)
   {
 	int year = Int32.Parse(s.Substring(0, 4));
 	int month = Int32.Parse(s.Substring(4, 2));
 	int day = Int32.Parse(s.Substring(6, 2));
-	int hour = Int32.Parse(s.Substring(9, 2));
-	int min = Int32.Parse(s.Substring(11, 2));
-	int sec = Int32.Parse(s.Substring(13, 2));
+	int hour = s.Length > 8 ? Int32.Parse(s.Substring(9, 2)) : 0;
+	int min = s.Length > 8 ? Int32.Parse(s.Substring(11, 2)) : 0;
+	int sec = s.Length > 8 ? Int32.Parse(s.Substring(13, 2)) : 0;
 
 	return new DateTime(year, month, day, hour, min, sec);
   }
