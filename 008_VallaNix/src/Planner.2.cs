@@ -259,10 +259,12 @@ namespace VallaNix
                                     this.itemIsMoving = null;
                                     this.itemMoveStarted = false;
                                     this.trackingItemMove = false;
+                                    this.StopUpdate();
                                     return;
                                 }
                                 // The tooltip is hidden while dragging and restored on drop.
-                                this._tempToolTip = item.ToolTip;
+                                if (this.itemIsMoving != item)
+                                    this._tempToolTip = item.ToolTip;
                                 item.ToolTip = null;
 
                                 this.itemIsMoving = item;
@@ -614,6 +616,9 @@ namespace VallaNix
                                 int tmpStartPos = itemm.StartPos;
                                 int tmpEndPos = itemm.EndPos;
                                 int tmpResPos = itemm.ResPos;
+                                bool tmpInHeader = itemm.InHeader;
+                                DateTime tmpStartTime = itemm.StartTime;
+                                DateTime tmpEndTime = itemm.EndTime;
 
                                 string[] numberArray = tmpS.Substring(4, tmpS.Length - 4).Split('X');
                                 int x = Convert.ToInt32(numberArray[0].Replace("_", "-"));
@@ -724,6 +729,9 @@ namespace VallaNix
                                 // OnItemMoved is not raised.
                                 if (IllegalyOverlaps(itemm))
                                 {
+                                    itemm.StartTime = tmpStartTime;
+                                    itemm.EndTime = tmpEndTime;
+                                    itemm.InHeader = tmpInHeader;
                                     itemm.StartPos = tmpStartPos;
                                     itemm.EndPos = tmpEndPos;
                                     itemm.ResPos = tmpResPos;
@@ -803,6 +811,10 @@ namespace VallaNix
             this.SetUniqueID();
             // Keyboard and mouse handlers are attached only once the control is loaded. After
             // that, bound data is loaded.
+            this.KeyDown -= Planner_KeyDown;
+            this.KeyUp -= Planner_KeyUp;
+            this.MouseLeftButtonUp -= Planner_MouseLeftButtonUp;
+            this.MouseLeftButtonDown -= Planner_MouseLeftButtonDown;
             this.KeyDown +=Planner_KeyDown;
             this.KeyUp +=Planner_KeyUp;
             this.MouseLeftButtonUp += Planner_MouseLeftButtonUp;
