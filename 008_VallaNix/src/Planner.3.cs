@@ -44,6 +44,7 @@ namespace VallaNix
             // event or confirmation.
             if (IllegalyOverlaps(pItem))
             {
+                EndUpdate();
                 return;
             }
 
