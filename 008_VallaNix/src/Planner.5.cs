@@ -502,7 +502,7 @@ namespace VallaNix
                 ContentPresenter cp = editItem.GetEditTemplate();
                 if(null != cp)
                 {
-                    editItem.Content = null;
+                    cp.Content = null;
                 }
             }
 
@@ -589,6 +589,7 @@ namespace VallaNix
             {
                 if (null == editItem.DataContext)
                 {
+                    StopUpdate();
                     return;
                 }
             }
@@ -791,9 +792,9 @@ namespace VallaNix
 
                 if (TimeAxisRepeat)
                 {
-                    // Each repeated time axis belongs to one group, so Pos repeats are added
-                    // before this group.
-                    LeftPos += TimeAxisSize * Pos;
+                    // Each repeated time axis belongs to one column, so StartPosition repeats are
+                    // added before this group.
+                    LeftPos += TimeAxisSize * StartPosition;
                 }
             }
             else
