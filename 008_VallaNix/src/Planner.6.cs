@@ -306,6 +306,10 @@ namespace VallaNix
                 {
                     top += FullHeaderSize;
                 }
+                else if (HeaderPosition == Position.Last)
+                {
+                    top = GetHeight() - FullHeaderSize + _rowHeight;
+                }
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
                     left += TimeAxisSize;
@@ -314,8 +318,8 @@ namespace VallaNix
                 {
                     left += (TimeAxisSize * Col);
                 }
-                // The event row sits directly above the grid: the full header height minus one row
-                // height.
+                // The event row sits one row height above the header cells: above the grid for a
+                // leading header, below it for a trailing one.
                 top -= _rowHeight;
             }
             else
@@ -453,7 +457,7 @@ namespace VallaNix
                     for (int i = 0; i < _colCount; i++)
                     {
                         AddHeaderCell(true, false, i, headerPanel);
-                        if (_inHeaderEvents == true)
+                        if (_inHeaderEvents == true && HeaderPosition == Position.Last)
                         {
                             DrawEventHeaderCell(i, headerPanel);
                         }
@@ -596,8 +600,8 @@ namespace VallaNix
                         PlannerItem toItem = (PlannerItem)FindName(Name + "PlannerItem" + Items.IndexOf(LinkedToItem));
 
                         // This returns from the whole method, not just this item. Any links after
-                        // one whose target has no named visual are left undrawn on this pass.
-                        if (toItem == null)
+                        // one whose item or target has no named visual are left undrawn on this pass.
+                        if (fromItem == null || toItem == null)
                         {
                             return;
                         }
