@@ -139,7 +139,7 @@ namespace VallaNix
                 switch (piLoopStart.LinkType)
                 {
                     case PlannerItem.LinkTypes.StartStart:
-                        Delta = -(EndPos - piLoopStart.EndPos) * Interval.TotalMilliseconds;
+                        Delta = -(StartPos - piLoopStart.StartPos) * Interval.TotalMilliseconds;
                         plLoopNext.StartTime = plLoopNext.StartTime.AddMilliseconds(Delta);
                         plLoopNext.Update();
                         OnItemSized(new PlannerItemEventArgs(plLoopNext), true, true);
@@ -641,8 +641,8 @@ namespace VallaNix
 
 		private void SetUniqueID()
 		{
-			// A name is given only once. k becomes the index of the last other Planner among the
-			// parent's children, or 0 when there is none.
+			// A name is given only once. k becomes the index of this Planner among the parent's
+			// children, or 0 when it is not found.
 			if (_uniqueID.Length == 0)
 			{
 				int k = 0;
@@ -653,7 +653,7 @@ namespace VallaNix
 					{
                         if (g.Children[i].GetType().ToString() == "LannoVo.Planner" || g.Children[i].GetType().ToString() == "VallaNix.Planner")
 						{
-							if (g.Children[i] != this)
+							if (g.Children[i] == this)
 							{
 								k = i;
 							}
@@ -667,7 +667,7 @@ namespace VallaNix
 					{
                         if (c.Children[i].GetType().ToString() == "LannoVo.Planner" || c.Children[i].GetType().ToString() == "VallaNix.Planner")
 						{
-							if (c.Children[i] != this)
+							if (c.Children[i] == this)
 							{
 								k = i;
 							}
