@@ -178,7 +178,7 @@ namespace VallaNix
 			// TotalHours is cast to int before multiplying, so intervals under one hour contribute
 			// 0 hours. With the default one-hour interval the offset is 4 hours.
 			_activeStartTime = StartTime.AddHours((int)Interval.TotalHours * 4);
-			_activeEndTime = StartTime.AddHours(-(int)Interval.TotalHours * 4);
+			_activeEndTime = EndTime.AddHours(-(int)Interval.TotalHours * 4);
 			Items = new PlannerItemList(this);
 			Groups = new PlannerGroupList(this);
 			Positions = new PlannerPositionList(this);
