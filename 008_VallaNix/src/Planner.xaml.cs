@@ -540,6 +540,9 @@ namespace VallaNix
                 {
                     string movePoint = this.GetNameProperty(c);
 
+                    if (!MultiCellSelect)
+                        movePoint = this.startDragID.Replace("Rectangle", "");
+
                     string[] coords = startDragID.Substring(13, this.startDragID.Length - 13).Split('X');
                     string[] movecoords = movePoint.Substring(4, movePoint.Length - 4).Split('X');
 
