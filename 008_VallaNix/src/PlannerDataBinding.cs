@@ -301,7 +301,7 @@ namespace VallaNix
             // first-time columns keeps the values read from an earlier row.
             DateTime firstStartTime = default(DateTime);
             DateTime firstEndTime = default(DateTime);
-            foreach (var t in List)
+            foreach (var t in value)
             {
                 PlannerItem item = new PlannerItem(_owner);
                 foreach (PropertyInfo p in t.GetType().GetProperties())
