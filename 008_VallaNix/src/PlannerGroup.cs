@@ -185,8 +185,8 @@ public class PlannerGroupList : System.Collections.Generic.IList<PlannerGroup>, 
 	  return _groups[index];
 	}
 
-    // Assigning through the non-generic indexer raises no CollectionChanged, unlike the typed
-    // indexer below.
+    // Assigning through the non-generic indexer goes through the typed indexer below, which
+    // raises CollectionChanged.
     set
     {
 	  PlannerGroup planner = value as PlannerGroup;
@@ -196,7 +196,7 @@ public class PlannerGroupList : System.Collections.Generic.IList<PlannerGroup>, 
 	    throw new ArgumentException();
 	  }
 
-	  _groups[index] = planner;
+	  this[index] = planner;
     }
   }
 
@@ -215,7 +215,7 @@ public class PlannerGroupList : System.Collections.Generic.IList<PlannerGroup>, 
   }
 
   /// <summary>
-  /// The typed overload throws when value is not a PlannerGroup, because the cast then yields null.
+  /// Returns false when value is not a PlannerGroup.
   /// </summary>
   public bool Contains(object value)
   {
@@ -224,7 +224,7 @@ public class PlannerGroupList : System.Collections.Generic.IList<PlannerGroup>, 
 	  throw new ArgumentNullException("value");
 	}
 
-    return Contains(value as PlannerGroup);
+    return value is PlannerGroup && Contains((PlannerGroup)value);
   }
 
   public int IndexOf(object value)
@@ -297,8 +297,9 @@ public class PlannerGroupList : System.Collections.Generic.IList<PlannerGroup>, 
 		  throw new ArgumentNullException("value");
 	    }
 
+		PlannerGroup oldGroup = _groups[index];
 		_groups[index] = value;
-		RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+		RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldGroup, index));
       }
     }
   }
