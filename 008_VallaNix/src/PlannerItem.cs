@@ -201,12 +201,13 @@ namespace VallaNix
                 _resourceID = Owner.Positions[ResPos / Owner.NumberOfDays].ID;
             else
                 _resourceID = Owner.Positions[ResPos].ID;
-            // Only the fields are set here, so no Owner.Refresh is triggered per field. StartPos
+            // Only the fields and Text are set here, so Owner.Refresh runs for Text alone. StartPos
             // and EndPos keep their defaults until Update converts the times into positions.
             _resPos = ResPos;
             _endTime = EndTime;
             _startTime = StartTime;
             _text = Text;
+            this.Text = Text;
             if (Owner.ItemStyle != null)
                 this.Style = Owner.ItemStyle;
             // A null caption text is stored as an empty string, so later code can read it without
@@ -242,6 +243,7 @@ namespace VallaNix
             _endPos = EndPos;
             _startPos = StartPos;
             _text = Text;
+            this.Text = Text;
             if (Owner.ItemStyle != null)
                 this.Style = Owner.ItemStyle;
             if (_text == null)
@@ -2051,8 +2053,9 @@ namespace VallaNix
             DateTime rangeStart = Owner.StartTime;
             DateTime rangeEnd = Owner.EndTime;
             // With MultiDayResource, the day is ResPos modulo the number of days, so with 5 days
-            // ResPos 7 uses the range shifted by 2 days. With MultiDay or MultiResourceDay, the
-            // range is shifted by ResPos days directly.
+            // ResPos 7 uses the range shifted by 2 days. With MultiResourceDay, the day is ResPos
+            // divided by the position count. With MultiDay, the range is shifted by ResPos days
+            // directly.
             if (Owner.DayMapping == Planner.DayMapType.MultiDayResource)
             {
                 rangeStart = Owner.StartTime.AddDays((int)(ResPos % Owner.NumberOfDays));
@@ -2060,8 +2063,9 @@ namespace VallaNix
             }
             else if ((Owner.DayMapping == Planner.DayMapType.MultiDay) || (Owner.DayMapping == Planner.DayMapType.MultiResourceDay))
             {
-                rangeStart = Owner.StartTime.AddDays(ResPos);
-                rangeEnd = Owner.EndTime.AddDays(ResPos);
+                int day = (Owner.DayMapping == Planner.DayMapType.MultiResourceDay) ? ResPos / Math.Max(1, Owner.Positions.Count) : ResPos;
+                rangeStart = Owner.StartTime.AddDays(day);
+                rangeEnd = Owner.EndTime.AddDays(day);
             }
             // A start before the visible range is pinned to position 0, and BeginOffset records
             // how far outside it lies, as a negated position.
@@ -2074,7 +2078,7 @@ namespace VallaNix
                 StartPos = Owner.TimeStampToPos(StartTime, ResPos, false);
             if (EndTime > rangeEnd)
             {
-                EndPos = Owner.TimeStampToPos(EndTime, ResPos, true);
+                EndPos = Owner.TimeStampToPos(rangeEnd, ResPos, true);
                 EndOffset = (Owner.TimeStampToPos(EndTime, ResPos, true) - EndPos);
 
             }
