@@ -199,10 +199,10 @@ namespace VallaNix
                         throw new ArgumentNullException("value");
                     }
 
+                    var oldItem = this._plannerItems[index];
                     this._plannerItems[index] = value;
-                    // The Replace event carries the new item only, so listeners do not get the old
-                    // one.
-                    this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+                    // The Replace event carries both the new item and the old one.
+                    this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
                 }
             }
         }
