@@ -102,8 +102,9 @@ namespace VallaNix
                 if (_positions[index] != value) {
                     if (value == null) { throw new ArgumentNullException("value"); }
 
+                    PlannerPosition oldItem = _positions[index];
                     _positions[index] = value;
-                    RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+                    RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
                 }
             }
         }
