@@ -255,11 +255,16 @@ namespace LannoVo
             int num4;
             int num5;
             DateTime now = DateTime.Now;
-            // Each call uses the next listed hour on the same day. When the list runs out, the
-            // cursor wraps to the first hour and the code goes on to advance the date.
+            // Each call uses the next listed hour later than the date's hour on the same day. When
+            // no later hour is left, the cursor wraps to the first hour and the code goes on to
+            // advance the date.
             if (this.hourList.Count > 0)
             {
                 num4 = date.Hour;
+                while ((this.hourList.Index < this.hourList.Count) && (int.Parse(this.hourList[this.hourList.Index]) <= date.Hour))
+                {
+                    this.hourList.Index++;
+                }
                 if (this.hourList.Index < this.hourList.Count)
                 {
                     num4 = int.Parse(this.hourList[this.hourList.Index]);
@@ -341,9 +346,13 @@ namespace LannoVo
                 year = date.Year;
                 num2 = date.Month;
                 num = date.Day;
-                // Cycles through the listed months within the same year and keeps the day of
-                // month. A day that the target month does not have, such as the 31st in a 30-day
-                // month, becomes the last day of that month.
+                // Cycles through the listed months after the date's month within the same year and
+                // keeps the day of month. A day that the target month does not have, such as the
+                // 31st in a 30-day month, becomes the last day of that month.
+                while ((this.monthList.Index < this.monthList.Count) && (int.Parse(this.monthList[this.monthList.Index]) <= date.Month))
+                {
+                    this.monthList.Index++;
+                }
                 if (this.monthList.Index < this.monthList.Count)
                 {
                     num2 = int.Parse(this.monthList[this.monthList.Index]);
@@ -451,18 +460,20 @@ namespace LannoVo
             {
                 this.dayMask = 0;
                 this.ParseRule(rrule);
-                // Without COUNT or an end date, the rule is capped at the TimeSpan property, or
-                // else at ten years after StartTime, so that the do-loop below always ends.
+                // Without COUNT or an end date, the expansion is capped at the TimeSpan property,
+                // or else at ten years after StartTime, so that the do-loop below always ends. The
+                // cap is kept apart from the parsed end date, so Compose writes no end date for it.
+                DateTime until = this.untilDate;
                 if ((this.count == 0) && (this.untilDate == DateTime.MinValue))
                 {
                     if (this.timeSpan == DateTime.MinValue)
                     {
-                        this.untilDate = this.StartTime;
-                        this.untilDate = this.untilDate.AddYears(10);
+                        until = this.StartTime;
+                        until = until.AddYears(10);
                     }
                     else
                     {
-                        this.untilDate = this.timeSpan;
+                        until = this.timeSpan;
                     }
                 }
                 else
@@ -490,17 +501,17 @@ namespace LannoVo
                 {
                     current = this.StartTime;
                 }
-                // Runs at least once. The first occurrence past untilDate is computed but not
-                // added, and it ends the loop.
+                // Runs at least once. The first occurrence past until is computed but not added,
+                // and it ends the loop, as does an occurrence that is not later than the one before.
                 do
                 {
                     DateTime previous = current;
                     current = this.NextOccurrence(current, this.frequency, this.interval);
-                    if ((this.frequency == RecurrencyFrequency.None) && (current <= previous))
+                    if (current <= previous)
                     {
                         break;
                     }
-                    if (current.Date <= this.untilDate.Date)
+                    if (current.Date <= until.Date)
                     {
                         item = new SEDate {
                             StartDate = current,
@@ -509,7 +520,7 @@ namespace LannoVo
                         this.Dates.Add(item);
                     }
                 }
-                while (current.Date <= this.untilDate.Date);
+                while (current.Date <= until.Date);
                 // Takes out every entry that matches an excluded date. For Once rules the full
                 // timestamps must be equal; for other frequencies only the calendar dates of start
                 // and end must match. The loop checks the count before it reads an entry, so an

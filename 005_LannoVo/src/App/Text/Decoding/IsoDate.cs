@@ -24,9 +24,10 @@ namespace App.Text.Decoding
             month = int.Parse(s.Substring(4, 2));
             day = int.Parse(s.Substring(6, 2));
 
-            hour = int.Parse(s.Substring(9, 2));
-            minute = int.Parse(s.Substring(11, 2));
-            second = int.Parse(s.Substring(13, 2));
+            // A date alone, yyyyMMdd, gives midnight.
+            hour = s.Length > 8 ? int.Parse(s.Substring(9, 2)) : 0;
+            minute = s.Length > 8 ? int.Parse(s.Substring(11, 2)) : 0;
+            second = s.Length > 8 ? int.Parse(s.Substring(13, 2)) : 0;
 
             return new DateTime(year,month,day,hour,minute,second);
         }
