@@ -452,7 +452,7 @@ public class PlanRecurr {
 	// apply ex dates - remove them from sorted list
 	for ( i = 0; i < _exDates.Count; i ++) {
 	  int j = 0;
-	  do {
+	  while (j < Dates.Count) {
 		SEDate dtEx = _exDates[i];
 		SEDate dtTest = Dates[j];
 
@@ -478,7 +478,7 @@ public class PlanRecurr {
 		  else
 			j++;
 		}
-	  } while (j < Dates.Count);
+	  }
 	}
 
   }
