@@ -74,16 +74,16 @@ namespace LannoVo
         private void btOk_Click(object sender, RoutedEventArgs e)
         {
             string str = FormToRecurrency();
-            // The first occurrence and the overall range are computed only when the item had no
-            // rule before. When an existing rule is edited, the stored recurrence times are kept
-            // and only the rule text is replaced.
-            if (m_oPlannerItem.Recurrency == string.Empty)
+            // The first occurrence and the overall range are computed here. An item with no rule
+            // yet uses its own start and end as the first occurrence; an item that already has a
+            // rule uses its stored first occurrence.
             {
                 PlanRecurr oPlanRecurr = new PlanRecurr();
-                oPlanRecurr.StartTime = m_oPlannerItem.StartTime;
-                oPlanRecurr.EndTime = m_oPlannerItem.EndTime;
-                // Generate runs against the item's own start and end. MinTime and MaxTime then
-                // bound the whole series.
+                bool isNew = m_oPlannerItem.Recurrency == string.Empty;
+                oPlanRecurr.StartTime = isNew ? m_oPlannerItem.StartTime : m_oPlannerItem.RecurrencyStartTimeFirst;
+                oPlanRecurr.EndTime = isNew ? m_oPlannerItem.EndTime : m_oPlannerItem.RecurrencyEndTimeFirst;
+                // Generate runs against that first occurrence. MinTime and MaxTime then bound the
+                // whole series.
                 oPlanRecurr.Generate(str);
                 m_oPlannerItem.RecurrencyStartTimeFirst = oPlanRecurr.StartTime;
                 m_oPlannerItem.RecurrencyEndTimeFirst = oPlanRecurr.EndTime;
