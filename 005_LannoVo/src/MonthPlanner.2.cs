@@ -464,7 +464,6 @@ partial class MonthPlanner : Canvas, IPlanner
             rdwn6.Height = new GridLength(gdMain.Height / 6);
             gdwn.RowDefinitions.Add(rdwn6);
 
-            int nrofrowsloop = 0;
             int increment2 = 0;
             // When trailing days are shown, all six rows are numbered. Otherwise the row count is
             // read from the name stored in dayNameFormat.
@@ -487,14 +486,9 @@ partial class MonthPlanner : Canvas, IPlanner
             {
                 TextBlock wtxt2 = new TextBlock();
                 DateTime tmpdt = new DateTime(StartMonth.Year, StartMonth.Month, 1);
-                // Week numbers count up from the week of the 1st. Past 52 they restart at 1, 2,
-                // and so on.
-                int wn = GetWeekNumber(tmpdt) + i;
-                if (wn > 52)
-                {
-                    wn = 1 + nrofrowsloop;
-                    nrofrowsloop++;
-                }
+                // Each row shows the ISO week of the date i weeks after the 1st, so the count
+                // wraps at the real end of the ISO year (week 52 or 53).
+                int wn = GetWeekNumber(tmpdt.AddDays(7 * i));
                 wtxt2.Text = "week" + wn;
                 wtxt2.HorizontalAlignment = HorizontalAlignment.Center;
                 wtxt2.VerticalAlignment = VerticalAlignment.Center;
