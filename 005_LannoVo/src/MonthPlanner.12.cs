@@ -73,8 +73,8 @@ namespace LannoVo
 
         /// <summary>
         /// Gives the control a Name only once, when none has been generated yet. The number is the
-        /// child index of the last sibling of a planner type in a Grid or Canvas parent, or 0 when
-        /// there is none, so two planners can end up with the same generated name.
+        /// control's own child index in a Grid or Canvas parent, or 0 when it is not found there,
+        /// so planners in the same parent get different generated names.
         /// </summary>
         private void AssignGeneratedName()
         {
@@ -96,24 +96,21 @@ namespace LannoVo
                         // subclasses with other names are ignored.
                         if (g.Children[i].GetType().ToString() == "LannoVo.TaskPlannerControl" || g.Children[i].GetType().ToString() == "LannoVo.MonthPlanner")
                         {
-                            if (g.Children[i] != this)
+                            if (g.Children[i] == this)
                             {
-                                // The index of the last matching sibling wins, not a count. For
-                                // example, planners at child indexes 1 and 3 plus this one give
-                                // "phoenix3".
                                 j = i;
                             }
                         }
                     }
                 }
-                else if (this.Parent.GetType().ToString().ToUpper().Contains("CANVAS"))
+                else if (this.Parent.GetType().ToString().ToUpper().Contains("CANVAS") && this.Parent is Canvas)
                 {
                     Canvas c = this.Parent as Canvas;
                     for (int i = 0; i < c.Children.Count; i++)
                     {
                         if (c.Children[i].GetType().ToString() == "LannoVo.TaskPlannerControl" || c.Children[i].GetType().ToString() == "LannoVo.MonthPlanner")
                         {
-                            if (c.Children[i] != this)
+                            if (c.Children[i] == this)
                             {
                                 j = i;
                             }
