@@ -577,7 +577,7 @@ namespace VallaNix
       if (_uniqueID.Length == 0)
       {
         int index = 0;
-        if (this.Parent.GetType().ToString().ToUpper().Contains(".GRID"))
+        if (this.Parent.GetType().ToString().ToUpper().Contains(".GRID") && this.Parent is Grid)
         {
           Grid grid = this.Parent as Grid;
           for (int i = 0; i < grid.Children.Count; i++)
@@ -589,7 +589,7 @@ namespace VallaNix
             }
           }
         }
-        else if (this.Parent.GetType().ToString().ToUpper().Contains(".CANVAS"))
+        else if (this.Parent.GetType().ToString().ToUpper().Contains(".CANVAS") && this.Parent is Canvas)
         {
           Canvas canvas = this.Parent as Canvas;
           for (int i = 0; i < canvas.Children.Count; i++)
