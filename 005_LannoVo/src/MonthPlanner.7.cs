@@ -124,7 +124,7 @@ namespace LannoVo
 
             bool alternateStart = false;
 
-            if (item.StartTime.Month < StartTime.Month & item.EndTime.Month > StartTime.Month)
+            if (item.StartTime.Year * 12 + item.StartTime.Month < StartTime.Year * 12 + StartTime.Month & item.EndTime.Year * 12 + item.EndTime.Month > StartTime.Year * 12 + StartTime.Month)
             {
                 q = StringDecoder.Decode(313114942) + (columnCount - 1) + StringDecoder.Decode(313114916);
                 alternateStart = true;
@@ -316,7 +316,7 @@ namespace LannoVo
 
                         start.StartTime = SetItem.StartTime.AddDays(lp - sLine);
 
-                        if (item.StartTime.Month < item.EndTime.Month)
+                        if (item.StartTime.Year * 12 + item.StartTime.Month < item.EndTime.Year * 12 + item.EndTime.Month)
                         {
                             // When the item began in an earlier month, the piece's start is taken
                             // from the date of the first cell in its row, not from a day offset.
@@ -403,7 +403,7 @@ namespace LannoVo
                         // starts.
                         pi.EndTime = pi.StartTime.AddDays(columnCount).AddHours(-1);
 
-                        if (item.StartTime.Month < item.EndTime.Month)
+                        if (item.StartTime.Year * 12 + item.StartTime.Month < item.EndTime.Year * 12 + item.EndTime.Month)
                         {
                             if (item.StartTime.Month != StartTime.Month)
                             {

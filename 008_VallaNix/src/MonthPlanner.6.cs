@@ -816,7 +816,7 @@ namespace VallaNix
                         int add = (endRes - startRes) * numberOfDays;
                         piCopy.StartTime = pi.StartTime.AddDays(add - startDay);
 
-                        if (plannerItem.StartTime.Month < plannerItem.EndTime.Month)
+                        if (plannerItem.StartTime.Year * 12 + plannerItem.StartTime.Month < plannerItem.EndTime.Year * 12 + plannerItem.EndTime.Month)
                         {
                             if (plannerItem.StartTime.Month != this.StartTime.Month)
                             {
@@ -901,7 +901,7 @@ namespace VallaNix
                         piCopy.StartTime = pi.StartTime.AddDays(add - startDay);
                         piCopy.EndTime = piCopy.StartTime.AddDays(numberOfDays).AddHours(-1);
 
-                        if (plannerItem.StartTime.Month < plannerItem.EndTime.Month)
+                        if (plannerItem.StartTime.Year * 12 + plannerItem.StartTime.Month < plannerItem.EndTime.Year * 12 + plannerItem.EndTime.Month)
                         {
                             if (plannerItem.StartTime.Month != this.StartTime.Month)
                             {
