@@ -441,7 +441,7 @@ namespace LannoVo
                             origItem.EndTime = endTime;
 
                             //now update the item
-                            PlannerItem selItemPosition = Items[selectedIndex];
+                            PlannerItem selItemPosition = Items[indx];
 
                             DateTime origPosition = selItemPosition.StartTime;
 
@@ -547,7 +547,7 @@ namespace LannoVo
                     origItem.EndTime = endTime;
 
                     //now update the item
-                    PlannerItem selItemPosition = Items[selectedIndex];
+                    PlannerItem selItemPosition = origItem;
 
                     selItemPosition.StartTime = selItem.StartTime;
                     selItemPosition.EndTime = endTime;
