@@ -89,7 +89,7 @@ namespace LannoVo
                         {
                             if (!Switch)
                             {
-                                Header.Background = this.ActiveMonthHeaderBackBrush;
+                                Header.Background = this.InactiveMonthHeaderBackBrush;
                             }
                         }
                         else
