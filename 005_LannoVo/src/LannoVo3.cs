@@ -170,9 +170,7 @@ namespace LannoVo
         {
             if (value == null)
                 throw new ArgumentNullException("value");
-            // A non-null value of another type becomes null after the cast, so the typed overload
-            // throws ArgumentNullException rather than returning false.
-            return Contains(value as PlannerPosition);
+            return value is PlannerPosition && Contains((PlannerPosition)value);
         }
 
         public Int32 IndexOf(Object value)

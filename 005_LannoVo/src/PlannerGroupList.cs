@@ -100,9 +100,7 @@ namespace LannoVo
             {
                 throw new ArgumentNullException("value");
             }
-            // A value that is not a PlannerGroup becomes null after the cast and then throws
-            // ArgumentNullException from the typed overload, rather than returning false.
-            return this.Contains(value as PlannerGroup);
+            return value is PlannerGroup && this.Contains((PlannerGroup)value);
         }
         public int IndexOf(object value)
         {

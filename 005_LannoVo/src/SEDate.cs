@@ -119,9 +119,7 @@ namespace LannoVo
       {
         if (value == null)
           throw new ArgumentNullException("value");
-        // A non-null value that is not an SEDate becomes null here and the typed overload throws
-        // ArgumentNullException rather than returning false.
-        return Contains(value as SEDate);
+        return value is SEDate && Contains((SEDate)value);
       }
  
       public int IndexOf(object value)

@@ -120,9 +120,7 @@ namespace VallaNix
                 throw new ArgumentNullException("value");
             }
 
-            // A non-null object of another type becomes null here, so the typed overload throws
-            // ArgumentNullException.
-            return Contains(value as PlannerItem);
+            return value is PlannerItem && Contains((PlannerItem)value);
         }
 
         public Int32 IndexOf(Object value)

@@ -221,9 +221,7 @@ namespace VallaNix
         {
             if (value == null) { throw new ArgumentNullException("value"); }
 
-            // A non-PlannerPosition value becomes null through "as" and then throws
-            // ArgumentNullException in Contains.
-            return Contains(value as PlannerPosition);
+            return value is PlannerPosition && Contains((PlannerPosition)value);
         }
 
         public int IndexOf(object value)

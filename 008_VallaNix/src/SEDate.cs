@@ -104,9 +104,7 @@ namespace VallaNix
                 {
                     throw new ArgumentNullException("value");
                 }
-                // A non-SEDate value becomes null through the as-cast, so the typed overload
-                // throws ArgumentNullException for it.
-                return this.Contains(value as SEDate);
+                return value is SEDate && this.Contains((SEDate)value);
             }
 
             public int IndexOf(object value)
