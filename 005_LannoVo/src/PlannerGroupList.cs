@@ -64,8 +64,8 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Setting through the non-generic indexer rejects anything that is not a PlannerGroup but
-        /// raises no CollectionChanged event, unlike the typed indexer.
+        /// Setting through the non-generic indexer rejects anything that is not a PlannerGroup and
+        /// goes through the typed indexer, which raises CollectionChanged.
         /// </summary>
         object IList.this[int index]
         {
@@ -80,7 +80,7 @@ namespace LannoVo
                 {
                     throw new ArgumentException();
                 }
-                m_wrapped[index] = Pos;
+                this[index] = Pos;
             }
         }
         public int Add(object value)

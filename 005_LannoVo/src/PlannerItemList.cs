@@ -81,8 +81,8 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// The setter stores the item directly and raises no Replace notification, unlike the typed
-        /// indexer. It also neither sets an owner nor applies a style.
+        /// The setter goes through the typed indexer, which raises the Replace notification. It
+        /// neither sets an owner nor applies a style.
         /// </summary>
         Object IList.this[int index]
         {
@@ -96,7 +96,7 @@ namespace LannoVo
                 if (item == null)
                     throw new ArgumentException();
 
-                this.FItems[index] = item;
+                this[index] = item;
             }
         }
 

@@ -93,12 +93,12 @@ namespace LannoVo
         }
         set
         {
-          // Setting through the non-generic indexer replaces the item without raising
+          // Setting through the non-generic indexer goes through the typed indexer, which raises
           // CollectionChanged.
           SEDate _SEDate = value as SEDate;
           if (_SEDate == null)
             throw new ArgumentException();
-          _items[index] = _SEDate;
+          this[index] = _SEDate;
         }
       }
  
@@ -185,8 +185,9 @@ namespace LannoVo
           {
             if (value == null)
               throw new ArgumentNullException("value");
+            SEDate oldItem = _items[index];
             _items[index] = value;
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
           }
         }
       }

@@ -78,8 +78,8 @@ namespace VallaNix
         }
 
         /// <summary>
-        /// A replacement through the non-generic indexer raises no CollectionChanged event, unlike
-        /// the typed indexer.
+        /// A replacement through the non-generic indexer goes through the typed indexer, which raises
+        /// CollectionChanged.
         /// </summary>
         Object IList.this[int index]
         {
@@ -97,7 +97,7 @@ namespace VallaNix
                     throw new ArgumentException();
                 }
 
-                this._plannerItems[index] = Item;
+                this[index] = Item;
             }
         }
         public Int32 Add(Object value)

@@ -193,7 +193,7 @@ namespace VallaNix
         }
 
         /// <summary>
-        /// The setter writes straight to the backing list and raises no CollectionChanged.
+        /// The setter goes through the typed indexer, which raises CollectionChanged.
         /// </summary>
         object IList.this[int index]
         {
@@ -204,7 +204,7 @@ namespace VallaNix
             set
             {
                 if (!(value is PlannerPosition)) { throw new ArgumentException(); }
-                _positions[index] = (PlannerPosition)value;
+                this[index] = (PlannerPosition)value;
             }
         }
 

@@ -65,8 +65,8 @@ namespace VallaNix
             }
 
             /// <summary>
-            /// The non-generic setter rejects non-SEDate values but raises no change event, unlike
-            /// the typed indexer.
+            /// The non-generic setter rejects non-SEDate values and goes through the typed indexer,
+            /// which raises the change event.
             /// </summary>
             object System.Collections.IList.this[int index]
             {
@@ -81,7 +81,7 @@ namespace VallaNix
                     {
                         throw new ArgumentException();
                     }
-                    _seDates[index] = sedate;
+                    this[index] = sedate;
                 }
             }
 
@@ -173,8 +173,9 @@ namespace VallaNix
                         {
                             throw new ArgumentNullException("value");
                         }
+                        SEDate oldItem = _seDates[index];
                         _seDates[index] = value;
-                        this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+                        this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
                     }
                 }
             }
