@@ -1537,11 +1537,15 @@ namespace LannoVo
                     se = plannerSite.EndTime.AddDays(ResPos % plannerSite.NumberOfDays);
                     break;
                 case LannoVo.Planner.DayMapType.MultiDay:
-                case LannoVo.Planner.DayMapType.MultiResourceDay:
-                    // Under MultiDay and MultiResourceDay the window is shifted by ResPos whole
-                    // days.
+                    // Under MultiDay the window is shifted by ResPos whole days.
                     ss = plannerSite.StartTime.AddDays(ResPos);
                     se = plannerSite.EndTime.AddDays(ResPos);
+                    break;
+                case LannoVo.Planner.DayMapType.MultiResourceDay:
+                    // Under MultiResourceDay each day holds Positions.Count columns, so the day is
+                    // ResPos divided by that count.
+                    ss = plannerSite.StartTime.AddDays(ResPos / Math.Max(1, plannerSite.Positions.Count));
+                    se = plannerSite.EndTime.AddDays(ResPos / Math.Max(1, plannerSite.Positions.Count));
                     break;
             }
             // An item that starts before the window is pinned to position 0. The negated position
