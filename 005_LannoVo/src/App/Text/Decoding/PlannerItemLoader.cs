@@ -49,7 +49,7 @@ namespace App.Text.Decoding
 			PlannerItem plannerItem;
 			DateTime sourceStartDateTime = new DateTime();
 			DateTime sourceEndDateTime = new DateTime();
-            foreach (object item in GetItemsList())
+            foreach (object item in ie)
             {
                 plannerItem = new PlannerItem(_planner);
 
