@@ -11,6 +11,7 @@ namespace LannoVo
 		Planner m_Planner;
 		object m_ServiceReference;
 		Type m_Type;
+		Delegate m_ReadHandler;
 
 
 		/// <summary>
@@ -142,8 +143,14 @@ namespace LannoVo
 		public void Read(Delegate eventHandler)
 		{
 			System.Reflection.EventInfo info = m_Type.GetEvent(StringDecoder.Decode(313114902));
+			// The handler of the previous call is removed first, so only the latest one runs.
 			if (info != null)
+			{
+				if (m_ReadHandler != null)
+					info.RemoveEventHandler((object)m_ServiceReference, m_ReadHandler);
 				info.AddEventHandler((object)m_ServiceReference, eventHandler);
+				m_ReadHandler = eventHandler;
+			}
 
 			System.Reflection.MethodInfo mi = m_Type.GetMethod(StringDecoder.Decode(313114901), new Type[] { typeof(System.DateTime), typeof(System.DateTime) });
 			if (mi != null)
