@@ -50,11 +50,11 @@ namespace LannoVo
 
         plannerItem.DataContext = record;
 
-        // Only one pending insert is tracked; a second Insert before the reply arrives replaces
-        // this reference, so the first reply would add the second record.
+        // The item travels as the call's user state, so each reply adds the record of the item
+        // that started that call.
         insertedItem = plannerItem;
 
-        svc.InsertItemAsync(record);
+        svc.InsertItemAsync(record, plannerItem);
 
         // The UI stays locked until svc_InsertItemCompleted runs, which re-enables it on success
         // and on error alike.
@@ -131,13 +131,14 @@ namespace LannoVo
       void svc_InsertItemCompleted(object sender, InsertItemCompletedEventArgs e)
       {
         // check for errors in the service call        
-        if (e.Error == null && insertedItem != null)
+        PlannerItem inserted = e.UserState as PlannerItem;
+        if (e.Error == null && inserted != null)
         {
-          SLMonthPlannerItem item = insertedItem.DataContext as SLMonthPlannerItem;
+          SLMonthPlannerItem item = inserted.DataContext as SLMonthPlannerItem;
 
 
-          // Cleared before use so a repeated completion with no pending insert adds nothing.
-          insertedItem = null;
+          if (insertedItem == inserted)
+            insertedItem = null;
 
           // The service returns the new row's ID; it must be set before the record joins the list
           // so later updates and deletes carry it.
