@@ -37,6 +37,12 @@ namespace VallaNix
             piLoopNext = pi;
             bool KeepLooping = true;
 
+            // The forward chain is collected once. The first pass leaves its items to the second,
+            // so a cycle through the dragged item is shifted once and ends.
+            List<PlannerItem> forward = new List<PlannerItem>();
+            for (PlannerItem q = pi; q.LinkedItem != null && q.LinkedItem != pi && q.LinkedItem.Key != q.Key && !forward.Contains(q.LinkedItem); q = q.LinkedItem)
+                forward.Add(q.LinkedItem);
+
             //go to start item
             while (KeepLooping == true)
             {
@@ -46,7 +52,7 @@ namespace VallaNix
 					// Both a reference check and a Key check are required, so an item that links
 					// to itself, or a copy with the same key, is not treated as its own
 					// predecessor.
-					if ((pItem.LinkedItem != null) && ((pItem.LinkedItem) as PlannerItem).Key == piLoopNext.Key && pItem != piLoopNext && pItem.Key != piLoopNext.Key)
+					if ((pItem.LinkedItem != null) && ((pItem.LinkedItem) as PlannerItem).Key == piLoopNext.Key && pItem != piLoopNext && pItem.Key != piLoopNext.Key && pItem != piLoopStart && !forward.Contains(pItem))
 					{
 						KeepLooping = true;
 						piLoopNext = pItem;
@@ -129,13 +135,11 @@ namespace VallaNix
             }
 
             //handle links
-            PlannerItem plLoopNext;
-            // Second pass walks forward along LinkedItem. It stops at a null link, when the chain
-            // comes back to the dragged item, or when an item links to its own key.
-            while ((pi.LinkedItem != null) && (((pi.LinkedItem) as PlannerItem) != piLoopStart) && ((pi.LinkedItem) as PlannerItem).Key != pi.Key)
+            // Second pass walks the chain collected above. It stops at a null link, when the chain
+            // comes back to the dragged item or to an item already in it, or when an item links
+            // to its own key.
+            foreach (PlannerItem plLoopNext in forward)
             {
-
-                plLoopNext = (pi.LinkedItem) as PlannerItem;
                 switch (piLoopStart.LinkType)
                 {
                     case PlannerItem.LinkTypes.StartStart:
@@ -175,10 +179,8 @@ namespace VallaNix
                         break;
                 }
 
-                // Advance along the chain. The deltas are still measured against piLoopStart, so
-                // every item downstream gets the same shift.
-                pi = plLoopNext;
-
+                // The deltas are still measured against piLoopStart, so every item downstream gets
+                // the same shift.
             }
             #endregion
         }
