@@ -1021,9 +1021,10 @@ namespace LannoVo
                                 return;
                             }
 
-                            // The tooltip is stored aside and removed so that it does not show
-                            // during the move.
-                            currentContext = item.ToolTip;
+                            // The tooltip is stored aside on the first move step and removed so
+                            // that it does not show during the move.
+                            if (activeItem != item)
+                                currentContext = item.ToolTip;
                             item.ToolTip = null;
 
                             activeItem = item;
