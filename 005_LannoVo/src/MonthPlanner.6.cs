@@ -412,6 +412,9 @@ namespace LannoVo
 
             AssignGeneratedName();
 
+            KeyDown -= new KeyEventHandler(MonthPlanner_KeyDown);
+            KeyUp -= new KeyEventHandler(MonthPlanner_KeyUp);
+            MouseLeftButtonDown -= new MouseButtonEventHandler(gMonthPlanner_MouseLeftButtonDown);
             KeyDown += new KeyEventHandler(MonthPlanner_KeyDown);
             KeyUp += new KeyEventHandler(MonthPlanner_KeyUp);
             // Keyboard and background click handlers are attached only once the control has

@@ -620,8 +620,12 @@ namespace LannoVo
             namePrefix = this.Name;
             EnsureUniqueName();
 
-            // Keyboard and mouse handlers are attached on Loaded. If the control is loaded more
-            // than once, each handler is added again.
+            // Keyboard and mouse handlers are attached on Loaded; they are removed first so a
+            // second Loaded does not attach them twice.
+            this.KeyDown -= new System.Windows.Input.KeyEventHandler(Planner_KeyDown);
+            this.KeyUp -= new System.Windows.Input.KeyEventHandler(Planner_KeyUp);
+            this.MouseLeftButtonUp -= new System.Windows.Input.MouseButtonEventHandler(Planner_MouseLeftButtonUp);
+            this.MouseLeftButtonDown -= new System.Windows.Input.MouseButtonEventHandler(Planner_MouseLeftButtonDown);
             this.KeyDown += new System.Windows.Input.KeyEventHandler(Planner_KeyDown);
             this.KeyUp += new System.Windows.Input.KeyEventHandler(Planner_KeyUp);
 

@@ -405,6 +405,9 @@ namespace VallaNix
             _isLoaded = true;
 			_uniqueID = Name;
             SetUniqueID();
+            KeyDown -= MonthPlanner_KeyDown;
+            KeyUp -= MonthPlanner_KeyUp;
+            MouseLeftButtonDown -= gMonthPlanner_MouseLeftButtonDown;
             KeyDown += MonthPlanner_KeyDown;
             KeyUp += MonthPlanner_KeyUp;
 	        // Clicking an empty part of the planner moves focus to the hidden FOCUS element and
