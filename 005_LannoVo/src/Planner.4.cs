@@ -702,6 +702,9 @@ namespace LannoVo {
             }
 
             //canvas
+            if (clipWidth < 0)
+                clipWidth = 0;
+
             cnvsHighlight.Clip = new RectangleGeometry() { Rect = new Rect(clipLeft, 0, clipWidth, this.GetHeightOrDefault() + TimeAxisSize + 20) };
 
             interior.Width = cnvsHighlight.Width;

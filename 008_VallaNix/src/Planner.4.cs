@@ -201,7 +201,12 @@ namespace VallaNix
                 else if (HeaderPosition == Position.First)
                     top = GetHeight() - scH.Height;
                 else if (HeaderPosition == Position.Last)
+                {
                     top = GetHeight() - FullHeaderSize - scH.Height;
+
+                    if (_inHeaderEvents)
+                        top += _rowHeight;
+                }
                 else
                     top = GetHeight() - scH.Height;
                 
@@ -517,8 +522,7 @@ namespace VallaNix
             if (position == Position.Last)
             {
                 name = "TIMEAXISL" + Col.ToString();
-                // Uses this.Height, not GetHeight(), for the bottom axis.
-                left = this.Height - size;
+                left = GetHeight() - size;
             }
             else
                 if (Row > 0)
@@ -630,6 +634,9 @@ namespace VallaNix
                         height += _rowHeight;
                 }
 
+                if (height < 0)
+                    height = 0;
+
                 RectangleGeometry timeAxisVPRect = new RectangleGeometry();
 
                 timeAxisVPRect.Rect = new Rect(0, top, GetWidth() + TimeAxisSize + 20, height);
@@ -666,6 +673,9 @@ namespace VallaNix
                 }
                 else if (HeaderPosition == Position.Last)
                     width -= FullHeaderSize;
+
+                if (width < 0)
+                    width = 0;
 
                 RectangleGeometry timeAxisVPRect = new RectangleGeometry();
                 timeAxisVPRect.Rect = new Rect(left, 0, width, this.GetHeight() + TimeAxisSize + 20);
