@@ -110,12 +110,11 @@ namespace VallaNix
                             {
                                 // A Size of zero or less means the column has no explicit size and
                                 // falls back to _colWidth.
-                                if (Positions[(ResPos % Positions.Count)].Size > 0)
+                                if (Positions[((ResPos + t) % Positions.Count)].Size > 0)
                                 {
-                                    // Each spanned day contributes its width less one pixel of
-                                    // shared border. Every iteration reads the same ResPos column,
-                                    // so all spanned days use that column's size.
-                                    ColW += Positions[(ResPos % Positions.Count)].Size - 1;
+                                    // Each spanned day contributes its own column's width less one
+                                    // pixel of shared border.
+                                    ColW += Positions[((ResPos + t) % Positions.Count)].Size - 1;
                                 }
                                 else
                                 {
@@ -259,6 +258,10 @@ namespace VallaNix
                     if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
                     {
                         TopPos = TopPos + FullHeaderSize;
+                    }
+                    else if (HeaderPosition == Position.Last && pi.InHeader)
+                    {
+                        TopPos = TopPos + GetHeight() - FullHeaderSize + _rowHeight;
                     }
                     if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                     {
