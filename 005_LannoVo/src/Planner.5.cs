@@ -398,6 +398,8 @@ namespace LannoVo
 
                     if ((HeaderPosition == Position.First) || (HeaderPosition == Position.Both))
                         g += FullHeaderSize;
+                    else if ((HeaderPosition == Position.Last) && item.InHeader)
+                        g += GetHeightOrDefault() - FullHeaderSize + cellHeight;
 
                     if ((TimeAxisPosition == Position.First) || (TimeAxisPosition == Position.Both))
                     {

@@ -97,7 +97,7 @@ namespace LannoVo
                     {
                         AddPositionHeader(true, false, r, innerGridPanel);
 
-                        if (hasVisibleHeaderItem)
+                        if (hasVisibleHeaderItem && HeaderPosition == Position.Last)
                             AddSelectionLine(r, innerGridPanel);
 
                         if (CompletionPosition == Position.Last || CompletionPosition == Position.Both)

@@ -693,6 +693,10 @@ namespace LannoVo
                 {
                     defaulttop += FullHeaderSize;
                 }
+                else if (HeaderPosition == Position.Last)
+                {
+                    defaulttop = GetHeightOrDefault() - FullHeaderSize + cellHeight;
+                }
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.None)
                 {
                     defaultleft += TimeAxisSize;
