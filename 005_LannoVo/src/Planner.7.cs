@@ -458,8 +458,8 @@ namespace LannoVo
 
         #region private void EnsureUniqueName()
         /// <summary>
-        /// Runs only once, while namePrefix is empty. The name suffix becomes the index of the last
-        /// matching sibling other than this control, or 0 if there is none.
+        /// Runs only once, while namePrefix is empty. The name suffix becomes the index of this
+        /// control among its parent's children, or 0 if it is not found.
         /// </summary>
         private void EnsureUniqueName()
         {
@@ -481,7 +481,7 @@ namespace LannoVo
                         string childType = parentPanel.Children[i].GetType().ToString();
                         if (childType == StringDecoder.Decode(313115006) || childType == StringDecoder.Decode(313115005))
                         {
-                            if (parentPanel.Children[i] != this)
+                            if (parentPanel.Children[i] == this)
                                 index = i;
                         }
                     }
