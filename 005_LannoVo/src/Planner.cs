@@ -165,12 +165,12 @@ namespace LannoVo {
             // The span starts at midnight today, and the span end below falls 24 hours later.
             spanStart = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
             spanEnd = spanStart.AddHours(24d);
-            // The cast truncates to whole hours. With the default 1 hour interval the view limits
-            // fall 4 hours either side of StartTime. An interval under one hour gives 0, and both
-            // limits then equal StartTime.
+            // The cast truncates to whole hours. With the default 1 hour interval the active start
+            // is 4 hours after StartTime and the active end 4 hours before EndTime. An interval
+            // under one hour gives 0, and the limits then equal StartTime and EndTime.
             int intervalHours = (int)Interval.TotalHours;
             viewEndLimit = StartTime.AddHours(intervalHours * 4);
-            viewStartLimit = StartTime.AddHours(-intervalHours * 4);
+            viewStartLimit = EndTime.AddHours(-intervalHours * 4);
             Items = new PlannerItemList(this);
             Groups = new PlannerGroupList(this);
             Positions = new PlannerPositionList(this);
