@@ -587,6 +587,13 @@ namespace LannoVo
                 int destX = int.Parse(s3[0].Replace("row", ""));
                 int destY = int.Parse(s3[1].Replace("row", ""));
 
+                // Without multi-cell select, the release cell is the start cell, as the move
+                // handler paints it.
+                if (!MultiCellSelect)
+                {
+                    destX = orgX;
+                    destY = orgY;
+                }
 
                 if (selectionMode == SelectionMode.Vertical)
                 {
