@@ -25,7 +25,7 @@ namespace ProjectTests
         public void ElbeNoReportsAnUnhandledErrorToThePageThroughEval()
         {
             Host app = Host.CreateInDomain(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ElbeNo.dll"),
-                RepoFile("007_ElbeNo/src/ElbeNo/ServiceReferences.ClientConfig"));
+                RepoFile("ElbeNo/src/ElbeNo/ServiceReferences.ClientConfig"));
             try
             {
                 string[] evals = app.Get(h => new System.Collections.Generic.List<string>(HtmlPage.Window.Evaluated).ToArray());

@@ -1,5 +1,5 @@
 // Stand-in for the server that isn't in the repo: ElbeNo's DataService (ElbeNo.Web), written from the contract of the
-// client proxy in 007_ElbeNo/src/ElbeNo/DataServiceReference (contract DataService, empty namespace, so the actions
+// client proxy in ElbeNo/src/ElbeNo/DataServiceReference (contract DataService, empty namespace, so the actions
 // are urn:DataService/...; the SLPlannerItem data contract of namespace .../ElbeNo.Web with its member order).
 // It keeps the items in memory for as long as it runs.
 using System;
