@@ -214,7 +214,7 @@ namespace LannoVo
             }
 
             divhorheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
-            divhorheader.Background = cellBackground;
+            divhorheader.Background = headerBackBrush;
 
             if (alls == false && HeaderRotate == true)
             {
@@ -230,7 +230,7 @@ namespace LannoVo
             pltext.Text = group.Text;
             pltext.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             pltext.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-            pltext.Foreground = selectionBrush;
+            pltext.Foreground = headerBrush;
             divhorheader.Children.Add(pltext);
 
             // This rectangle draws the header border. It has ZIndex -1 so the text stays on top,
@@ -239,7 +239,7 @@ namespace LannoVo
             rect.Width = divhorheader.Width;
             rect.Height = divhorheader.Height;
             rect.Fill = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
-            rect.Stroke = gridLineBrush;
+            rect.Stroke = headerBorderBrush;
             rect.StrokeThickness = 1;
             rect.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
             divhorheader.Children.Add(rect);
@@ -303,7 +303,7 @@ namespace LannoVo
 
                     //compensation
                     if (CompletionPosition == Position.Last || CompletionPosition == Position.None)
-                        defaulttop += completionOffset;
+                        defaulttop += completionSize;
                 }
 
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.None)
@@ -342,7 +342,7 @@ namespace LannoVo
 
                     //compensation
                     if (CompletionPosition == Position.None || CompletionPosition == Position.Last)
-                        defaultleft += completionOffset - 1;
+                        defaultleft += completionSize - 1;
                 }
 
                 if (HeaderRotate)
@@ -395,7 +395,7 @@ namespace LannoVo
             }
 
             divverheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
-            divverheader.Background = cellBackground;
+            divverheader.Background = headerBackBrush;
 
             if (alls == false && HeaderRotate == true)
             {
@@ -423,14 +423,14 @@ namespace LannoVo
             }
             pltext.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             pltext.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-            pltext.Foreground = selectionBrush;
+            pltext.Foreground = headerBrush;
             divverheader.Children.Add(pltext);
 
             Rectangle rect = new Rectangle();
             rect.Width = divverheader.Width;
             rect.Height = divverheader.Height;
             rect.Fill = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
-            rect.Stroke = gridLineBrush;
+            rect.Stroke = headerBorderBrush;
             rect.StrokeThickness = 1;
             rect.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
             divverheader.Children.Add(rect);
@@ -530,15 +530,15 @@ namespace LannoVo
             {
                 if (!HeaderRotate)
                 {
-                    // completionOffset is the thickness of the progress strip across the cell
+                    // completionSize is the thickness of the progress strip across the cell
                     // axis.
-                    divcompheader.Width = completionOffset;
+                    divcompheader.Width = completionSize;
                     divcompheader.Height = cellHeight;
                 }
                 else
                 {
                     divcompheader.Width = cellHeight;
-                    divcompheader.Height = completionOffset;
+                    divcompheader.Height = completionSize;
                 }
             }
             else
@@ -558,11 +558,11 @@ namespace LannoVo
                         divcompheader.Width = DefaultCellWidth;
                 }
 
-                divcompheader.Height = completionOffset;
+                divcompheader.Height = completionSize;
             }
 
             divcompheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
-            divcompheader.Background = cellBackground;
+            divcompheader.Background = headerBackBrush;
 
             if (alls == false && HeaderRotate == true)
             {
@@ -647,7 +647,7 @@ namespace LannoVo
             completough.Width = divcompheader.Width;
             completough.Height = divcompheader.Height;
             completough.Fill = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
-            completough.Stroke = gridLineBrush;
+            completough.Stroke = headerBorderBrush;
             completough.StrokeThickness = 1;
             completough.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
             divcompheader.Children.Add(completough);
@@ -746,7 +746,7 @@ namespace LannoVo
             divcol.Height = cellHeight;
             // ZIndex -1 keeps the selection background behind the cells drawn in the same parent.
             divcol.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
-            divcol.Background = canvasBackground;
+            divcol.Background = eventsInHeaderBackground;
 
             divcol.SetValue(System.Windows.Controls.Canvas.LeftProperty, defaultleft);
             divcol.SetValue(System.Windows.Controls.Canvas.TopProperty, defaulttop);

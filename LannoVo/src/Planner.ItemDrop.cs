@@ -16,18 +16,18 @@ namespace LannoVo
         /// <summary>
         /// Releasing the mouse over an item ends whichever gesture is active. Each flag is checked
         /// in turn and cleared, so the branches do not depend on each other. Nothing happens while
-        /// isInitialized or isFocused is set.
+        /// isDeleteButtonPressed or isRecurrenceGlyphPressed is set.
         /// </summary>
         private void item_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (!isInitialized)
+            if (!isDeleteButtonPressed)
             {
-                if (!isFocused)
+                if (!isRecurrenceGlyphPressed)
                 {
-                    if (isMovingItem)
+                    if (isResizingRight)
                     {
                         BeginUpdate();
-                        isMovingItem = false;
+                        isResizingRight = false;
 
                         FrameworkElement dr;
 
@@ -118,10 +118,10 @@ namespace LannoVo
                         EndUpdate();
                     }
 
-                    if (allowResize)
+                    if (isResizingBottom)
                     {
                         BeginUpdate();
-                        allowResize = false;
+                        isResizingBottom = false;
 
                         FrameworkElement dr;
 
@@ -193,10 +193,10 @@ namespace LannoVo
                         EndUpdate();
                     }
 
-                    if (allowDrag)
+                    if (isResizingTop)
                     {
                         BeginUpdate();
-                        allowDrag = false;
+                        isResizingTop = false;
 
                         FrameworkElement dr;
 
@@ -274,10 +274,10 @@ namespace LannoVo
                         EndUpdate();
                     }
 
-                    if (isEditing)
+                    if (isResizingLeft)
                     {
                         BeginUpdate();
-                        isEditing = false;
+                        isResizingLeft = false;
 
                         FrameworkElement dr;
 
@@ -354,24 +354,24 @@ namespace LannoVo
 
                         dr.ReleaseMouseCapture();
 
-                        isPressed = false;
+                        isMovingItem = false;
 
                         activeItem = null;
 
-                        if (isApplyingToolTip)
+                        if (itemWasMoved)
                         {
                             BeginUpdate();
-                            isApplyingToolTip = false;
+                            itemWasMoved = false;
 
                             PlannerItem item = sender as PlannerItem;
 
-                            if (currentContext != null)
+                            if (savedToolTip != null)
                             {
                                 // A failure while assigning the tooltip is ignored, so the rest of
                                 // the drop still completes.
                                 try
                                 {
-                                    item.ToolTip = currentContext; 
+                                    item.ToolTip = savedToolTip; 
                                 }
                                 catch
                                 {
@@ -552,10 +552,10 @@ namespace LannoVo
                     // This opens the inline editor. It only runs for a selection click that ended
                     // with no tooltip being applied and no press still active. Background items
                     // never open for editing.
-                    if (!isApplyingToolTip && !isPressed && isSelecting)
+                    if (!itemWasMoved && !isMovingItem && isReclickOnSelectedItem)
                     {
                         BeginUpdate();
-                        isSelecting = false;
+                        isReclickOnSelectedItem = false;
 
                         FrameworkElement df;
                         df = sender as FrameworkElement;
@@ -615,7 +615,7 @@ namespace LannoVo
 
         private void Planner_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            isHeaderVisible = true;
+            isLoaded = true;
 
             namePrefix = this.Name;
             EnsureUniqueName();
@@ -684,7 +684,7 @@ namespace LannoVo
         {
             double result = base.ActualHeight;
             if (result <= 0)
-                result = defaultHeight2;
+                result = defaultHeight;
             else
                 result = base.ActualHeight;
             return result;
@@ -892,8 +892,8 @@ namespace LannoVo
                 savedTop = top;
                 savedLeft = left;
 
-                double bottom = clipper.Clip.Bounds.Height + clipper.Clip.Bounds.Top + clipTopMargin;
-                double right = clipper.Clip.Bounds.Width + clipper.Clip.Bounds.Left + clipLeftMargin;
+                double bottom = clipper.Clip.Bounds.Height + clipper.Clip.Bounds.Top + scrollOffsetVertical;
+                double right = clipper.Clip.Bounds.Width + clipper.Clip.Bounds.Left + scrollOffsetHorizontal;
 
                 if (top + DetailEditHeight > bottom)
                         top = bottom - DetailEditHeight;
@@ -901,11 +901,11 @@ namespace LannoVo
                 if (left + DetailEditWidth > right)
                     left = right - DetailEditWidth;
 
-                if (top < clipTopMargin + clipper.Clip.Bounds.Top)
-                    top = clipTopMargin + clipper.Clip.Bounds.Top;
+                if (top < scrollOffsetVertical + clipper.Clip.Bounds.Top)
+                    top = scrollOffsetVertical + clipper.Clip.Bounds.Top;
 
-                if (left < clipLeftMargin + clipper.Clip.Bounds.Left)
-                    left = clipLeftMargin + clipper.Clip.Bounds.Left;
+                if (left < scrollOffsetHorizontal + clipper.Clip.Bounds.Left)
+                    left = scrollOffsetHorizontal + clipper.Clip.Bounds.Left;
 
                 if (top < 0)
                     top = 0;

@@ -13,7 +13,7 @@ namespace LannoVo {
         /// </summary>
         void BuildLayout()
         {
-            // BuildGridLines reads horizontalScrollVisible and offsetVertical, which are only
+            // BuildGridLines reads horizontalScrollVisible and verticalScrollVisible, which are only
             // assigned further down in this method, so it sees the values left by any earlier
             // call.
             DrawLayout();
@@ -28,7 +28,7 @@ namespace LannoVo {
             sbV.Orientation = System.Windows.Controls.Orientation.Vertical;
             sbV.Scroll += new System.Windows.Controls.Primitives.ScrollEventHandler(scV_Scroll);
 
-            sbV.Width = borderWidth;
+            sbV.Width = scrollBarThickness;
             sbV.Height = this.GetHeightOrDefault();
 
             // In horizontal mode the headers occupy the right side and the time axis the top and
@@ -80,7 +80,7 @@ namespace LannoVo {
                             sbV.Height += cellHeight;
 
                         if (CompletionPosition == Position.First)
-                            sbV.Height += completionOffset;
+                            sbV.Height += completionSize;
                     }
                 }
                 else if (HeaderPosition == Position.Last) {
@@ -102,16 +102,16 @@ namespace LannoVo {
 
            ((System.Windows.DependencyObject)sbV).SetValue(Canvas.ZIndexProperty, 1);
 
-            // The bar is only added when the content is taller than the bar. offsetVertical
+            // The bar is only added when the content is taller than the bar. verticalScrollVisible
             // records this so the horizontal bar and the clip can give up the corner.
             if (((System.Windows.Controls.Primitives.RangeBase)sbV).Maximum > 0) {
-                offsetVertical = true;
+                verticalScrollVisible = true;
 
                 //put it on the Canvas
                 base.Children.Add(sbV);
             }
             else {
-                offsetVertical = false;
+                verticalScrollVisible = false;
             }
             #endregion
 
@@ -123,7 +123,7 @@ namespace LannoVo {
             sbH.Scroll += new System.Windows.Controls.Primitives.ScrollEventHandler(this.scH_Scroll);
 
             sbH.Width = this.GetWidthOrDefault();
-            sbH.Height = borderWidth;
+            sbH.Height = scrollBarThickness;
 
             double Left = 0, Top = 0;
 
@@ -165,7 +165,7 @@ namespace LannoVo {
                     Left += 2;
 
                     if (CompletionPosition == Position.First)
-                        Left += completionOffset;
+                        Left += completionSize;
                 }
                 else if (HeaderPosition == Position.First)
                     Left = this.GetHeightOrDefault() - sbH.Height;
@@ -244,23 +244,23 @@ namespace LannoVo {
             #endregion
 
             //adjust sizes by the corner if necessary
-            if (horizontalScrollVisible && offsetVertical) {
-                ((System.Windows.Controls.Primitives.RangeBase)sbH).Maximum += borderWidth;
-                ((System.Windows.Controls.Primitives.RangeBase)sbV).Maximum += borderWidth;
+            if (horizontalScrollVisible && verticalScrollVisible) {
+                ((System.Windows.Controls.Primitives.RangeBase)sbH).Maximum += scrollBarThickness;
+                ((System.Windows.Controls.Primitives.RangeBase)sbV).Maximum += scrollBarThickness;
             }
 
             // Each bar is shortened by the other's thickness so the bars do not overlap in the
             // corner. The length is clamped at zero so it never goes negative on a small control.
-            if (offsetVertical) {
-                if (sbH.Width >= borderWidth)
-                    sbH.Width -= borderWidth;
+            if (verticalScrollVisible) {
+                if (sbH.Width >= scrollBarThickness)
+                    sbH.Width -= scrollBarThickness;
                 else
                     sbH.Width = 0;
             }
 
             if (horizontalScrollVisible) {
-                if (sbV.Height >= borderWidth)
-                    sbV.Height -= borderWidth;
+                if (sbV.Height >= scrollBarThickness)
+                    sbV.Height -= scrollBarThickness;
                 else
                     sbV.Height = 0;
             }
@@ -277,15 +277,15 @@ namespace LannoVo {
                 if (horizontalScrollVisible) {
                     // The scroll bar thickness is removed from the clip, clamped at zero like the
                     // bars themselves.
-                    if (clipWidth >= borderWidth)
-                        clipWidth -= borderWidth;
+                    if (clipWidth >= scrollBarThickness)
+                        clipWidth -= scrollBarThickness;
                     else
                         clipWidth = 0;
                 }
 
-                if (offsetVertical) {
-                    if (clipHeight >= borderWidth)
-                        clipHeight -= borderWidth;
+                if (verticalScrollVisible) {
+                    if (clipHeight >= scrollBarThickness)
+                        clipHeight -= scrollBarThickness;
                     else
                         clipHeight = 0;
                 }
@@ -433,10 +433,10 @@ namespace LannoVo {
                 g.Background = currentBackBrushValue;
             }
             else if (this.FindItemAt(row) != null) {
-                g.Background = dayBrush;
+                g.Background = occupiedBackBrush;
             }
             else {
-                g.Background = defaultBackground;
+                g.Background = timeAxisBackBrush;
             }
 
             g.SetValue(Canvas.LeftProperty, left);
@@ -455,7 +455,7 @@ namespace LannoVo {
                 timeLabel.Foreground = occupiedBrushValue;
             }
             else {
-                timeLabel.Foreground = defaultForeground;
+                timeLabel.Foreground = timeAxisBrush;
             }
 
             g.Children.Add(timeLabel);
@@ -491,7 +491,7 @@ namespace LannoVo {
                 r.HorizontalAlignment = HorizontalAlignment.Left;
             }
 
-            r.Fill = defaultItemBrush;
+            r.Fill = timeAxisBorderBrush;
 
             r.SetValue(Canvas.ZIndexProperty, 2);
             g.Children.Add(r);
@@ -560,10 +560,10 @@ namespace LannoVo {
                 g.Background = currentBackBrushValue;
             }
             else if (this.FindItemAt(numDays) != null) {
-                g.Background = dayBrush;
+                g.Background = occupiedBackBrush;
             }
             else {
-                g.Background = defaultBackground;
+                g.Background = timeAxisBackBrush;
             }
 
             g.SetValue(Canvas.LeftProperty, left);
@@ -582,7 +582,7 @@ namespace LannoVo {
                 timeLabel.Foreground = occupiedBrushValue;
             }
             else {
-                timeLabel.Foreground = defaultForeground;
+                timeLabel.Foreground = timeAxisBrush;
             }
 
             g.Children.Add(timeLabel);
@@ -602,7 +602,7 @@ namespace LannoVo {
             r.VerticalAlignment = VerticalAlignment.Top;
             r.HorizontalAlignment = HorizontalAlignment.Left;
 
-            r.Fill = defaultItemBrush;
+            r.Fill = timeAxisBorderBrush;
 
             r.SetValue(Canvas.ZIndexProperty, 2);
             g.Children.Add(r);
@@ -648,7 +648,7 @@ namespace LannoVo {
                             clipHeight += cellHeight;
 
                         if (CompletionPosition == Position.First)
-                            clipHeight += completionOffset;
+                            clipHeight += completionSize;
                     }
                 }
                 else if (HeaderPosition == Position.Last) {
@@ -686,7 +686,7 @@ namespace LannoVo {
             double clipLeft = 0, clipWidth = this.GetWidthOrDefault();
 
             // 20 pixels are reserved for the vertical bar when it was shown in an earlier layout.
-            if (offsetVertical)
+            if (verticalScrollVisible)
                 clipWidth -= 20;
 
             if (HeaderPosition == Position.First || HeaderPosition == Position.Both) {

@@ -34,8 +34,8 @@ namespace LannoVo
                 double x1 = 0;
                 double w = GetWidthOrDefault();
 
-                if (offsetVertical)
-                    w -= borderWidth;
+                if (verticalScrollVisible)
+                    w -= scrollBarThickness;
 
                 // The clip leaves out the time axis strip on each side where it is shown: both
                 // strips for Both, and only the trailing one for Last.
@@ -56,7 +56,7 @@ namespace LannoVo
                 // nothing instead.
                 if (w < 0)
                     w = 0;
-                gridPanel.Clip = new RectangleGeometry() { Rect = new Rect(x1, 0d, w, GetHeightOrDefault() + FullHeaderSize + borderWidth) };
+                gridPanel.Clip = new RectangleGeometry() { Rect = new Rect(x1, 0d, w, GetHeightOrDefault() + FullHeaderSize + scrollBarThickness) };
                 innerGridPanel.Width = gridPanel.Width;
                 innerGridPanel.Height = gridPanel.Height;
 
@@ -113,7 +113,7 @@ namespace LannoVo
                 double h = GetHeightOrDefault();
 
                 if (horizontalScrollVisible)
-                    h -= borderWidth;
+                    h -= scrollBarThickness;
 
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
@@ -130,7 +130,7 @@ namespace LannoVo
 
                 if (h < 0)
                     h = 0;
-                gridPanel.Clip = new RectangleGeometry() { Rect = new Rect(0d, y1, GetWidthOrDefault() + FullHeaderSize + borderWidth, h) };
+                gridPanel.Clip = new RectangleGeometry() { Rect = new Rect(0d, y1, GetWidthOrDefault() + FullHeaderSize + scrollBarThickness, h) };
                 innerGridPanel.Width = gridPanel.Width;
                 innerGridPanel.Height = gridPanel.Height;
 
@@ -187,13 +187,13 @@ namespace LannoVo
         {
             if (AutoInsDel)
             {
-                if (dragStartPosition >= 0 && dragEndPosition >= 0 && dragResource >= 0)
+                if (selectionStart >= 0 && selectionEnd >= 0 && selectionResource >= 0)
                 {
                     // A drag made backwards is swapped so AddItem always gets start ≤ end.
-                    if (dragStartPosition > dragEndPosition)
-                        AddItem(String.Empty, dragEndPosition, dragStartPosition, dragResource, vertical);
+                    if (selectionStart > selectionEnd)
+                        AddItem(String.Empty, selectionEnd, selectionStart, selectionResource, vertical);
                     else
-                        AddItem(String.Empty, dragStartPosition, dragEndPosition, dragResource, vertical);
+                        AddItem(String.Empty, selectionStart, selectionEnd, selectionResource, vertical);
                 }
 
                 ResetCellFills(true);
@@ -289,13 +289,13 @@ namespace LannoVo
                         {
                             if (Items.IndexOf(activeItem) == Items.IndexOf(item))
                             {
-                                y1 += clipTopMargin;
-                                x1 += clipLeftMargin;
+                                y1 += scrollOffsetVertical;
+                                x1 += scrollOffsetHorizontal;
                             }
                             else if (Items.IndexOf(activeItem) == Items.IndexOf(LinkedItem))
                             {
-                                y2 += clipTopMargin;
-                                x2 += clipLeftMargin;
+                                y2 += scrollOffsetVertical;
+                                x2 += scrollOffsetHorizontal;
                             }
                         }
                         tmpLink1.X1 = x1;

@@ -90,16 +90,14 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<PlannerItemOffsetEventArgs> ItemEditing
         {
-            // The ItemEditing event is stored in the itemOffsetChanged field, and RaiseItemEditing
-            // calls that same field.
-            add { itemOffsetChanged += value; }
-            remove { itemOffsetChanged -= value; }
+            add { itemEditingHandler += value; }
+            remove { itemEditingHandler -= value; }
         }
         void RaiseItemEditing(PlannerItemOffsetEventArgs e)
         {
-            if (itemOffsetChanged != null)
+            if (itemEditingHandler != null)
             {
-                itemOffsetChanged(this, e);
+                itemEditingHandler(this, e);
             }
         }
 
@@ -134,9 +132,8 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<PlannerItemEventArgs> ItemRetrieved
         {
-            // The ItemRetrieved event is stored in itemDroppedHandler.
-            add { itemDroppedHandler += value; }
-            remove { itemDroppedHandler -= value; }
+            add { itemRetrievedHandler += value; }
+            remove { itemRetrievedHandler -= value; }
         }
 
         /// <summary>
@@ -145,9 +142,9 @@ namespace LannoVo
         /// <param name="e">PlannerItemEventArgs</param>
         void RaiseItemRetrieved(PlannerItemEventArgs e)
         {
-            if (itemDroppedHandler != null)
+            if (itemRetrievedHandler != null)
             {
-                itemDroppedHandler(this, e);
+                itemRetrievedHandler(this, e);
             }
         }
 
@@ -164,10 +161,10 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<EventArgs> ItemsRetrieved
         {
-            // The ItemsRetrieved event is stored in updateHandler. The host raises it through
-            // PlannerItemsRetrieved once its own load has finished.
-            add { updateHandler += value; }
-            remove { updateHandler -= value; }
+            // The host raises ItemsRetrieved through PlannerItemsRetrieved once its own load has
+            // finished.
+            add { itemsRetrievedHandler += value; }
+            remove { itemsRetrievedHandler -= value; }
         }
 
         /// <summary>
@@ -176,9 +173,9 @@ namespace LannoVo
         /// <param name="e">EventsArg</param>
         void RaiseItemsRetrieved(EventArgs e)
         {
-            if (updateHandler != null)
+            if (itemsRetrievedHandler != null)
             {
-                updateHandler(this, e);
+                itemsRetrievedHandler(this, e);
             }
         }
 
@@ -211,10 +208,10 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<EventArgs> SelectionChanging
         {
-            // The SelectionChanging event is stored in resetHandler. It fires while the selection
-            // is still being dragged out, and SelectionChanged fires on release.
-            add { resetHandler += value; }
-            remove { resetHandler -= value; }
+            // SelectionChanging fires while the selection is still being dragged out, and
+            // SelectionChanged fires on release.
+            add { selectionChangingHandler += value; }
+            remove { selectionChangingHandler -= value; }
         }
 
         /// <summary>
@@ -222,9 +219,9 @@ namespace LannoVo
         /// </summary>
         void RaiseSelectionChanging(EventArgs e)
         {
-            if (resetHandler != null)
+            if (selectionChangingHandler != null)
             {
-                resetHandler(this, e);
+                selectionChangingHandler(this, e);
             }
 
         }
@@ -234,8 +231,8 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<EventArgs> SelectionChanged
         {
-            add { changedHandler += value; }
-            remove { changedHandler -= value; }
+            add { selectionChangedHandler += value; }
+            remove { selectionChangedHandler -= value; }
         }
 
         /// <summary>
@@ -243,9 +240,9 @@ namespace LannoVo
         /// </summary>
         void RaiseSelectionChanged(EventArgs e)
         {
-            if (changedHandler != null)
+            if (selectionChangedHandler != null)
             {
-                changedHandler(this, e);
+                selectionChangedHandler(this, e);
             }
 
         }
@@ -266,19 +263,19 @@ namespace LannoVo
 
         /// <summary>
         /// A press and a release on the same element together count as a recurrence click. The
-        /// isFocused flag set here is cleared on release.
+        /// isRecurrenceGlyphPressed flag set here is cleared on release.
         /// </summary>
         void rtb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isFocused = true;
+            isRecurrenceGlyphPressed = true;
         }
 
         void rtb_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
 
-            if (isFocused)
+            if (isRecurrenceGlyphPressed)
             {
-                isFocused = false;
+                isRecurrenceGlyphPressed = false;
                 FrameworkElement ev = sender as FrameworkElement;
                 if (ev != null)
                 {
@@ -303,26 +300,26 @@ namespace LannoVo
         /// <summary>
         /// A click on the planner itself while the editor is open moves focus away from the editor.
         /// It closes the editor unless the press was a second click on the already selected item,
-        /// which sets isSelecting.
+        /// which sets isReclickOnSelectedItem.
         /// </summary>
         void Planner_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (isEditorShown)
+            if (isUIEnabled)
             {
                 BeginUpdate();
                 ContentControl control = (ContentControl)this.FindName(Name + "control");
                 control.Focus();
                 // The selection is reset to the first cell only when all three coordinates are -1,
                 // which is the state left after a key delete.
-                if (dragStartPosition == -1 && dragEndPosition == -1 && dragResource == -1)
+                if (selectionStart == -1 && selectionEnd == -1 && selectionResource == -1)
                 {
-                    dragStartPosition = 0;
-                    dragEndPosition = 0;
-                    dragResource = 0;
+                    selectionStart = 0;
+                    selectionEnd = 0;
+                    selectionResource = 0;
                     MoveSelection(Planner.CursorDirection.None);
                 }
 
-                if (!isSelecting)
+                if (!isReclickOnSelectedItem)
                 {
                     EndEditing();
                 }
@@ -345,9 +342,9 @@ namespace LannoVo
 
             isDragging = false;
 
-            isPressed = false;
+            isMovingItem = false;
             activeItem = null;
-            isApplyingToolTip = false;
+            itemWasMoved = false;
             FrameworkElement item = sender as FrameworkElement;
             if (item != null)
             {
@@ -361,13 +358,13 @@ namespace LannoVo
         /// </summary>
         void Planner_GotFocus(object sender, RoutedEventArgs e)
         {
-            isRendering = true;
+            hasFocus = true;
 
-            if (dragStartPosition == -1 || dragEndPosition == -1 || dragResource == -1)
+            if (selectionStart == -1 || selectionEnd == -1 || selectionResource == -1)
             {
-                dragStartPosition = 0;
-                dragEndPosition = 0;
-                dragResource = 0;
+                selectionStart = 0;
+                selectionEnd = 0;
+                selectionResource = 0;
             }
 
             MoveSelection(CursorDirection.None);
@@ -375,7 +372,7 @@ namespace LannoVo
 
         void Planner_LostFocus(object sender, RoutedEventArgs e)
         {
-            isRendering = false;
+            hasFocus = false;
             DisplaySelectedCell();
         }
 
@@ -386,7 +383,7 @@ namespace LannoVo
         void c_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             ResetCellFills(true);
-            if (!isInitialized && !isFocused)
+            if (!isDeleteButtonPressed && !isRecurrenceGlyphPressed)
             {
                 lastPointerX = e.GetPosition(headerElement).X;
                 lastPointerY = e.GetPosition(headerElement).Y;
@@ -395,12 +392,12 @@ namespace LannoVo
                 FrameworkElement element = sender as FrameworkElement;
                 if (element != null)
                 {
-                    hoverText = "cellselect" + GetElementName(element);
-                    Rectangle cellSelect = (Rectangle)element.FindName(base.Name + hoverText);
+                    selectionStartCellName = "cellselect" + GetElementName(element);
+                    Rectangle cellSelect = (Rectangle)element.FindName(base.Name + selectionStartCellName);
                     cellSelect.Fill = SelectionBrush;
-                    // The first 13 characters of hoverText are skipped, and the rest is split on
+                    // The first 13 characters of selectionStartCellName are skipped, and the rest is split on
                     // 'X' into the column and row numbers.
-                    string s1 = hoverText.Substring(13, hoverText.Length - 13);
+                    string s1 = selectionStartCellName.Substring(13, selectionStartCellName.Length - 13);
                     string[] s2 = s1.Split('X');
                     int orgX = int.Parse(s2[0].Replace("row", ""));
                     int orgY = int.Parse(s2[1].Replace("row", ""));
@@ -411,19 +408,19 @@ namespace LannoVo
                     }
 
                     // In vertical mode the row is the position along the time axis and the column
-                    // is the resource. Horizontal mode swaps the two, so dragStartPosition and
-                    // dragEndPosition always run along time.
+                    // is the resource. Horizontal mode swaps the two, so selectionStart and
+                    // selectionEnd always run along time.
                     if (selectionMode == SelectionMode.Vertical)
                     {
-                        dragStartPosition = orgY;
-                        dragEndPosition = orgY;
-                        dragResource = orgX;
+                        selectionStart = orgY;
+                        selectionEnd = orgY;
+                        selectionResource = orgX;
                     }
                     else
                     {
-                        dragStartPosition = orgX;
-                        dragEndPosition = orgX;
-                        dragResource = orgY;
+                        selectionStart = orgX;
+                        selectionEnd = orgX;
+                        selectionResource = orgY;
                     }
 
                 }
@@ -454,8 +451,8 @@ namespace LannoVo
                     // Without multi-cell select, the end cell is forced to the start cell, so only
                     // one cell is ever painted.
                     if (!MultiCellSelect)
-                        endcell = hoverText.Replace("cellselect", "cellseltop");
-                    string s1 = hoverText.Substring(13, hoverText.Length - 13);
+                        endcell = selectionStartCellName.Replace("cellselect", "cellseltop");
+                    string s1 = selectionStartCellName.Substring(13, selectionStartCellName.Length - 13);
                     string[] s2 = s1.Split('X');
                     string[] s3 = endcell.Substring(4, endcell.Length - 4).Split('X');
                     int orgX = int.Parse(s2[0].Replace("ROW", ""));
@@ -473,28 +470,28 @@ namespace LannoVo
                         ScrollBar vBar = this.FindName(Name + "VerticalScroller") as ScrollBar;
                         if (null != vBar && MultiCellSelect)
                         {
-                            if ((destY2 + 2) * RowHeight >= vBar.ViewportSize + clipTopMargin)
+                            if ((destY2 + 2) * RowHeight >= vBar.ViewportSize + scrollOffsetVertical)
                             {
-                                scrollOffset = clipTopMargin + RowHeight;
-                                if (updateTimer != null)
-                                    updateTimer.Stop();
-                                updateTimer = null;
-                                updateTimer = new DispatcherTimer();
-                                updateTimer.Interval = TimeSpan.FromMilliseconds(200);
-                                updateTimer.Tick += new EventHandler(selectionScrollTimer_Tick);
-                                updateTimer.Start();
+                                scrollOffset = scrollOffsetVertical + RowHeight;
+                                if (selectionScrollTimer != null)
+                                    selectionScrollTimer.Stop();
+                                selectionScrollTimer = null;
+                                selectionScrollTimer = new DispatcherTimer();
+                                selectionScrollTimer.Interval = TimeSpan.FromMilliseconds(200);
+                                selectionScrollTimer.Tick += new EventHandler(selectionScrollTimer_Tick);
+                                selectionScrollTimer.Start();
 
                             }
-                            else if ((destY2 - 1) * RowHeight <= clipTopMargin)
+                            else if ((destY2 - 1) * RowHeight <= scrollOffsetVertical)
                             {
-                                scrollOffset = clipTopMargin - RowHeight;
-                                if (updateTimer != null)
-                                    updateTimer.Stop();
-                                updateTimer = null;
-                                updateTimer = new DispatcherTimer();
-                                updateTimer.Interval = TimeSpan.FromMilliseconds(200);
-                                updateTimer.Tick += new EventHandler(selectionScrollTimer_Tick);
-                                updateTimer.Start();
+                                scrollOffset = scrollOffsetVertical - RowHeight;
+                                if (selectionScrollTimer != null)
+                                    selectionScrollTimer.Stop();
+                                selectionScrollTimer = null;
+                                selectionScrollTimer = new DispatcherTimer();
+                                selectionScrollTimer.Interval = TimeSpan.FromMilliseconds(200);
+                                selectionScrollTimer.Tick += new EventHandler(selectionScrollTimer_Tick);
+                                selectionScrollTimer.Start();
                             }
                         }
 
@@ -510,7 +507,7 @@ namespace LannoVo
                         for (int v = orgY; v <= destY; v++)
                         {
                             Rectangle rc = (Rectangle)this.FindName(Name + "cellselectrowX" + destX.ToString() + "X" + v.ToString());
-                            if (rc != null) rc.Fill = gridBrush;
+                            if (rc != null) rc.Fill = selectionBrush;
                         }
 
                     }
@@ -528,37 +525,37 @@ namespace LannoVo
                         for (int v = orgX; v <= destX; v++)
                         {
                             Rectangle rc = (Rectangle)this.FindName(Name + "cellselectrowX" + v.ToString() + "X" + destY.ToString());
-                            if (rc != null) rc.Fill = gridBrush;
+                            if (rc != null) rc.Fill = selectionBrush;
                         }
                     }
 
                     // The old selection is kept so that SelectionChanging only fires when the
                     // start, end or resource actually changes, not on every pixel of movement.
-                    int OldgridSelectedRow = dragStartPosition;
-                    int OldgridSelectedCol = dragEndPosition;
-                    int OldgridSelectedEntry = dragResource;
+                    int OldgridSelectedRow = selectionStart;
+                    int OldgridSelectedCol = selectionEnd;
+                    int OldgridSelectedEntry = selectionResource;
 
                     if (selectionMode == SelectionMode.Vertical)
                     {
-                        dragStartPosition = orgY;
+                        selectionStart = orgY;
                         if (MultiCellSelect)
-                            dragEndPosition = destY;
+                            selectionEnd = destY;
                         else
-                            dragEndPosition = orgY;
-                        dragResource = orgX;
+                            selectionEnd = orgY;
+                        selectionResource = orgX;
                     }
                     else
                     {
-                        dragStartPosition = orgX;
+                        selectionStart = orgX;
                         if (MultiCellSelect)
-                            dragEndPosition = destX;
+                            selectionEnd = destX;
                         else
-                            dragEndPosition = orgX;
-                        dragResource = orgY;
+                            selectionEnd = orgX;
+                        selectionResource = orgY;
                     }
 
-                    if (OldgridSelectedRow != dragStartPosition || OldgridSelectedCol != dragEndPosition ||
-                        OldgridSelectedEntry != dragResource)
+                    if (OldgridSelectedRow != selectionStart || OldgridSelectedCol != selectionEnd ||
+                        OldgridSelectedEntry != selectionResource)
                         RaiseSelectionChanging(new EventArgs());
 
 
@@ -574,12 +571,12 @@ namespace LannoVo
         {
             isDragging = false;
             FrameworkElement sourceElement = sender as FrameworkElement;
-            if (sourceElement != null && hoverText != null)
+            if (sourceElement != null && selectionStartCellName != null)
             {
                 string endcell = GetElementName(sourceElement);
 
 
-                string s1 = hoverText.Substring(13, hoverText.Length - 13);
+                string s1 = selectionStartCellName.Substring(13, selectionStartCellName.Length - 13);
                 string[] s2 = s1.Split('X');
                 string[] s3 = endcell.Substring(4, endcell.Length - 4).Split('X');
                 int orgX = int.Parse(s2[0].Replace("row", ""));
@@ -617,33 +614,33 @@ namespace LannoVo
                     orgX = x;
                 }
 
-                int OldgridSelectedRow = dragStartPosition;
-                int OldgridSelectedCol = dragEndPosition;
-                int OldgridSelectedEntry = dragResource;
+                int OldgridSelectedRow = selectionStart;
+                int OldgridSelectedCol = selectionEnd;
+                int OldgridSelectedEntry = selectionResource;
 
                 if (selectionMode == SelectionMode.Vertical)
                 {
-                    dragStartPosition = orgY;
+                    selectionStart = orgY;
                     if (MultiCellSelect)
-                        dragEndPosition = destY;
+                        selectionEnd = destY;
                     else
-                        dragEndPosition = orgY;
-                    dragResource = destX;
+                        selectionEnd = orgY;
+                    selectionResource = destX;
                 }
                 else
                 {
-                    dragStartPosition = orgX;
+                    selectionStart = orgX;
                     if (MultiCellSelect)
-                        dragEndPosition = destX;
+                        selectionEnd = destX;
                     else
-                        dragEndPosition = orgX;
-                    dragResource = destY;
+                        selectionEnd = orgX;
+                    selectionResource = destY;
                 }
 
                 DisplaySelectedCell();
 
-                if (OldgridSelectedRow != dragStartPosition || OldgridSelectedCol != dragEndPosition ||
-                    OldgridSelectedEntry != dragResource)
+                if (OldgridSelectedRow != selectionStart || OldgridSelectedCol != selectionEnd ||
+                    OldgridSelectedEntry != selectionResource)
                     RaiseSelectionChanged(new EventArgs());
 
                 // With AutoCreateOnSelect on, releasing a selection goes straight into the insert
@@ -665,7 +662,7 @@ namespace LannoVo
 
             if (e.Key == Key.Ctrl)
             {
-                isPositionChanged = true;
+                isCtrlDown = true;
             }
 
             if (e.Key == Key.Escape)
@@ -694,16 +691,16 @@ namespace LannoVo
 
             if (e.Key == Key.Ctrl)
             {
-                isPositionChanged = false;
+                isCtrlDown = false;
             }
 
             // Delete acts only when no item is being edited. It clears the cell selection to -1 so
             // that a later click or focus resets it to cell 0,0.
             if (e.Key == Key.Delete && EditIndex < 0)
             {
-                dragStartPosition = -1;
-                dragEndPosition = -1;
-                dragResource = -1;
+                selectionStart = -1;
+                selectionEnd = -1;
+                selectionResource = -1;
                 if (MultiSelect)
                 {
                     // The selected items are copied to a separate list first, because deleting
@@ -769,25 +766,25 @@ namespace LannoVo
         /// </summary>
         void draggerTop_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            allowDrag = true;
+            isResizingTop = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
         void draggerBottom_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            allowResize = true;
+            isResizingBottom = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
         void draggerLeft_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isEditing = true;
+            isResizingLeft = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
         void draggerRight_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isMovingItem = true;
+            isResizingRight = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
@@ -797,7 +794,7 @@ namespace LannoVo
         /// </summary>
         void delb_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (isInitialized)
+            if (isDeleteButtonPressed)
             {
                 FrameworkElement source = sender as FrameworkElement;
                 PlannerItem itm = (PlannerItem)source;
@@ -807,13 +804,13 @@ namespace LannoVo
                     DeleteItemWithConfirmation(itm);
                 }
             }
-            isInitialized = false;
+            isDeleteButtonPressed = false;
 
         }
 
         void delb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            isInitialized = true;
+            isDeleteButtonPressed = true;
         }
 
         /// <summary>
@@ -824,15 +821,15 @@ namespace LannoVo
         {
 
             ResetCellFills(true);
-            if (!isInitialized && !isFocused && !allowDrag && !allowResize && !isEditing && !isMovingItem)
+            if (!isDeleteButtonPressed && !isRecurrenceGlyphPressed && !isResizingTop && !isResizingBottom && !isResizingLeft && !isResizingRight)
             {
                 BeginUpdate();
                 lastPointerX = e.GetPosition(headerElement).X;
                 lastPointerY = e.GetPosition(headerElement).Y;
-                isPressed = true;
-                // showTimeAxis marks the first move of this drag, and that first move subtracts
+                isMovingItem = true;
+                // isFirstMoveStep marks the first move of this drag, and that first move subtracts
                 // the clip margins once.
-                showTimeAxis = true;
+                isFirstMoveStep = true;
                 FrameworkElement s = sender as FrameworkElement;
                 if (s != null)
                 {
@@ -866,16 +863,16 @@ namespace LannoVo
         {
             ResetCellFills(true);
 
-            // A body press selects the item but does not start a move, because isPressed stays
-            // false. Pressing the item that is already selected sets isSelecting, which keeps the
+            // A body press selects the item but does not start a move, because isMovingItem stays
+            // false. Pressing the item that is already selected sets isReclickOnSelectedItem, which keeps the
             // editor open.
-            if (!isInitialized && !isFocused && !allowDrag && !allowResize && !isEditing && !isMovingItem && !isPressed)
+            if (!isDeleteButtonPressed && !isRecurrenceGlyphPressed && !isResizingTop && !isResizingBottom && !isResizingLeft && !isResizingRight && !isMovingItem)
             {
                 BeginUpdate();
                 lastPointerX = e.GetPosition(headerElement).X;
                 lastPointerY = e.GetPosition(headerElement).Y;
-                isPressed = false;
-                showTimeAxis = true;
+                isMovingItem = false;
+                isFirstMoveStep = true;
                 FrameworkElement s = sender as FrameworkElement;
                 if (s != null)
                 {
@@ -890,11 +887,11 @@ namespace LannoVo
                         int idx = Items.IndexOf(ss);
                         if (SelectedIndex == idx)
                         {
-                            isSelecting = true;
+                            isReclickOnSelectedItem = true;
 
                         }
                         else
-                            isSelecting = false;
+                            isReclickOnSelectedItem = false;
                         SelectedIndex = idx;
                         if (itemSelectedHandler != null)
                         {
@@ -915,11 +912,11 @@ namespace LannoVo
             double curY = pos.Y;
             // All of the active drag modes are applied on each move. The pointer is stored after
             // each one, so every step uses the distance moved since the previous event.
-            if (isMovingItem || allowResize || allowDrag || isEditing || isPressed)
+            if (isResizingRight || isResizingBottom || isResizingTop || isResizingLeft || isMovingItem)
             {
                 BeginUpdate();
                 FrameworkElement fe = sender as FrameworkElement;
-                if (isMovingItem)
+                if (isResizingRight)
                 {
                     if (fe != null)
                     {
@@ -940,7 +937,7 @@ namespace LannoVo
                     }
                 }
 
-                if (allowResize)
+                if (isResizingBottom)
                 {
                     if (fe != null)
                     {
@@ -959,7 +956,7 @@ namespace LannoVo
                     }
                 }
 
-                if (allowDrag)
+                if (isResizingTop)
                 {
                     if (fe != null)
                     {
@@ -984,7 +981,7 @@ namespace LannoVo
                     }
                 }
 
-                if (isEditing)
+                if (isResizingLeft)
                 {
                     if (fe != null)
                     {
@@ -1008,9 +1005,9 @@ namespace LannoVo
                     }
                 }
 
-                if (isPressed)
+                if (isMovingItem)
                 {
-                    isApplyingToolTip = true;
+                    itemWasMoved = true;
                     if (fe != null)
                     {
                         PlannerItem item = fe as PlannerItem;
@@ -1022,8 +1019,8 @@ namespace LannoVo
                             if (activeItem != null && activeItem != item)
                             {
                                 activeItem = null;
-                                isApplyingToolTip = false;
-                                isPressed = false;
+                                itemWasMoved = false;
+                                isMovingItem = false;
                                 StopUpdate();
                                 return;
                             }
@@ -1031,7 +1028,7 @@ namespace LannoVo
                             // The tooltip is stored aside on the first move step and removed so
                             // that it does not show during the move.
                             if (activeItem != item)
-                                currentContext = item.ToolTip;
+                                savedToolTip = item.ToolTip;
                             item.ToolTip = null;
 
                             activeItem = item;
@@ -1040,11 +1037,11 @@ namespace LannoVo
                             double t = Convert.ToDouble(fe.GetValue(Canvas.TopProperty));
                             double nl = l + curX - lastPointerX;
                             double nt = t + curY - lastPointerY;
-                            if (showTimeAxis)
+                            if (isFirstMoveStep)
                             {
-                                showTimeAxis = false;
-                                nl = nl - clipLeftMargin;
-                                nt = nt - clipTopMargin;
+                                isFirstMoveStep = false;
+                                nl = nl - scrollOffsetHorizontal;
+                                nt = nt - scrollOffsetVertical;
                             }
 
                             fe.SetValue(Canvas.LeftProperty, nl);

@@ -22,9 +22,9 @@ namespace LannoVo
         /// </summary>
         public void BeginUpdate()
         {
-            // Updates nest through a depth counter. Auto scroll is switched on for the duration.
+            // Updates nest through a depth counter. isUpdating is set for the duration.
             this.updateDepth++;
-            this.isAutoScroll = true;
+            this.isUpdating = true;
         }
 
         private void ResetCellFills(bool clearSelection)
@@ -33,9 +33,9 @@ namespace LannoVo
             // as "no selection".
             if (clearSelection)
             {
-                this.dragStartPosition = -1;
-                this.dragEndPosition = -1;
-                this.dragResource = -1;
+                this.selectionStart = -1;
+                this.selectionEnd = -1;
+                this.selectionResource = -1;
                 this.DisplaySelectedCell();
                 this.isDragging = false;
             }
@@ -93,7 +93,7 @@ namespace LannoVo
             this.ResetCellFills(false);
             // Arrow keys do nothing until a selection exists. Fills are cleared first so that the
             // old highlight goes away even then.
-            if (this.dragStartPosition < 0 || this.dragEndPosition < 0 || this.dragResource < 0)
+            if (this.selectionStart < 0 || this.selectionEnd < 0 || this.selectionResource < 0)
             {
                 return;
             }
@@ -101,9 +101,9 @@ namespace LannoVo
             ScrollBar horizontalScrollBar = (this.FindName(base.Name + StringDecoder.Decode(313114958)) as ScrollBar);
             int first = -1;
             int last = -1;
-            int oldStart = this.dragStartPosition;
-            int oldEnd = this.dragEndPosition;
-            int oldResource = this.dragResource;
+            int oldStart = this.selectionStart;
+            int oldEnd = this.selectionEnd;
+            int oldResource = this.selectionResource;
             // In Vertical mode, up and down move along time (rows) and left and right change the
             // resource. Horizontal mode swaps these. Without extend mode, or when MultiCellSelect
             // is off, only the start moves and the end is then collapsed onto it.
@@ -119,73 +119,73 @@ namespace LannoVo
                             {
                                 if (this.extendingSelection && this.MultiCellSelect)
                                 {
-                                    this.dragEndPosition++;
+                                    this.selectionEnd++;
                                 }
                                 else
                                 {
-                                    this.dragStartPosition++;
+                                    this.selectionStart++;
                                 }
                             }
                         }
                         else if (this.extendingSelection && this.MultiCellSelect)
                         {
-                            this.dragEndPosition--;
+                            this.selectionEnd--;
                         }
                         else
                         {
-                            this.dragStartPosition--;
+                            this.selectionStart--;
                         }
                     }
                     else
                     {
-                        this.dragResource++;
+                        this.selectionResource++;
                     }
                 }
                 else
                 {
-                    this.dragResource--;
+                    this.selectionResource--;
                 }
                 // Clamps the start, the end and the resource to the grid. With a zero count the
                 // upper clamp gives -1.
-                if (this.dragStartPosition < 0)
+                if (this.selectionStart < 0)
                 {
-                    this.dragStartPosition = 0;
+                    this.selectionStart = 0;
                 }
-                if (this.dragStartPosition >= this.rowCount)
+                if (this.selectionStart >= this.rowCount)
                 {
-                    this.dragStartPosition = this.rowCount - 1;
+                    this.selectionStart = this.rowCount - 1;
                 }
-                if (this.dragEndPosition < 0)
+                if (this.selectionEnd < 0)
                 {
-                    this.dragEndPosition = 0;
+                    this.selectionEnd = 0;
                 }
-                if (this.dragEndPosition >= this.rowCount)
+                if (this.selectionEnd >= this.rowCount)
                 {
-                    this.dragEndPosition = this.rowCount - 1;
+                    this.selectionEnd = this.rowCount - 1;
                 }
-                if (this.dragResource < 0)
+                if (this.selectionResource < 0)
                 {
-                    this.dragResource = 0;
+                    this.selectionResource = 0;
                 }
-                if (this.dragResource >= this.columnCount)
+                if (this.selectionResource >= this.columnCount)
                 {
-                    this.dragResource = this.columnCount - 1;
+                    this.selectionResource = this.columnCount - 1;
                 }
                 if (!this.extendingSelection || !this.MultiCellSelect)
                 {
-                    this.dragEndPosition = this.dragStartPosition;
+                    this.selectionEnd = this.selectionStart;
                 }
-                first = this.dragStartPosition;
-                last = this.dragEndPosition;
-                if (this.dragEndPosition < this.dragStartPosition)
+                first = this.selectionStart;
+                last = this.selectionEnd;
+                if (this.selectionEnd < this.selectionStart)
                 {
-                    first = this.dragEndPosition;
-                    last = this.dragStartPosition;
+                    first = this.selectionEnd;
+                    last = this.selectionStart;
                 }
                 // The scroll check follows the moving end of the selection: the last cell
                 // normally, or the first cell when the selection is being extended backwards.
                 int edge = last;
-                if (this.extendingSelection && this.dragEndPosition < this.dragStartPosition)
+                if (this.extendingSelection && this.selectionEnd < this.selectionStart)
                 {
                     edge = first;
                 }
@@ -194,21 +194,21 @@ namespace LannoVo
                     // Scrolls one row ahead when the edge plus one more row would pass the
                     // viewport bottom, and back one row when the edge reaches the top clip.
                     // Keeping one row of lookahead keeps the cursor off the boundary.
-                    if ((int)((edge + 2) * this.RowHeight) >= verticalScrollBar.ViewportSize + this.clipTopMargin)
+                    if ((int)((edge + 2) * this.RowHeight) >= verticalScrollBar.ViewportSize + this.scrollOffsetVertical)
                     {
-                        this.SetScrollPositionVertical(this.clipTopMargin + this.RowHeight);
+                        this.SetScrollPositionVertical(this.scrollOffsetVertical + this.RowHeight);
                     }
-                    else if (edge * this.RowHeight <= this.clipTopMargin)
+                    else if (edge * this.RowHeight <= this.scrollOffsetVertical)
                     {
-                        this.SetScrollPositionVertical(this.clipTopMargin - this.RowHeight);
+                        this.SetScrollPositionVertical(this.scrollOffsetVertical - this.RowHeight);
                     }
                 }
                 for (int index = first; index <= last; index++)
                 {
-                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + this.dragResource + StringDecoder.Decode(313114934) + index);
+                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + this.selectionResource + StringDecoder.Decode(313114934) + index);
                     if (cell != null)
                     {
-                        cell.Fill = this.gridBrush;
+                        cell.Fill = this.selectionBrush;
                     }
                 }
             }
@@ -222,110 +222,110 @@ namespace LannoVo
                         {
                             if (direction == Planner.CursorDirection.Down)
                             {
-                                this.dragResource++;
+                                this.selectionResource++;
                             }
                         }
                         else
                         {
-                            this.dragResource--;
+                            this.selectionResource--;
                         }
                     }
                     else if (this.extendingSelection && this.MultiCellSelect)
                     {
-                        this.dragEndPosition++;
+                        this.selectionEnd++;
                     }
                     else
                     {
-                        this.dragStartPosition++;
+                        this.selectionStart++;
                     }
                 }
                 else if (this.extendingSelection && this.MultiCellSelect)
                 {
-                    this.dragEndPosition--;
+                    this.selectionEnd--;
                 }
                 else
                 {
-                    this.dragStartPosition--;
+                    this.selectionStart--;
                 }
-                if (this.dragStartPosition < 0)
+                if (this.selectionStart < 0)
                 {
-                    this.dragStartPosition = 0;
+                    this.selectionStart = 0;
                 }
-                if (this.dragStartPosition >= this.columnCount)
+                if (this.selectionStart >= this.columnCount)
                 {
-                    this.dragStartPosition = this.columnCount - 1;
+                    this.selectionStart = this.columnCount - 1;
                 }
-                if (this.dragEndPosition < 0)
+                if (this.selectionEnd < 0)
                 {
-                    this.dragEndPosition = 0;
+                    this.selectionEnd = 0;
                 }
-                if (this.dragEndPosition >= this.columnCount)
+                if (this.selectionEnd >= this.columnCount)
                 {
-                    this.dragEndPosition = this.columnCount - 1;
+                    this.selectionEnd = this.columnCount - 1;
                 }
-                if (this.dragResource < 0)
+                if (this.selectionResource < 0)
                 {
-                    this.dragResource = 0;
+                    this.selectionResource = 0;
                 }
-                if (this.dragResource >= this.rowCount)
+                if (this.selectionResource >= this.rowCount)
                 {
-                    this.dragResource = this.rowCount - 1;
+                    this.selectionResource = this.rowCount - 1;
                 }
                 if (!this.extendingSelection || !this.MultiCellSelect)
                 {
-                    this.dragEndPosition = this.dragStartPosition;
+                    this.selectionEnd = this.selectionStart;
                 }
-                first = this.dragStartPosition;
-                last = this.dragEndPosition;
-                if (this.dragEndPosition < this.dragStartPosition)
+                first = this.selectionStart;
+                last = this.selectionEnd;
+                if (this.selectionEnd < this.selectionStart)
                 {
-                    first = this.dragEndPosition;
-                    last = this.dragStartPosition;
+                    first = this.selectionEnd;
+                    last = this.selectionStart;
                 }
                 int edge = last;
-                if (this.extendingSelection && this.dragEndPosition < this.dragStartPosition)
+                if (this.extendingSelection && this.selectionEnd < this.selectionStart)
                 {
                     edge = first;
                 }
                 if (horizontalScrollBar != null && direction != Planner.CursorDirection.None)
                 {
-                    if ((int)((edge + 2) * this.ColWidth) >= horizontalScrollBar.ViewportSize + this.clipLeftMargin)
+                    if ((int)((edge + 2) * this.ColWidth) >= horizontalScrollBar.ViewportSize + this.scrollOffsetHorizontal)
                     {
-                        this.SetScrollPositionHorizontal(this.clipLeftMargin + this.ColWidth);
+                        this.SetScrollPositionHorizontal(this.scrollOffsetHorizontal + this.ColWidth);
                     }
-                    else if (edge * this.ColWidth <= this.clipLeftMargin)
+                    else if (edge * this.ColWidth <= this.scrollOffsetHorizontal)
                     {
-                        this.SetScrollPositionHorizontal(this.clipLeftMargin - this.ColWidth);
+                        this.SetScrollPositionHorizontal(this.scrollOffsetHorizontal - this.ColWidth);
                     }
                 }
                 for (int index = first; index <= last; index++)
                 {
-                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + index + StringDecoder.Decode(313114934) + this.dragResource);
+                    Rectangle cell = (Rectangle)base.FindName(base.Name + StringDecoder.Decode(313114942) + index + StringDecoder.Decode(313114934) + this.selectionResource);
                     if (cell != null)
                     {
-                        cell.Fill = this.gridBrush;
+                        cell.Fill = this.selectionBrush;
                     }
                 }
             }
             this.DisplaySelectedCell();
             // Selection changed is raised only when the clamped position actually moved, so
             // pressing into a border stays silent.
-            if (oldStart != this.dragStartPosition || oldEnd != this.dragEndPosition || oldResource != this.dragResource)
+            if (oldStart != this.selectionStart || oldEnd != this.selectionEnd || oldResource != this.selectionResource)
             {
                 this.RaiseSelectionChanged(new EventArgs());
             }
         }
 
         /// <summary>
-        /// Reads the percentage stored for one resource in captionFormat. It returns 0 when the
+        /// Reads the percentage stored for one resource in completionPercentages. It returns 0 when the
         /// text has no separator. An index beyond the stored count throws.
         /// </summary>
         private int ReadPackedValue(int index)
         {
             int result = 0;
-            if (this.captionFormat.Contains(StringDecoder.Decode(313114944)))
+            if (this.completionPercentages.Contains(StringDecoder.Decode(313114944)))
             {
-                string[] array = this.captionFormat.Split(new char[]
+                string[] array = this.completionPercentages.Split(new char[]
                 {
                     '|'
                 });
@@ -336,21 +336,21 @@ namespace LannoVo
 
         private void RecalculateHeaderExtent()
         {
-            this.columnWidth = 0.0;
+            this.fullHeaderSize = 0.0;
             this.hasVisibleHeaderItem = false;
             if (this.HeaderPosition != Planner.Position.None)
             {
                 // The header takes one headerSize, plus another headerSize minus one for the group
                 // band when there are groups, plus the completion area when it is shown. The minus
                 // ones let adjacent borders share a pixel.
-                this.columnWidth = this.headerSize;
+                this.fullHeaderSize = this.headerSize;
                 if (this.Groups.Count > 0)
                 {
-                    this.columnWidth += this.headerSize - 1.0;
+                    this.fullHeaderSize += this.headerSize - 1.0;
                 }
                 if (this.CompletionPosition != Planner.Position.None)
                 {
-                    this.columnWidth += (double)(this.completionOffset - 1);
+                    this.fullHeaderSize += (double)(this.completionSize - 1);
                 }
             }
             // Any single visible header item adds one row or column of height or width. The loop
@@ -361,11 +361,11 @@ namespace LannoVo
                 {
                     if (this.Mode == Planner.SelectionMode.Vertical)
                     {
-                        this.columnWidth += this.RowHeight;
+                        this.fullHeaderSize += this.RowHeight;
                     }
                     else
                     {
-                        this.columnWidth += this.ColWidth;
+                        this.fullHeaderSize += this.ColWidth;
                     }
                     this.hasVisibleHeaderItem = true;
                     break;
@@ -493,7 +493,7 @@ namespace LannoVo
             {
                 // With no items, the percentage text is emptied, so ReadPackedValue returns 0 for
                 // every row.
-                this.captionFormat = string.Empty;
+                this.completionPercentages = string.Empty;
                 return;
             }
             foreach (PlannerItem current in this.Items)
@@ -797,13 +797,13 @@ namespace LannoVo
                     }
                 }
             }
-            // Percentages are only computed for the body band. A header pass leaves captionFormat
+            // Percentages are only computed for the body band. A header pass leaves completionPercentages
             // as it was.
             if (headerItems)
             {
                 return;
             }
-            this.captionFormat = string.Empty;
+            this.completionPercentages = string.Empty;
             for (int resource = 0; resource < resourceCount; resource++)
             {
                 int first = 0;
@@ -870,7 +870,7 @@ namespace LannoVo
                 }
                 // Percentages are appended one per resource after a separator. ReadPackedValue
                 // reads them back by index plus one, because the text starts with the separator.
-                this.captionFormat = this.captionFormat + StringDecoder.Decode(313114957) + percentage;
+                this.completionPercentages = this.completionPercentages + StringDecoder.Decode(313114957) + percentage;
             }
         }
 
@@ -903,7 +903,7 @@ namespace LannoVo
             FrameworkElement frameworkElement = this.FindName(base.Name + StringDecoder.Decode(313114888)) as FrameworkElement;
             if (frameworkElement != null)
             {
-                this.isEditorShown = false;
+                this.isUIEnabled = false;
                 frameworkElement.Visibility = Visibility.Visible;
                 base.Cursor = Cursors.Wait;
             }

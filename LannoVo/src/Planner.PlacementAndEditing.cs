@@ -385,9 +385,9 @@ namespace LannoVo
                     {
                         if (item.AllowOverlap)
                         {
-                            // Subtracting headerHeight leaves a strip free in the cell so that the
+                            // Subtracting gap leaves a strip free in the cell so that the
                             // cell can still be clicked when items overlap.
-                            wi = wi - headerHeight;
+                            wi = wi - gap;
                             if (item.GetOverlapCount() > 1)
                             {
                                 wi = wi / item.GetOverlapCount() - 1;
@@ -424,7 +424,7 @@ namespace LannoVo
 
                     if (item.AllowOverlap)
                     {
-                        h = h - headerHeight;
+                        h = h - gap;
                         if (item.GetOverlapCount() > 1)
                         {
                             h = h / item.GetOverlapCount() - 1;
@@ -545,7 +545,7 @@ namespace LannoVo
                 FrameworkElement el = FindName(this.Name + StringDecoder.Decode(313114918)) as FrameworkElement;
                 if (el != null)
                 {
-                    isEditorShown = true;
+                    isUIEnabled = true;
                     el.Visibility = Visibility.Collapsed;
                     Cursor = Cursors.Arrow;
                 }
@@ -631,7 +631,7 @@ namespace LannoVo
             updateDepth--;
             if (updateDepth == 0)
             {
-                isAutoScroll = false;
+                isUpdating = false;
                 Refresh();
             }
         }
@@ -718,7 +718,7 @@ namespace LannoVo
                     ctl.ApplyTemplate();
                     ctl.GoToEditState(true);
 
-                    if (this.itemOffsetChanged != null)
+                    if (this.itemEditingHandler != null)
                     {
                         // The offset is computed relative to the application root so that handlers
                         // can position external UI.

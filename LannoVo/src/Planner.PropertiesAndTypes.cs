@@ -14,19 +14,18 @@ namespace LannoVo
     public partial class Planner : Canvas, IPlanner
     {
         /// <summary>
-        /// Layer is stored in the lastTicks field, which may be read elsewhere under that name, and
-        /// every assignment forces a full redraw.
+        /// Every assignment forces a full redraw.
         /// </summary>
         [DefaultValue(0)]
         [DescriptionAttribute("The layer displayed in the Planner. The value 0 means all layers are displayed.")]
         public long Layer
         {
-            get { return lastTicks; }
+            get { return layer; }
             set
             {
                 // 0 is not special-cased here; displaying all layers when Layer is 0 depends on
-                // how the refresh reads lastTicks.
-                lastTicks = value;
+                // how the refresh reads layer.
+                layer = value;
 
                 this.Refresh();
             }
@@ -60,10 +59,10 @@ namespace LannoVo
         /// </summary>
         public int SelectedIndex
         {
-            get { return activeItemIndex; }
+            get { return selectedIndex; }
             set
             {
-                activeItemIndex = value;
+                selectedIndex = value;
                 this.Refresh();
             }
         }
@@ -72,10 +71,10 @@ namespace LannoVo
         /// </summary>
         public Brush SelectionBrush
         {
-            get { return gridBrush; }
+            get { return selectionBrush; }
             set
             {
-                gridBrush = value;
+                selectionBrush = value;
                 this.Refresh();
             }
         }
@@ -86,21 +85,21 @@ namespace LannoVo
         {
             // SelectionEnd, SelectionPosition and SelectionStart are read-only here; the drag
             // fields behind them are set only by the control itself.
-            get { return dragEndPosition; }
+            get { return selectionEnd; }
         }
         /// <summary>
         /// The indicator position in the selection.
         /// </summary>
         public int SelectionPosition
         {
-            get { return dragResource; }
+            get { return selectionResource; }
         }
         /// <summary>
         /// The start position of the selection
         /// </summary>
         public int SelectionStart
         {
-            get { return dragStartPosition; }
+            get { return selectionStart; }
         }
         /// <summary>
         /// The position to display after a refresh
@@ -109,10 +108,10 @@ namespace LannoVo
         {
             // The value is kept for the next refresh rather than scrolling at once, which is why
             // the setter triggers a redraw.
-            get { return clipLeftMargin; }
+            get { return scrollOffsetHorizontal; }
             set
             {
-                clipLeftMargin = value;
+                scrollOffsetHorizontal = value;
                 this.Refresh();
             }
         }
@@ -121,10 +120,10 @@ namespace LannoVo
         /// </summary>
         public double ScrollPositionVertical
         {
-            get { return clipTopMargin; }
+            get { return scrollOffsetVertical; }
             set
             {
-                clipTopMargin = value;
+                scrollOffsetVertical = value;
                 this.Refresh();
             }
         }
@@ -180,10 +179,10 @@ namespace LannoVo
         [CategoryAttribute("TimeAxis")]
         public Brush TimeAxisBrush
         {
-            get { return defaultForeground; }
+            get { return timeAxisBrush; }
             set
             {
-                defaultForeground = value;
+                timeAxisBrush = value;
                 this.Refresh();
             }
         }
@@ -193,10 +192,10 @@ namespace LannoVo
         [CategoryAttribute("TimeAxis")]
         public Brush TimeAxisBackBrush
         {
-            get { return defaultBackground; }
+            get { return timeAxisBackBrush; }
             set
             {
-                defaultBackground = value;
+                timeAxisBackBrush = value;
                 this.Refresh();
             }
         }
@@ -206,12 +205,10 @@ namespace LannoVo
         [CategoryAttribute("TimeAxis")]
         public Brush TimeAxisBorderBrush
         {
-            // The border brush is stored in defaultItemBrush, so anything else that paints with
-            // that field changes with it.
-            get { return defaultItemBrush; }
+            get { return timeAxisBorderBrush; }
             set
             {
-                defaultItemBrush = value;
+                timeAxisBorderBrush = value;
                 this.Refresh();
             }
         }
@@ -300,10 +297,10 @@ namespace LannoVo
         [CategoryAttribute("TimeAxis")]
         public Brush OccupiedBackBrush
         {
-            get { return dayBrush; }
+            get { return occupiedBackBrush; }
             set
             {
-                dayBrush = value;
+                occupiedBackBrush = value;
                 this.Refresh();
             }
         }
@@ -315,38 +312,30 @@ namespace LannoVo
         {
             // Both, First, Last and None are the Position values; the setter accepts any of them
             // without validation.
-            get { return lastPosition; }
+            get { return timeAxisPosition; }
             set
             {
-                lastPosition = value;
+                timeAxisPosition = value;
                 this.Refresh();
             }
         }
 
-        /// <summary>
-        /// TimeAxisRepeat shares the isDraggingItem field, so setting it also changes any drag
-        /// logic that reads that field.
-        /// </summary>
         public bool TimeAxisRepeat
         {
-            get { return isDraggingItem; }
+            get { return timeAxisRepeat; }
             set
             {
-                isDraggingItem = value;
+                timeAxisRepeat = value;
                 this.Refresh();
             }
         }
-        /// <summary>
-        /// TimeAxisRotate is held in isDirty; a redraw that clears or reads that flag will change
-        /// this property as well.
-        /// </summary>
         [CategoryAttribute("TimeAxis")]
         public bool TimeAxisRotate
         {
-            get { return isDirty; }
+            get { return timeAxisRotate; }
             set
             {
-                isDirty = value;
+                timeAxisRotate = value;
                 this.Refresh();
             }
         }
@@ -370,10 +359,10 @@ namespace LannoVo
         [CategoryAttribute("TimeAxis")]
         public double TimeAxisSize
         {
-            get { return defaultHeight; }
+            get { return timeAxisSize; }
             set
             {
-                defaultHeight = value;
+                timeAxisSize = value;
                 this.Refresh();
             }
         }
@@ -400,10 +389,8 @@ namespace LannoVo
         /// </value>
         public bool MultiCellSelect
         {
-            // MultiCellSelect is held in the autoRefresh field, and any other code reading that
-            // field sees this value.
-            get { return autoRefresh; }
-            set { autoRefresh = value; this.Refresh(); }
+            get { return multiCellSelect; }
+            set { multiCellSelect = value; this.Refresh(); }
         }
         /// <summary>
         /// The max number of days displayed in one planner page.
@@ -423,10 +410,8 @@ namespace LannoVo
         /// <value><c>true</c> if [multi select]; otherwise, <c>false</c>.</value>
         public bool MultiSelect
         {
-            // MultiSelect is held in isLayoutValid; a layout pass that resets that flag will also
-            // change this setting.
-            get { return isLayoutValid; }
-            set { isLayoutValid = value; this.Refresh(); }
+            get { return multiSelect; }
+            set { multiSelect = value; this.Refresh(); }
         }
         /// <summary>
         /// Gets or sets a value indicating whether [multi user].
@@ -434,9 +419,8 @@ namespace LannoVo
         /// <value><c>true</c> if [multi user]; otherwise, <c>false</c>.</value>
         public bool MultiUser
         {
-            // MultiUser is held in isBindingEnabled.
-            get { return isBindingEnabled; }
-            set { isBindingEnabled = value; this.Refresh(); }
+            get { return multiUser; }
+            set { multiUser = value; this.Refresh(); }
         }
         /// <summary>
         /// Gets or sets the multi user interval.
@@ -444,18 +428,18 @@ namespace LannoVo
         /// <value>The multi user interval.</value>
         public int MultiUserInterval
         {
-            get { return defaultDuration; }
+            get { return multiUserInterval; }
             set
             {
                 // The interval is clamped to a minimum of 1, so a zero or negative value never
                 // reaches the periodic refresh; for example 0 becomes 1.
                 if (value < 1)
                 {
-                    this.defaultDuration = 1;
+                    this.multiUserInterval = 1;
                 }
                 else
                 {
-                    this.defaultDuration = value;
+                    this.multiUserInterval = value;
                 }
                 this.Refresh();
             }
@@ -485,9 +469,9 @@ namespace LannoVo
         /// <value>The period start date.</value>
         public DateTime PeriodStartDate
         {
-            // PeriodStartDate and PeriodEndDate are read-only; they expose firstDayStart and
-            // firstDayEnd, which only the control updates.
-            get { return firstDayStart; }
+            // PeriodStartDate and PeriodEndDate are read-only; they expose periodStartDate and
+            // periodEndDate, which only the control updates.
+            get { return periodStartDate; }
 
         }
         /// <summary>
@@ -496,7 +480,7 @@ namespace LannoVo
         /// <value>The period end date.</value>
         public DateTime PeriodEndDate
         {
-            get { return firstDayEnd; }
+            get { return periodEndDate; }
 
         }
         /// <summary>
@@ -505,17 +489,16 @@ namespace LannoVo
         /// <value>The recurrency glyph.</value>
         public string RecurrencyGlyph
         {
-            // RecurrencyGlyph is stored in the emptyText field.
-            get { return emptyText; }
-            set { emptyText = value; this.Refresh(); }
+            get { return recurrencyGlyph; }
+            set { recurrencyGlyph = value; this.Refresh(); }
         }
         /// <summary>
         /// The datatemplate which should be shown if the item is edited
         /// </summary>
         public DataTemplate ItemEditingContent
         {
-            get { return groupTemplate; }
-            set { groupTemplate = value; this.Refresh(); }
+            get { return itemEditingContent; }
+            set { itemEditingContent = value; this.Refresh(); }
         }
         /// <summary>
         /// The <see cref="PlannerPositionList"/> with all <see cref="PlannerPosition"/>

@@ -18,17 +18,17 @@ namespace LannoVo
 
         #region public void Refresh()
         /// <summary>
-        /// Ignored while isAutoScroll is set. BeginUpdate here is balanced by StopUpdate at the
+        /// Ignored while isUpdating is set. BeginUpdate here is balanced by StopUpdate at the
         /// end, so every return after this point must pass through StopUpdate.
         /// </summary>
         public void Refresh()
         {
-            if (isAutoScroll)
+            if (isUpdating)
                 return;
             BeginUpdate();
-            // Read before DisableUI, which may change isEditorShown. The editor is reopened
+            // Read before DisableUI, which may change isUIEnabled. The editor is reopened
             // further down only if it was showing when the refresh began.
-            bool isViewed = isEditorShown;
+            bool isViewed = isUIEnabled;
             DisableUI();
             
             // Guarantees a non-empty time range. An EndTime at or before StartTime is replaced by
@@ -54,7 +54,7 @@ namespace LannoVo
             {
                 // Use this as Denominator for proper autozoom column width calculation
                 double AutoSizingDenominator;
-                AutoSizingDenominator = GetWidthOrDefault() - borderWidth - TimeAxisSize;
+                AutoSizingDenominator = GetWidthOrDefault() - scrollBarThickness - TimeAxisSize;
                 // The cast applies to the width before the division, so this is integer division.
                 // Example: width 800, border 2, time axis 50 gives 748; with 3 positions over 2
                 // days iMultiP is 6, so each cell is 124 wide.
@@ -97,8 +97,8 @@ namespace LannoVo
             RecalculateHeaderExtent();
             BuildLayout();
             //scroll to correct position
-            this.SetScrollPositionHorizontal(this.clipLeftMargin);
-            this.SetScrollPositionVertical(this.clipTopMargin);
+            this.SetScrollPositionHorizontal(this.scrollOffsetHorizontal);
+            this.SetScrollPositionVertical(this.scrollOffsetVertical);
 
 
             // Only items for which CanBeDisplayed returns true are placed. The others stay in
@@ -191,8 +191,8 @@ namespace LannoVo
             EnableUI();
             StopUpdate();
             
-            // The Refreshed event is raised only when isHeaderVisible is set.
-            if (isHeaderVisible)
+            // The Refreshed event is raised only when isLoaded is set.
+            if (isLoaded)
                 RaiseRefreshed(new EventArgs());
         }
         #endregion
@@ -243,29 +243,29 @@ namespace LannoVo
 
             // Removes the dashed marker from the previously selected cell before drawing a new
             // one. If that cell's grid no longer exists, the stored name is forgotten.
-            if (searchText.Length > 0)
+            if (markedCellName.Length > 0)
             {
-                Grid g = (Grid)this.FindName(this.Name + searchText);
+                Grid g = (Grid)this.FindName(this.Name + markedCellName);
                 if (g != null)
-                    g.Children.Remove((FrameworkElement)this.FindName(this.Name + "CompRect" + searchText));
+                    g.Children.Remove((FrameworkElement)this.FindName(this.Name + "CompRect" + markedCellName));
                 else
-                    searchText = string.Empty;
+                    markedCellName = string.Empty;
             }
             // Row and column order in the cell name depends on Mode. Vertical uses
             // "sheetRect{resource}x{position}", horizontal uses "sheetRect{position}x{resource}".
-            if (this.isRendering && dragEndPosition >= 0)
+            if (this.hasFocus && selectionEnd >= 0)
             {
                 if (this.Mode == SelectionMode.Vertical)
-                    searchText = "sheetRect" + dragResource + "x" + dragEndPosition;
+                    markedCellName = "sheetRect" + selectionResource + "x" + selectionEnd;
                 else
-                    searchText = "sheetRect" + dragEndPosition + "x" + dragResource;
+                    markedCellName = "sheetRect" + selectionEnd + "x" + selectionResource;
 
                 DoubleCollection dashes = new DoubleCollection();
                 dashes.Add(2.0);
                 dashes.Add(2.0);
 
                 Rectangle rectSelected = new Rectangle();
-                SetElementName(rectSelected, "CompRect" + searchText);
+                SetElementName(rectSelected, "CompRect" + markedCellName);
                 rectSelected.VerticalAlignment = System.Windows.VerticalAlignment.Stretch;
                 rectSelected.HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch;
                 rectSelected.Margin = new System.Windows.Thickness(2);
@@ -274,17 +274,17 @@ namespace LannoVo
                 rectSelected.StrokeThickness = 1;
                 rectSelected.StrokeDashArray = dashes;
                 rectSelected.SetValue(Canvas.ZIndexProperty, 0);
-                Grid grd = (Grid)this.FindName(this.Name + searchText);
+                Grid grd = (Grid)this.FindName(this.Name + markedCellName);
                 if (grd != null)
                 {
-                    ((Grid)this.FindName(this.Name + searchText)).Children.Add(rectSelected);
+                    ((Grid)this.FindName(this.Name + markedCellName)).Children.Add(rectSelected);
 
                 }
                 else
                 {
-                    // searchText is kept only when the marker was actually added, so the next call
+                    // markedCellName is kept only when the marker was actually added, so the next call
                     // removes exactly what was drawn.
-                    searchText = string.Empty;
+                    markedCellName = string.Empty;
                 }
             }
         }
@@ -302,14 +302,14 @@ namespace LannoVo
             {
                 case DayMapType.MultiDayResource:
                 case DayMapType.MultiResourceDay:
-                    firstDayStart = new DateTime(Day.Year, Day.Month, Day.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
+                    periodStartDate = new DateTime(Day.Year, Day.Month, Day.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
                     lastDay = StartTime.AddDays(NumberOfDays);
-                    firstDayEnd = new DateTime(lastDay.Year, lastDay.Month, lastDay.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
+                    periodEndDate = new DateTime(lastDay.Year, lastDay.Month, lastDay.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
                     break;
                 case DayMapType.MultiDay:
-                    firstDayStart = new DateTime(Day.Year, Day.Month, Day.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
+                    periodStartDate = new DateTime(Day.Year, Day.Month, Day.Day, StartTime.Hour, StartTime.Minute, StartTime.Second);
                     lastDay = StartTime.AddDays(NumberOfDays);
-                    firstDayEnd = new DateTime(lastDay.Year, lastDay.Month, lastDay.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
+                    periodEndDate = new DateTime(lastDay.Year, lastDay.Month, lastDay.Day, EndTime.Hour, EndTime.Minute, EndTime.Second);
                     // In MultiDay mode the positions are rebuilt as one column per day. ID is the
                     // day index and Name is the date in HeaderDisplayFormat, so caller-supplied
                     // Positions are replaced.
@@ -323,13 +323,13 @@ namespace LannoVo
                     }
                     break;
                 default:
-                    firstDayStart = StartTime;
-                    firstDayEnd = EndTime;
+                    periodStartDate = StartTime;
+                    periodEndDate = EndTime;
                     break;
             }
             // Pulls the end back one second so it falls inside the last visible time rather than
             // on the boundary.
-            firstDayEnd = firstDayEnd.AddSeconds(-1);
+            periodEndDate = periodEndDate.AddSeconds(-1);
 
             foreach (PlannerItem pi in Items)
             {
@@ -417,7 +417,7 @@ namespace LannoVo
 
                 // Stored so that Refresh can restore the vertical position after rebuilding the
                 // layout.
-                clipTopMargin = Value;
+                scrollOffsetVertical = Value;
             }
         }
         #endregion
@@ -451,7 +451,7 @@ namespace LannoVo
 
                 // Stored so that Refresh can restore the horizontal position after rebuilding the
                 // layout.
-                clipLeftMargin = Value;
+                scrollOffsetHorizontal = Value;
             }
         }
         #endregion
@@ -494,14 +494,14 @@ namespace LannoVo
 
         #region public void StopUpdate()
         /// <summary>
-        /// Must be paired with BeginUpdate. isAutoScroll is cleared only when the outermost update
+        /// Must be paired with BeginUpdate. isUpdating is cleared only when the outermost update
         /// ends.
         /// </summary>
         public void StopUpdate()
         {
             updateDepth--;
             if (updateDepth == 0)
-                isAutoScroll = false;
+                isUpdating = false;
         }
         #endregion
 
@@ -546,11 +546,11 @@ namespace LannoVo
         {
             get
             {
-                return layoutHelper;
+                return itemLoader;
             }
             private set
             {
-                layoutHelper = value;
+                itemLoader = value;
             }
         }
         #endregion
@@ -560,7 +560,7 @@ namespace LannoVo
         {
             get
             {
-                return columnWidth;
+                return fullHeaderSize;
             }
         }
         #endregion
@@ -570,7 +570,7 @@ namespace LannoVo
         {
             get
             {
-                return isPositionChanged;
+                return isCtrlDown;
             }
         }
         #endregion
@@ -581,11 +581,11 @@ namespace LannoVo
         {
             get
             {
-                return viewEndLimit;
+                return activeStart;
             }
             set
             {
-                viewEndLimit = value;
+                activeStart = value;
                 Refresh();
             }
         }
@@ -597,11 +597,11 @@ namespace LannoVo
         {
             get
             {
-                return viewStartLimit;
+                return activeEnd;
             }
             set
             {
-                viewStartLimit = value;
+                activeEnd = value;
                 Refresh();
             }
         }
@@ -615,11 +615,11 @@ namespace LannoVo
         {
             get
             {
-                return allowMove;
+                return autoInsDel;
             }
             set
             {
-                allowMove = value;
+                autoInsDel = value;
                 Refresh();
             }
         }
@@ -633,11 +633,11 @@ namespace LannoVo
         {
             get
             {
-                return allowSizeItems;
+                return autoEditOnCreate;
             }
             set
             {
-                allowSizeItems = value;
+                autoEditOnCreate = value;
                 Refresh();
             }
         }
@@ -648,11 +648,11 @@ namespace LannoVo
         {
             get
             {
-                return showRecurrence;
+                return autoCreateOnSelect;
             }
             set
             {
-                showRecurrence = value;
+                autoCreateOnSelect = value;
                 Refresh();
             }
         }
@@ -684,11 +684,11 @@ namespace LannoVo
         {
             get
             {
-                return positionTemplate;
+                return captionContent;
             }
             set
             {
-                positionTemplate = value;
+                captionContent = value;
                 Refresh();
             }
         }
@@ -733,11 +733,11 @@ namespace LannoVo
         {
             get
             {
-                return hoverPosition;
+                return completionPosition;
             }
             set
             {
-                hoverPosition = value;
+                completionPosition = value;
                 Refresh();
             }
         }
@@ -751,11 +751,11 @@ namespace LannoVo
         {
             get
             {
-                return visibleRange;
+                return completionRange;
             }
             set
             {
-                visibleRange = value;
+                completionRange = value;
                 Refresh();
             }
         }
@@ -865,11 +865,11 @@ namespace LannoVo
         {
             get
             {
-                return itemMinWidth;
+                return detailEditHeight;
             }
             set
             {
-                itemMinWidth = value;
+                detailEditHeight = value;
                 Refresh();
             }
         }
@@ -883,11 +883,11 @@ namespace LannoVo
         {
             get
             {
-                return itemMaxWidth;
+                return detailEditWidth;
             }
             set
             {
-                itemMaxWidth = value;
+                detailEditWidth = value;
                 Refresh();
             }
         }
@@ -901,19 +901,19 @@ namespace LannoVo
         {
             get
             {
-                return lastHitRow;
+                return editIndex;
             }
             set
             {
                 // When editing is cleared, the item that was being edited becomes the selection.
                 // The update depth guard keeps that assignment from refreshing on its own.
-                if (value == -1 && lastHitRow > -1)
+                if (value == -1 && editIndex > -1)
                 {
                     BeginUpdate();
-                    SelectedIndex = lastHitRow;
+                    SelectedIndex = editIndex;
                     StopUpdate();
                 }
-                lastHitRow = value;
+                editIndex = value;
                 Refresh();
             }
         }
@@ -965,11 +965,11 @@ namespace LannoVo
         {
             get
             {
-                return groupCaption;
+                return fieldFirstEndTime;
             }
             set
             {
-                groupCaption = value;
+                fieldFirstEndTime = value;
                 Refresh();
             }
         }
@@ -983,11 +983,11 @@ namespace LannoVo
         {
             get
             {
-                return positionCaption;
+                return fieldFirstStartTime;
             }
             set
             {
-                positionCaption = value;
+                fieldFirstStartTime = value;
                 Refresh();
             }
         }
@@ -1001,11 +1001,11 @@ namespace LannoVo
         {
             get
             {
-                return dayCaption;
+                return fieldEndTime;
             }
             set
             {
-                dayCaption = value;
+                fieldEndTime = value;
                 Refresh();
             }
         }
@@ -1019,11 +1019,11 @@ namespace LannoVo
         {
             get
             {
-                return resourceCaption;
+                return fieldKey;
             }
             set
             {
-                resourceCaption = value;
+                fieldKey = value;
                 Refresh();
             }
         }
@@ -1037,11 +1037,11 @@ namespace LannoVo
         {
             get
             {
-                return recurrenceText;
+                return fieldNotes;
             }
             set
             {
-                recurrenceText = value;
+                fieldNotes = value;
                 Refresh();
             }
         }
@@ -1055,11 +1055,11 @@ namespace LannoVo
         {
             get
             {
-                return timeText;
+                return fieldRecurrency;
             }
             set
             {
-                timeText = value;
+                fieldRecurrency = value;
                 Refresh();
             }
         }
@@ -1073,11 +1073,11 @@ namespace LannoVo
         {
             get
             {
-                return weekdayText;
+                return fieldResource;
             }
             set
             {
-                weekdayText = value;
+                fieldResource = value;
                 Refresh();
             }
         }
@@ -1091,11 +1091,11 @@ namespace LannoVo
         {
             get
             {
-                return monthText;
+                return fieldStartTime;
             }
             set
             {
-                monthText = value;
+                fieldStartTime = value;
                 Refresh();
             }
         }
@@ -1109,11 +1109,11 @@ namespace LannoVo
         {
             get
             {
-                return noneText;
+                return fieldSubject;
             }
             set
             {
-                noneText = value;
+                fieldSubject = value;
                 Refresh();
             }
         }
@@ -1127,11 +1127,11 @@ namespace LannoVo
         {
             get
             {
-                return headerHeight;
+                return gap;
             }
             set
             {
-                headerHeight = value;
+                gap = value;
                 Refresh();
             }
         }
@@ -1169,11 +1169,11 @@ namespace LannoVo
         {
             get
             {
-                return cellBackground;
+                return headerBackBrush;
             }
             set
             {
-                cellBackground = value;
+                headerBackBrush = value;
                 Refresh();
             }
         }
@@ -1188,11 +1188,11 @@ namespace LannoVo
         {
             get
             {
-                return gridLineBrush;
+                return headerBorderBrush;
             }
             set
             {
-                gridLineBrush = value;
+                headerBorderBrush = value;
                 Refresh();
             }
         }
@@ -1207,11 +1207,11 @@ namespace LannoVo
         {
             get
             {
-                return selectionBrush;
+                return headerBrush;
             }
             set
             {
-                selectionBrush = value;
+                headerBrush = value;
                 Refresh();
             }
         }
@@ -1224,11 +1224,11 @@ namespace LannoVo
         {
             get
             {
-                return subtitleText;
+                return headerDisplayFormat;
             }
             set
             {
-                subtitleText = value;
+                headerDisplayFormat = value;
                 Refresh();
             }
         }
@@ -1240,12 +1240,12 @@ namespace LannoVo
         {
             set
             {
-                pressedPosition = value;
+                headerPosition = value;
                 Refresh();
             }
             get
             {
-                return pressedPosition;
+                return headerPosition;
             }
         }
         #endregion
@@ -1256,12 +1256,12 @@ namespace LannoVo
         {
             set
             {
-                isPointerCaptured = value;
+                headerRotate = value;
                 Refresh();
             }
             get
             {
-                return isPointerCaptured;
+                return headerRotate;
             }
         }
         #endregion
@@ -1290,11 +1290,11 @@ namespace LannoVo
         {
             get
             {
-                return canvasBackground;
+                return eventsInHeaderBackground;
             }
             set
             {
-                canvasBackground = value;
+                eventsInHeaderBackground = value;
                 Refresh();
             }
         }
@@ -1369,8 +1369,8 @@ namespace LannoVo
             planner.DisableUI();
             // Resets pointer and tooltip state, which could refer to items that no longer exist.
             planner.activeItem = null;
-            planner.isPressed = false;
-            planner.isApplyingToolTip = false;
+            planner.isMovingItem = false;
+            planner.itemWasMoved = false;
             planner.EnableUI();
             planner.Refresh();
         }
