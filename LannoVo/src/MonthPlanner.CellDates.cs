@@ -113,19 +113,19 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Decides from the cell position alone. dayNameFormat encodes the cell of the month's last
-        /// day, and homeSuffix encodes the cell where leading days end. Both fields are rewritten
+        /// Decides from the cell position alone. lastDayCellName encodes the cell of the month's last
+        /// day, and firstDayCellName encodes the cell where leading days end. Both fields are rewritten
         /// in place on each call, so the prefix swap must keep the 13-character lead that the
         /// Substring below relies on.
         /// </summary>
         private bool IsCellInMonth(string col, string row)
         {
-            this.dayNameFormat = this.dayNameFormat.Replace(this.Name, "R");
-            this.homeSuffix = this.homeSuffix.Replace(this.Name, "H");
+            this.lastDayCellName = this.lastDayCellName.Replace(this.Name, "R");
+            this.firstDayCellName = this.firstDayCellName.Replace(this.Name, "H");
             // After the name prefix is swapped for one letter, the text from index 13 onward is
             // "colXrow".
-            string[] arrCol = dayNameFormat.Substring(13, dayNameFormat.Length - 13).Split('X');
-            string[] arrRow = homeSuffix.Substring(13, homeSuffix.Length - 13).Split('X');
+            string[] arrCol = lastDayCellName.Substring(13, lastDayCellName.Length - 13).Split('X');
+            string[] arrRow = firstDayCellName.Substring(13, firstDayCellName.Length - 13).Split('X');
             int aCol = int.Parse(col);
             int aRow = int.Parse(row);
             int firstCol = int.Parse(arrCol[0]);
@@ -201,12 +201,12 @@ namespace LannoVo
         {
             string strActive = Active.Name;
             strActive = strActive.Replace(Name, "R");
-            dayNameFormat = dayNameFormat.Replace(Name, "H");
-            homeSuffix = homeSuffix.Replace(Name, "R");
+            lastDayCellName = lastDayCellName.Replace(Name, "H");
+            firstDayCellName = firstDayCellName.Replace(Name, "R");
             // Every name uses the same layout: 13 leading characters, then "colXrow".
             string[] arrCol = strActive.Substring(13, strActive.Length - 13).Split('X');
-            string[] arrRow = dayNameFormat.Substring(13, dayNameFormat.Length - 13).Split('X');
-            string[] arrCaseRow = homeSuffix.Substring(13, homeSuffix.Length - 13).Split('X');
+            string[] arrRow = lastDayCellName.Substring(13, lastDayCellName.Length - 13).Split('X');
+            string[] arrCaseRow = firstDayCellName.Substring(13, firstDayCellName.Length - 13).Split('X');
             int col = int.Parse(arrCol[0]);
             int row = int.Parse(arrCol[1]);
             int endCol = int.Parse(arrRow[0]);
@@ -380,8 +380,8 @@ namespace LannoVo
             var loopTo1 = StartMonth.Month;
             iDteFirst = new DateTime(loopTo, loopTo1, 1);
             int wkDay0 = Array.IndexOf(dayNames, iDteFirst.DayOfWeek.ToString());
-            headerFormat = headerFormat.Replace(this.Name, "R");
-            string EndMonthName = dayNameFormat.Replace(this.Name, "R");
+            lastPlacedCellName = lastPlacedCellName.Replace(this.Name, "R");
+            string EndMonthName = lastDayCellName.Replace(this.Name, "R");
             string RowClm = EndMonthName.Substring(13, EndMonthName.Length - 13);
             string[] arr1 = RowClm.Split('X');
             int endCol = int.Parse(arr1[0]);
@@ -688,14 +688,14 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Dates outside StartTime..EndTime are replaced by one day: the date of the homeSuffix
+        /// Dates outside StartTime..EndTime are replaced by one day: the date of the firstDayCellName
         /// cell, or StartTime if that cell is missing.
         /// </summary>
         public void SelectDates(DateTime dtFrom, DateTime dtTo)
         {
             if (dtFrom < StartTime || dtFrom > EndTime || dtTo < StartTime || dtTo > EndTime)
             {
-                Rectangle rect = (Rectangle)base.FindName(Name + homeSuffix);
+                Rectangle rect = (Rectangle)base.FindName(Name + firstDayCellName);
                 if (rect != null)
                 {
                     dtFrom = GetCellDate(rect.Name, this);
@@ -709,13 +709,13 @@ namespace LannoVo
             // Styles are reset before the range is drawn so no earlier selection stays visible.
             this.ApplyCellStyles(this);
             string currentStrt = FindCellForDate(dtFrom);
-            // anchorName keeps the prefixed name for SelectRange, while anchorName2 is overwritten
+            // anchorName keeps the prefixed name for SelectRange, while movingEndCellName is overwritten
             // below with the end cell.
             this.anchorName = Name + currentStrt;
-            anchorName2 = currentStrt;
+            movingEndCellName = currentStrt;
             string currentEnd = FindCellForDate(dtTo);
             this.currentName = Name + currentEnd;
-            this.anchorName2 = currentName;
+            this.movingEndCellName = currentName;
             this.SelectRange(anchorName, currentName);
             this.VisibleStartDate = dtFrom;
             this.VisibleEndDate = dtTo;

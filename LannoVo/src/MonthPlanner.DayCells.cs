@@ -121,8 +121,8 @@ namespace LannoVo
             create.MouseLeftButtonDown += new MouseButtonEventHandler(rect_MouseLeftButtonDown);
             create.MouseLeftButtonUp += new MouseButtonEventHandler(rect_MouseLeftButtonUp);
             SetElementName(create, StringDecoder.Decode(313114930) + column + StringDecoder.Decode(313114934) + row);
-            // cellHeight2 holds the height of the last header text created.
-            cellHeight2 = t1.ActualHeight;
+            // dayNumberHeight holds the height of the last header text created.
+            dayNumberHeight = t1.ActualHeight;
             return create;
         }
 
@@ -184,7 +184,7 @@ namespace LannoVo
                     TextBlock tb = new TextBlock();
                     
                     HitTestAt(new Point(e.GetPosition(positionReference).X, e.GetPosition(positionReference).Y));                   
-                    foreach (UIElement element in boundItems)
+                    foreach (UIElement element in hitElements)
                     {
                         if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114941)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114941)) && !element.GetType().ToString().Equals(StringDecoder.Decode(313114940)))
                         {                           
@@ -252,7 +252,7 @@ namespace LannoVo
                 if (IsReady)
                 {
                     HitTestAt(new Point(e.GetPosition(positionReference).X,e.GetPosition(positionReference).Y));
-                    foreach (UIElement element in boundItems)
+                    foreach (UIElement element in hitElements)
                     {
                         if (GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114938)) && GetShortName(element as FrameworkElement).Contains(StringDecoder.Decode(313114939)))
                         {
@@ -284,7 +284,7 @@ namespace LannoVo
                             
                             anchorName = usched.Name;
                             currentName = anchorName;
-                            anchorName2 = anchorName;
+                            movingEndCellName = anchorName;
                             VisibleStartDate = GetCellDate(usched.Name, Object2Bdragged);
                             if (mct.Equals(StringDecoder.Decode(313114939)))
                             {
@@ -302,7 +302,7 @@ namespace LannoVo
                     IsDragging = true;
                     anchorName = GetShortName(Object2Bdragged);                    
                     currentName = anchorName;
-                    anchorName2 = anchorName;
+                    movingEndCellName = anchorName;
                     anchorName = anchorName.Replace(base.Name, StringDecoder.Decode(313114943));
                     string s = anchorName.Substring(13, anchorName.Length - 13);
                     int row = int.Parse(s.Split('X')[0]);
@@ -429,7 +429,7 @@ namespace LannoVo
                 startcanvas.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
                 // Both anchors point at the selected rectangle, so a following drag extends from
                 // this day.
-                anchorName2 = startcheck.Name;
+                movingEndCellName = startcheck.Name;
                 anchorName = startcheck.Name;
             }
         }

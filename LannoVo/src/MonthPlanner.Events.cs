@@ -18,8 +18,8 @@ namespace LannoVo
     public partial class MonthPlanner : Canvas, IPlanner
     {
         /// <summary>
-        /// Handles both dragging and resizing. All moves are relative: dayCellPadding and
-        /// dragOriginY hold the mouse position from the previous event, not a fixed origin.
+        /// Handles both dragging and resizing. All moves are relative: lastMouseX and
+        /// lastMouseY hold the mouse position from the previous event, not a fixed origin.
         /// </summary>
         void pi_MouseMove(object sender, MouseEventArgs e)
         {
@@ -49,8 +49,8 @@ namespace LannoVo
 
                         // The item moves by the mouse movement since the last event. Example: left
                         // 100, previous X 50, current X 62 gives newleft 112.
-                        double newleft = left + posX - dayCellPadding;
-                        double newtop = top + posY - dragOriginY;
+                        double newleft = left + posX - lastMouseX;
+                        double newtop = top + posY - lastMouseY;
 
                         element.SetValue(Canvas.LeftProperty, newleft);
                         element.SetValue(Canvas.TopProperty, newtop);
@@ -70,8 +70,8 @@ namespace LannoVo
                         }
 
                         // store new values
-                        dayCellPadding = posX;
-                        dragOriginY = posY;
+                        lastMouseX = posX;
+                        lastMouseY = posY;
 
                         // Collects the elements under the pointer. The loop below looks among them
                         // for a day cell.
@@ -83,7 +83,7 @@ namespace LannoVo
 
                         DateTime oldStart = item.StartTime;
 
-                        foreach (UIElement hit in boundItems)
+                        foreach (UIElement hit in hitElements)
                         {
                             string hitName = GetShortName(hit as FrameworkElement);
 
@@ -164,44 +164,44 @@ namespace LannoVo
 
             // Dragging the left grip: the left edge follows the mouse and the width changes by the
             // opposite amount, so the right edge stays put.
-            if (IsResizingEnd && element != null)
+            if (isResizingStart && element != null)
             {
                 element.SetValue(Canvas.ZIndexProperty, 99999);
                 PlannerItem resized = (PlannerItem)element;
                 // Example: left 200, width 150, mouse moves 20 px right. The new left is 220 and
                 // the new width is 130.
-                double left = Convert.ToDouble(((string)(resized.GetValue(Canvas.LeftProperty)).ToString())) + posX - dayCellPadding;
-                double width = element.Width - posX + dayCellPadding;
+                double left = Convert.ToDouble(((string)(resized.GetValue(Canvas.LeftProperty)).ToString())) + posX - lastMouseX;
+                double width = element.Width - posX + lastMouseX;
 
-                // gridRight is used as the minimum width. Once the width reaches it, both the
+                // minItemWidth is used as the minimum width. Once the width reaches it, both the
                 // width and the left edge stay where they were.
-                if (width < gridRight)
+                if (width < minItemWidth)
                 {
-                    width = gridRight;
+                    width = minItemWidth;
                     left = Convert.ToDouble(((string)(resized.GetValue(Canvas.LeftProperty)).ToString()));
                 }
                 element.Width = width;
                 resized.SetValue(Canvas.LeftProperty, left);
                 resized.Opacity = 0.4;
-                dayCellPadding = posX;
-                dragOriginY = posY;
+                lastMouseX = posX;
+                lastMouseY = posY;
             }
 
             // Dragging the right grip: only the width changes, by the mouse delta, with the same
             // minimum as above.
-            if (IsResizingStart && element != null)
+            if (isResizingEnd && element != null)
             {
                 element.SetValue(Canvas.ZIndexProperty, 99999);
-                double width = element.Width + posX - dayCellPadding;
-                if (width < gridRight)
+                double width = element.Width + posX - lastMouseX;
+                if (width < minItemWidth)
                 {
-                    width = gridRight;
+                    width = minItemWidth;
                 }
                 element.Width = width;
                 PlannerItem resized = (PlannerItem)element;
                 resized.Opacity = 0.4;
-                dayCellPadding = posX;
-                dragOriginY = posY;
+                lastMouseX = posX;
+                lastMouseY = posY;
             }
         }
 
@@ -211,15 +211,15 @@ namespace LannoVo
         /// </summary>
         void pi_CaptionMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (!IsDeleteButtonPressed && !IsResizingEnd && !IsResizingStart)
+            if (!IsDeleteButtonPressed && !isResizingStart && !isResizingEnd)
             {
                 // This BeginUpdate is closed by the StopUpdate at the end of the method. The
                 // nested pairs inside are balanced on their own.
                 BeginUpdate();
 
                 int offset = 0, eStartIndex = 0;
-                dayCellPadding = e.GetPosition(positionReference).X;
-                dragOriginY = e.GetPosition(positionReference).Y;
+                lastMouseX = e.GetPosition(positionReference).X;
+                lastMouseY = e.GetPosition(positionReference).Y;
                 IsPressed = true;
 
                 FrameworkElement element = sender as FrameworkElement;
@@ -290,7 +290,7 @@ namespace LannoVo
 
                 PlannerItem clicked = sender as PlannerItem;
                 HitTestAt(new Point(e.GetPosition(positionReference).X, e.GetPosition(positionReference).Y));
-                foreach (UIElement rect in boundItems)
+                foreach (UIElement rect in hitElements)
                 {
                     String rectname = GetShortName(rect as FrameworkElement);
                     string pname = (string)clicked.GetValue(FrameworkElement.NameProperty);
@@ -345,12 +345,12 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// The right grip sets IsResizingStart, the flag that pi_MouseMove uses for width-only
+        /// The right grip sets isResizingEnd, the flag that pi_MouseMove uses for width-only
         /// resizing.
         /// </summary>
         void pi_ResizeRight(object sender, MouseButtonEventArgs e)
         {
-            IsResizingStart = true;
+            isResizingEnd = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
@@ -358,8 +358,8 @@ namespace LannoVo
         {
             // Records the start position for the relative deltas in pi_MouseMove and captures the
             // mouse for the resize.
-            dayCellPadding = e.GetPosition(positionReference).X;
-            dragOriginY = e.GetPosition(positionReference).Y;
+            lastMouseX = e.GetPosition(positionReference).X;
+            lastMouseY = e.GetPosition(positionReference).Y;
             FrameworkElement drag = sender as FrameworkElement;
             if (drag != null)
             {
@@ -373,12 +373,12 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// The left grip sets IsResizingEnd, the flag that pi_MouseMove uses for moving the left
+        /// The left grip sets isResizingStart, the flag that pi_MouseMove uses for moving the left
         /// edge.
         /// </summary>
         void pi_ResizeLeft(object sender, MouseButtonEventArgs e)
         {
-            IsResizingEnd = true;
+            isResizingStart = true;
             dragger_MouseLeftButtonDown(sender, e);
         }
 
@@ -591,14 +591,14 @@ namespace LannoVo
         /// <summary>Will fire when the controls is refreshed.</summary>
         public event EventHandler<EventArgs> Refreshed
         {
-            add { monthChangedHandler += value; }
-            remove { monthChangedHandler -= value; }
+            add { refreshedHandler += value; }
+            remove { refreshedHandler -= value; }
         }
         void RaiseRefreshed(EventArgs e)
         {
-            if (monthChangedHandler != null)
+            if (refreshedHandler != null)
             {
-                EventHandler<EventArgs> handler = monthChangedHandler;
+                EventHandler<EventArgs> handler = refreshedHandler;
                 if (handler != null)
                     handler(this, e);
             }
@@ -607,14 +607,14 @@ namespace LannoVo
         /// <summary>Will fire when the selection is about to change.</summary>
         public event EventHandler<MonthPlannerItemEventArgs> SelectionChanging
         {
-            add { itemEditedHandler2 += value; }
-            remove { itemEditedHandler2 -= value; }
+            add { selectionChangingHandler += value; }
+            remove { selectionChangingHandler -= value; }
         }
         void RaiseSelectionChanging(MonthPlannerItemEventArgs e)
         {
-            if (itemEditedHandler2 != null)
+            if (selectionChangingHandler != null)
             {
-                EventHandler<MonthPlannerItemEventArgs> handler = itemEditedHandler2;
+                EventHandler<MonthPlannerItemEventArgs> handler = selectionChangingHandler;
                 if (handler != null)
                     handler(this, e);
             }
@@ -623,14 +623,14 @@ namespace LannoVo
         /// <summary>Will fire when the selection has been changed.</summary>
         public event EventHandler<MonthPlannerItemEventArgs> SelectionChanged
         {
-            add { itemDroppedHandler += value; }
-            remove { itemDroppedHandler -= value; }
+            add { selectionChangedHandler += value; }
+            remove { selectionChangedHandler -= value; }
         }
         void RaiseSelectionChanged(MonthPlannerItemEventArgs e)
         {
-            if (itemDroppedHandler != null)
+            if (selectionChangedHandler != null)
             {
-                EventHandler<MonthPlannerItemEventArgs> handler = itemDroppedHandler;
+                EventHandler<MonthPlannerItemEventArgs> handler = selectionChangedHandler;
                 if (handler != null)
                     handler(this, e);
             }
@@ -639,12 +639,12 @@ namespace LannoVo
         /// <summary>Will fire when the recurrency button on the item has been clicked.</summary>
         public event EventHandler<MonthPlannerItemEventArgs> ItemRecurrencyClick
         {
-            add { itemDraggedHandler += value; }
-            remove { itemDraggedHandler -= value; }
+            add { itemRecurrencyClickHandler += value; }
+            remove { itemRecurrencyClickHandler -= value; }
         }
         void RaiseItemRecurrencyClick(MonthPlannerItemEventArgs e)
         {
-            EventHandler<MonthPlannerItemEventArgs> handler = itemDraggedHandler;
+            EventHandler<MonthPlannerItemEventArgs> handler = itemRecurrencyClickHandler;
             if (handler != null)
                 handler(this, e);
         }
@@ -667,7 +667,7 @@ namespace LannoVo
                 {
                     int pindx = DisplayList.IndexOf((PlannerItem)pi);
 
-                    if (itemDraggedHandler != null)
+                    if (itemRecurrencyClickHandler != null)
                     {
                         RaiseItemRecurrencyClick(new MonthPlannerItemEventArgs(DisplayList[pindx]));
                     }
@@ -685,13 +685,13 @@ namespace LannoVo
 
 
         /// <summary>
-        /// Stores all elements under the point, topmost first, in boundItems for the callers to
+        /// Stores all elements under the point, topmost first, in hitElements for the callers to
         /// scan.
         /// </summary>
         void HitTestAt(Point pc)
         {
             // make list
-            boundItems = VisualTreeHelper.FindElementsInHostCoordinates(pc, this);
+            hitElements = VisualTreeHelper.FindElementsInHostCoordinates(pc, this);
         }
 
         string GetShortName(FrameworkElement element)
@@ -771,8 +771,8 @@ namespace LannoVo
         /// </summary>
         void UpdateDateRange()
         {
-            string sEndTime = dayNameFormat.Replace(Name, "");
-            string sStartTime = homeSuffix.Replace(Name, "");
+            string sEndTime = lastDayCellName.Replace(Name, "");
+            string sStartTime = firstDayCellName.Replace(Name, "");
 
             string cnt = sEndTime.Substring(13, sEndTime.Length - 13);
             string[] eDefStart = cnt.Split(new char[] { 'X' });
@@ -869,8 +869,8 @@ namespace LannoVo
 
             bool IsInItems = false;
 
-            string sEndTime = dayNameFormat.Replace(Name, TMSSLCtrlStr.AdvTagDateTime);
-            string sStartTime = homeSuffix.Replace(Name, TMSSLCtrlStr.AdvTagDateTime);
+            string sEndTime = lastDayCellName.Replace(Name, TMSSLCtrlStr.AdvTagDateTime);
+            string sStartTime = firstDayCellName.Replace(Name, TMSSLCtrlStr.AdvTagDateTime);
 
             string cnt = sStartTime.Substring(13, sStartTime.Length - 13);
             string[] dStart = cnt.Split(new char[] { 'X' });
@@ -992,7 +992,7 @@ namespace LannoVo
             IsDragging = false;
             anchorDate = StartMonth;
             anchorName = TMSSLCtrlStr.AdvTagRectDef;
-            anchorName2 = TMSSLCtrlStr.AdvTagRectDef;
+            movingEndCellName = TMSSLCtrlStr.AdvTagRectDef;
             isKeyboardDragging = false;
 
             StopUpdate();

@@ -117,7 +117,7 @@ namespace LannoVo
             if ((p.Equals(StringDecoder.Decode(313114917))) & IsReady)
                 p = FindCellForDate(item.StartTime.AddDays(-1));
             if ((p.Equals(StringDecoder.Decode(313114916))) & !ShowDaysBeforeMonth)
-                p = homeSuffix;
+                p = firstDayCellName;
             string q = FindCellForDate(SetItem.EndTime);
             if ((q.Equals(StringDecoder.Decode(313114916))) & IsReady)
                 q = FindCellForDate(item.EndTime.AddDays(-1));
@@ -130,8 +130,8 @@ namespace LannoVo
                 alternateStart = true;
             }
 
-            if (!ShowDaysAfterMonth & (item.StartTime.Day == GetCellDate(dayNameFormat, this).Day))
-                q = dayNameFormat;
+            if (!ShowDaysAfterMonth & (item.StartTime.Day == GetCellDate(lastDayCellName, this).Day))
+                q = lastDayCellName;
 
             Rectangle r = (Rectangle)FindName(this.Name + p);
             p = p.Replace(this.Name, StringDecoder.Decode(313114910));
@@ -213,8 +213,8 @@ namespace LannoVo
             double insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * rLine + 1.5;
 
             // These fields take the size of the start cell's rectangle.
-            gridRight = r.Width;
-            gridBottom = r.Height;
+            minItemWidth = r.Width;
+            cellSlotHeight = r.Height;
 
             SetItem.Margin = new Thickness(insertX, insertY, 0, 0);
 

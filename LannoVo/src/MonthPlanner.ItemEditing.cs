@@ -45,13 +45,13 @@ namespace LannoVo
 
                     IsPressed = false;
 
-                    // The cell names under the pointer are read from boundItems after this hit
+                    // The cell names under the pointer are read from hitElements after this hit
                     // test, so it must run before both loops below.
                     HitTestAt(e.GetPosition(positionReference));
 
                     bool foundItem = false;
 
-                    foreach (UIElement selE in boundItems)
+                    foreach (UIElement selE in hitElements)
                     {
                         string selD = GetShortName(selE as FrameworkElement);
                         // foundItem is set when any hit cell name carries both "X0X" and "X1X". It
@@ -64,7 +64,7 @@ namespace LannoVo
 
 
                     //find source
-                    foreach (UIElement selE in boundItems)
+                    foreach (UIElement selE in hitElements)
                     {
                         string selD = GetShortName(selE as FrameworkElement);
                         // The dragged element goes back to its home position on every pass. The
@@ -363,9 +363,9 @@ namespace LannoVo
             }
 
             //resize from the start
-            if (IsResizingEnd)
+            if (isResizingStart)
             {
-                IsResizingEnd = false;
+                isResizingStart = false;
                 PlannerItem selItem = (PlannerItem)selFE;
 
                 selItem.SetValue(Canvas.ZIndexProperty, 0);
@@ -377,7 +377,7 @@ namespace LannoVo
 
                 bool didResize = false;
 
-                foreach (UIElement selE in boundItems)
+                foreach (UIElement selE in hitElements)
                 {
                     string selD = GetShortName(selE as FrameworkElement);
                     // Only "totalX" cells take part in the edge resize. If none is hit, the
@@ -561,9 +561,9 @@ namespace LannoVo
 
 
             //resize from the other side
-            if (IsResizingStart)
+            if (isResizingEnd)
             {
-                IsResizingStart = false;
+                isResizingEnd = false;
                 PlannerItem selItem = (PlannerItem)selFE;
                 selItem.SetValue(Canvas.ZIndexProperty, 0);
                 selItem.Opacity = 1;
@@ -575,7 +575,7 @@ namespace LannoVo
                 //find source
                 bool foundItem2 = false;
 
-                foreach (UIElement selE in boundItems)
+                foreach (UIElement selE in hitElements)
                 {
                     string selD = GetShortName(selE as FrameworkElement);
                     if (selD.Contains("totalX"))
@@ -789,7 +789,7 @@ namespace LannoVo
                     selFE.ReleaseMouseCapture();
                     PlannerItem selItem = (PlannerItem)selFE;
                     int indx = this.DisplayList.IndexOf(selItem);
-                    hoverColumnIndex = indx;
+                    editDisplayIndex = indx;
 
                     // EditIndex becomes the last position in Items with the clicked item's Key.
                     for (int i = 0; i < Items.Count; i++)
@@ -840,15 +840,15 @@ namespace LannoVo
 
         #region edit methods
         /// <summary>
-        /// Opens the editor for DisplayList[hoverColumnIndex] in the style set by EditMode.
+        /// Opens the editor for DisplayList[editDisplayIndex] in the style set by EditMode.
         /// Out-of-range indices do nothing.
         /// </summary>
         void DoEditMouseDown()
          {
-            if (hoverColumnIndex >= 0 && hoverColumnIndex < this.DisplayList.Count)
+            if (editDisplayIndex >= 0 && editDisplayIndex < this.DisplayList.Count)
             {
                 BeginUpdate();
-                PlannerItem pi = this.DisplayList[hoverColumnIndex];
+                PlannerItem pi = this.DisplayList[editDisplayIndex];
 
                 // With data binding, a piece without DataContext has nothing to edit. StopUpdate
                 // is called before this return.
@@ -990,12 +990,12 @@ namespace LannoVo
          public void EndEditing()
          {
              // Without a valid hovered piece there is nothing open, so the call does nothing.
-             if (hoverColumnIndex < 0 || hoverColumnIndex >= this.DisplayList.Count)
+             if (editDisplayIndex < 0 || editDisplayIndex >= this.DisplayList.Count)
                  return;
 
              BeginUpdate();
 
-             PlannerItem pi = this.DisplayList[hoverColumnIndex];
+             PlannerItem pi = this.DisplayList[editDisplayIndex];
 
              PlannerItem selItem = null;
 
@@ -1013,9 +1013,9 @@ namespace LannoVo
              pi.GoToSelectedState(true, true);
              //set the note display back to it's regular properties (back to normal)
 
-             TextBlock tb = DisplayList[hoverColumnIndex].GetNotesText();
+             TextBlock tb = DisplayList[editDisplayIndex].GetNotesText();
 
-             TextBox tbedit = DisplayList[hoverColumnIndex].GetEditor();
+             TextBox tbedit = DisplayList[editDisplayIndex].GetEditor();
 
              if (this.EditMode == EditModes.InPlace)
              {
@@ -1068,7 +1068,7 @@ namespace LannoVo
 
              // Both indices are cleared, so a second EndEditing call returns at the range check.
              this.EditIndex = -1;
-             this.hoverColumnIndex = -1;
+             this.editDisplayIndex = -1;
              this.StopUpdate();
 
              if(selItem != null)

@@ -75,7 +75,7 @@ namespace LannoVo
                         {
                             // The row slot is shared by GetOverlapCount items, less one pixel of
                             // gap. For example, a slot of 60 with GetOverlapCount 3 gives 19.
-                            rec.Height = (gridBottom - cellHeight2) / rec.GetOverlapCount() - 1;
+                            rec.Height = (cellSlotHeight - dayNumberHeight) / rec.GetOverlapCount() - 1;
                             var entryCounter = 1;
                             if (IsReady)
                             {
@@ -106,8 +106,8 @@ namespace LannoVo
                             // example, StartPos 2 gives 10 + 200 + 1.5 - 2 = 209.5.
                             var _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount * rec.StartPos + 1.5 - rec.StartPos);
 
-                            // Rows stack by gridBottom2, pulled up 2 pixels per row above.
-                            var _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2 - rec.ResPos * 2;
+                            // Rows stack by dayRowHeight, pulled up 2 pixels per row above.
+                            var _top = dayRowHeight * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + dayNumberHeight + 2 - rec.ResPos * 2;
 
                             rec.Margin = new Thickness(_left, _top, 0, 0);
 
@@ -137,7 +137,7 @@ namespace LannoVo
 
                                     // This uses the height just changed, without the
                                     // 2-pixel-per-row pull-up.
-                                    _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2;
+                                    _top = dayRowHeight * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + dayNumberHeight + 2;
 
                                     rec.Margin = new Thickness(_left, _top, 0, 0);
                                 }
@@ -157,7 +157,7 @@ namespace LannoVo
                                             var _savePos = DisplayList.IndexOf(rec2);
                                             var _savePadding = DisplayList[_savePos];
 
-                                            _savePadding.Height = (gridBottom - cellHeight2) / rec.GetOverlapCount() - 1;
+                                            _savePadding.Height = (cellSlotHeight - dayNumberHeight) / rec.GetOverlapCount() - 1;
                                         }
                                     }
                                 }
@@ -166,19 +166,19 @@ namespace LannoVo
                         else
                         {
                             // A lone item fills its slot less 2 pixels.
-                            rec.Height = gridBottom - cellHeight2 - 2;
+                            rec.Height = cellSlotHeight - dayNumberHeight - 2;
                             rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
 
                             // When trailing days are hidden and the item starts on the day of cell
-                            // dayNameFormat, it is cut to one column.
-                            if (ShowDaysAfterMonth == false & rec.StartTime.Day == GetCellDate(dayNameFormat, this).Day)
+                            // lastDayCellName, it is cut to one column.
+                            if (ShowDaysAfterMonth == false & rec.StartTime.Day == GetCellDate(lastDayCellName, this).Day)
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount;
 
                             if (IsReady & rec.EndPos == 7)
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - 1 - rec.StartPos);
 
                             double _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount * rec.StartPos + 1.5 - rec.StartPos);
-                            double _top = gridBottom2 * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + cellHeight2 + 2 - rec.ResPos * 2;
+                            double _top = dayRowHeight * rec.ResPos + rec.GetOverlapOffset() * rec.Height + HeaderHeight + DayNamesHeight + dayNumberHeight + 2 - rec.ResPos * 2;
 
                             rec.Margin = new Thickness(_left, _top, 0, 0);
 
@@ -187,9 +187,9 @@ namespace LannoVo
                             if (IsReady & rec.EndPos == 7 & rec.StartPos == 6)
                             {
                                 var _left2 = ColWeekNumbersWidth + (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * 5;
-                                var _top2 = gridBottom2 * rec.ResPos + HeaderHeight + DayNamesHeight + cellHeight2 + 2 + gridBottom2 / 2;
+                                var _top2 = dayRowHeight * rec.ResPos + HeaderHeight + DayNamesHeight + dayNumberHeight + 2 + dayRowHeight / 2;
 
-                                rec.Height = rec.Height / 2 - cellHeight2 / 2;
+                                rec.Height = rec.Height / 2 - dayNumberHeight / 2;
                                 rec.Margin = new Thickness(_left2, _top2, 0, 0);
 
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos);
@@ -212,7 +212,7 @@ namespace LannoVo
                                 // pieces, the last-ending one is halved and the others fill the
                                 // slot.
                                 if (ccounter == 1)
-                                    rec.Height = rec.Height / 2 - cellHeight2 / 2;
+                                    rec.Height = rec.Height / 2 - dayNumberHeight / 2;
                                 else
                                 {
                                     var remList = new PlannerItemList();
@@ -228,13 +228,13 @@ namespace LannoVo
                                             {
                                                 var _savePos = DisplayList.IndexOf(rec2);
                                                 var _savePadding = DisplayList[_savePos];
-                                                _savePadding.Height = (rec.Height) / 2 - cellHeight2 / 2;
+                                                _savePadding.Height = (rec.Height) / 2 - dayNumberHeight / 2;
                                             }
                                             else
                                             {
                                                 var _savePos = DisplayList.IndexOf(rec2);
                                                 var _savePadding = DisplayList[_savePos];
-                                                _savePadding.Height = (gridBottom - cellHeight2);
+                                                _savePadding.Height = (cellSlotHeight - dayNumberHeight);
                                             }
                                         }
                                     }
@@ -367,7 +367,7 @@ namespace LannoVo
                 
                 // The position is stored before clamping, so closing returns the element to its
                 // original spot.
-                itemSpacing = _top;
+                savedTop = _top;
                 savedLeft = _left;
                 
                 var _bottom = _panel.Clip.Bounds.Height + _panel.Clip.Bounds.Top + clipBottomPadding;
@@ -397,7 +397,7 @@ namespace LannoVo
             else
             {
                 // This restores the position stored by the last edit call.
-                _element.SetValue(Canvas.TopProperty, itemSpacing);
+                _element.SetValue(Canvas.TopProperty, savedTop);
                 _element.SetValue(Canvas.LeftProperty, savedLeft);
             }
 

@@ -33,13 +33,13 @@ namespace LannoVo
                 // anchor is the bare slot name.
                 if (anchorName != null && !anchorName.Equals("PART_SlotTextBlock"))
                 {
-                    // anchorName2 is rewritten from the control-prefixed name to the slot name
+                    // movingEndCellName is rewritten from the control-prefixed name to the slot name
                     // form so both can be parsed the same way.
-                    anchorName2 = anchorName2.Replace(this.Name, "PART_SlotTextBlock");
+                    movingEndCellName = movingEndCellName.Replace(this.Name, "PART_SlotTextBlock");
 
                     // The cell position follows the first 13 characters of the name as
                     // "<row>X<col>"; int.Parse throws if that part is not two integers.
-                    string s_areaVal = anchorName2.Substring(13, anchorName2.Length - 13);
+                    string s_areaVal = movingEndCellName.Substring(13, movingEndCellName.Length - 13);
 
                     string[] s_xy = s_areaVal.Split('X');
 
@@ -131,9 +131,9 @@ namespace LannoVo
                     }
                     else if ((ShowDaysAfterMonth == false) && (ShowDaysBeforeMonth == false))
                     {
-                        string startRectName = homeSuffix.Replace(this.Name, "PART_SlotTextBlock");
+                        string startRectName = firstDayCellName.Replace(this.Name, "PART_SlotTextBlock");
 
-                        string endRectName = dayNameFormat.Replace(this.Name, "PART_SlotTextBlock");
+                        string endRectName = lastDayCellName.Replace(this.Name, "PART_SlotTextBlock");
 
                         string startArea = startRectName.Substring(13, startRectName.Length - 13);
 
@@ -154,10 +154,10 @@ namespace LannoVo
                             }
                             else
                             {
-                                // NextMonth changes the grid, so homeSuffix is parsed again
+                                // NextMonth changes the grid, so firstDayCellName is parsed again
                                 // afterwards to find the new month's first day.
                                 NextMonth();
-                                string nextstartRectName = homeSuffix.Replace(this.Name, "PART_SlotTextBlock");
+                                string nextstartRectName = firstDayCellName.Replace(this.Name, "PART_SlotTextBlock");
                                 string nextstartArea = nextstartRectName.Substring(13, nextstartRectName.Length - 13);
                                 string[] nextstartXY = nextstartArea.Split('X');
                                 int nextstartRow = int.Parse(nextstartXY[0]), nextstartCol = int.Parse(nextstartXY[1]);
@@ -172,10 +172,10 @@ namespace LannoVo
                             }
                             else
                             {
-                                // PreviousMonth changes the grid, so dayNameFormat is parsed again
+                                // PreviousMonth changes the grid, so lastDayCellName is parsed again
                                 // afterwards to find that month's last day.
                                 PreviousMonth();
-                                string previousendRectName = dayNameFormat.Replace(this.Name, "PART_SlotTextBlock");
+                                string previousendRectName = lastDayCellName.Replace(this.Name, "PART_SlotTextBlock");
                                 string previousendArea = previousendRectName.Substring(13, previousendRectName.Length - 13);
                                 string[] previousendXY = previousendArea.Split('X');
                                 int previousendRow = int.Parse(previousendXY[0]), previousendCol = int.Parse(previousendXY[1]);
@@ -201,7 +201,7 @@ namespace LannoVo
                                 if (col == startCol && row - 1 < startRow)
                                 {
                                     PreviousMonth();
-                                    string previousendRectName = dayNameFormat.Replace(this.Name, "PART_SlotTextBlock");
+                                    string previousendRectName = lastDayCellName.Replace(this.Name, "PART_SlotTextBlock");
                                     string previousendArea = previousendRectName.Substring(13, previousendRectName.Length - 13);
                                     string[] previousendXY = previousendArea.Split('X');
                                     int previousendRow = int.Parse(previousendXY[0]), previousendCol = int.Parse(previousendXY[1]);
@@ -226,7 +226,7 @@ namespace LannoVo
                                 if (col == endCol && row + 1 > endRow)
                                 {
                                     NextMonth();
-                                    string nextstartRectName = homeSuffix.Replace(this.Name, "PART_SlotTextBlock");
+                                    string nextstartRectName = firstDayCellName.Replace(this.Name, "PART_SlotTextBlock");
                                     string nextstartArea = nextstartRectName.Substring(13, nextstartRectName.Length - 13);
                                     string[] nextstartXY = nextstartArea.Split('X');
                                     int nextstartRow = int.Parse(nextstartXY[0]), nextstartCol = int.Parse(nextstartXY[1]);
@@ -253,7 +253,7 @@ namespace LannoVo
                     // both anchors there.
                     if (e.Key == Key.End)
                     {
-                        rect = (Rectangle)fe.FindName(this.Name + dayNameFormat);
+                        rect = (Rectangle)fe.FindName(this.Name + lastDayCellName);
 
                         if (rect != null)
                         {
@@ -263,16 +263,16 @@ namespace LannoVo
                             rect.Fill = SelectionBrush;
                             SyncHighlight(rect);
 
-                            anchorName2 = rect.Name;
+                            movingEndCellName = rect.Name;
                             anchorName = rect.Name;
                         }
                     }
 
-                    // Home does the same for the cell named by homeSuffix, collapsing the visible
+                    // Home does the same for the cell named by firstDayCellName, collapsing the visible
                     // range to that single date.
                     if (e.Key == Key.Home)
                     {
-                        rect = (Rectangle)fe.FindName(this.Name + homeSuffix);
+                        rect = (Rectangle)fe.FindName(this.Name + firstDayCellName);
                         if (rect != null)
                         {
                             VisibleStartDate = GetCellDate(rect.Name, this);
@@ -281,7 +281,7 @@ namespace LannoVo
                             rect.Fill = SelectionBrush;
                             SyncHighlight(rect);
 
-                            anchorName2 = rect.Name;
+                            movingEndCellName = rect.Name;
                             anchorName = rect.Name;
                         }
                     }
@@ -381,13 +381,13 @@ namespace LannoVo
 
         /// <summary>
         /// Returns whether the grid cell (x = index within the week, y = week line) lies inside the
-        /// month, between the homeSuffix and dayNameFormat cells.
+        /// month, between the firstDayCellName and lastDayCellName cells.
         /// </summary>
         private bool IsDayInRange(int x, int y)
         {
-            string startRectName = homeSuffix.Replace(this.Name, "PART_SlotTextBlock");
+            string startRectName = firstDayCellName.Replace(this.Name, "PART_SlotTextBlock");
 
-            string endRectName = dayNameFormat.Replace(this.Name, "PART_SlotTextBlock");
+            string endRectName = lastDayCellName.Replace(this.Name, "PART_SlotTextBlock");
 
             string startArea = startRectName.Substring(13, startRectName.Length - 13);
 
@@ -458,12 +458,12 @@ namespace LannoVo
         private void pi_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Clicks are ignored while a delete, resize or press is already in progress.
-            if (IsDeleteButtonPressed == false && IsResizingEnd == false && IsResizingStart == false && IsPressed == false)
+            if (IsDeleteButtonPressed == false && isResizingStart == false && isResizingEnd == false && IsPressed == false)
             {
                 BeginUpdate();
                 // The press position is stored relative to positionReference for later dragging.
-                dayCellPadding = e.GetPosition(positionReference).X;
-                dragOriginY = e.GetPosition(positionReference).Y;
+                lastMouseX = e.GetPosition(positionReference).X;
+                lastMouseY = e.GetPosition(positionReference).Y;
 
                 IsPressed = false;
 

@@ -54,13 +54,13 @@ partial class MonthPlanner : Canvas, IPlanner
             }
             else if (HeaderHeight == 0)
             {
-                if (cellHeight == 0)
+                if (headerHeight == 0)
                 {
                     HeaderHeight = 30;
                 }
                 else
                 {
-                    HeaderHeight = cellHeight;
+                    HeaderHeight = headerHeight;
                 }
             }
             // A week-number width of 5 means "not set". A visible column with that width takes the
@@ -71,13 +71,13 @@ partial class MonthPlanner : Canvas, IPlanner
             }
             else if (ColWeekNumbersWidth == 5)
             {
-                if (cellWidth == 5)
+                if (colWeekNumbersWidth == 5)
                 {
                     ColWeekNumbersWidth = 40;
                 }
                 else
                 {
-                    ColWeekNumbersWidth = cellWidth;
+                    ColWeekNumbersWidth = colWeekNumbersWidth;
                 }
             }
 
@@ -249,7 +249,7 @@ partial class MonthPlanner : Canvas, IPlanner
             }
 
             // firsttext marks whether the first qualifying cell has been seen. The first match
-            // becomes homeSuffix and any later one becomes dayNameFormat.
+            // becomes firstDayCellName and any later one becomes lastDayCellName.
             int firsttext = 0;
             int tmpColumnIncr = FoundIndex;
             int tmpRow = 0;
@@ -273,18 +273,18 @@ partial class MonthPlanner : Canvas, IPlanner
                     gdMain.Children.Add(_rect);
                     Canvas _mcc = CreateDayCell(i.ToString(), tmpColumnIncr, tmpRow, ActiveMonthTextBrush, ActiveMonthHeaderBackBrush);
                     gdMain.Children.Add(_mcc);
-                    // headerFormat always ends up holding the name of the last rectangle placed.
-                    headerFormat = _rect.Name;
+                    // lastPlacedCellName always ends up holding the name of the last rectangle placed.
+                    lastPlacedCellName = _rect.Name;
                     if ((i == 1) | (i >= (DateTime.DaysInMonth(currMonth.Year, currMonth.Month) - 1)))
                     {
                         if (firsttext == 0)
                         {
-                            homeSuffix = _rect.Name;
+                            firstDayCellName = _rect.Name;
                             firsttext = firsttext + 1;
                         }
                         else
                         {
-                            dayNameFormat = _rect.Name;
+                            lastDayCellName = _rect.Name;
                         }
                     }
                     tmpColumnIncr = tmpColumnIncr + 1;
@@ -294,18 +294,18 @@ partial class MonthPlanner : Canvas, IPlanner
                 {
                     Rectangle _rect = CreateDayRectangle(rectwidth, rectheight, tmpColumnIncr, tmpRow, ActiveMonthBackBrush);
                     gdMain.Children.Add(_rect);
-                    headerFormat = _rect.Name;
+                    lastPlacedCellName = _rect.Name;
 
                     if ((i == 1) | (i == DateTime.DaysInMonth(currMonth.Year, currMonth.Month)))
                     {
                         if (firsttext == 0)
                         {
-                            homeSuffix = _rect.Name;
+                            firstDayCellName = _rect.Name;
                             firsttext = firsttext + 1;
                         }
                         else
                         {
-                            dayNameFormat = _rect.Name;
+                            lastDayCellName = _rect.Name;
                         }
                     }
 
@@ -409,10 +409,10 @@ partial class MonthPlanner : Canvas, IPlanner
                         textnextmonth = textnextmonth + 1;
                         tmpColumnIncr = tmpColumnIncr + 1;
 
-                        // headerFormat follows trailing cells only outside the sixth row.
+                        // lastPlacedCellName follows trailing cells only outside the sixth row.
                         if (tmpRow != 5)
                         {
-                            headerFormat = _nextrect.Name;
+                            lastPlacedCellName = _nextrect.Name;
                         }
                     }
                 }
@@ -466,7 +466,7 @@ partial class MonthPlanner : Canvas, IPlanner
 
             int increment2 = 0;
             // When trailing days are shown, all six rows are numbered. Otherwise the row count is
-            // read from the name stored in dayNameFormat.
+            // read from the name stored in lastDayCellName.
             if (ShowDaysAfterMonth)
             {
                 increment2 = 6;
@@ -476,7 +476,7 @@ partial class MonthPlanner : Canvas, IPlanner
                 // This relies on the cell name following a fixed pattern. Once base.Name is
                 // removed, the first 13 characters are skipped. The text after 'X' is then a row
                 // index, and adding one gives the number of rows used.
-                string replacerootname = dayNameFormat.Replace(base.Name, "");
+                string replacerootname = lastDayCellName.Replace(base.Name, "");
                 string _tmpxy = replacerootname.Substring(13, replacerootname.Length - 13);
                 string[] xyused = _tmpxy.Split('X');
                 string y = xyused[1];
@@ -525,12 +525,12 @@ partial class MonthPlanner : Canvas, IPlanner
 
             // This is the height of one day row, the same sixth of the remaining height used for
             // the grid.
-            gridBottom2 = (GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6;
+            dayRowHeight = (GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6;
 
             // The starting cell is found again by its full name, and its fill is set to the
             // selection brush.
-            homeSuffix = homeSuffix.Replace(base.Name, "");
-            Rectangle _resetselected = (Rectangle)this.FindName(base.Name + homeSuffix);
+            firstDayCellName = firstDayCellName.Replace(base.Name, "");
+            Rectangle _resetselected = (Rectangle)this.FindName(base.Name + firstDayCellName);
             if (_resetselected != null)
             {
                 _resetselected.Fill = SelectionBrush;
@@ -557,9 +557,9 @@ partial class MonthPlanner : Canvas, IPlanner
                 SyncHighlight(_resetselected);
             }
 
-            // The matching day canvas name is built from homeSuffix with the same fixed
+            // The matching day canvas name is built from firstDayCellName with the same fixed
             // 13-character prefix. Its background is cleared so the selection fill shows through.
-            string ybox = homeSuffix.Substring(13, homeSuffix.Length - 13);
+            string ybox = firstDayCellName.Substring(13, firstDayCellName.Length - 13);
             string[] yval = ybox.Split('X');
             Canvas _ccx = (Canvas)this.FindName(base.Name + "gridmainX" + yval[0] + "Y" + yval[1]);
             if (_ccx != null)
@@ -567,8 +567,8 @@ partial class MonthPlanner : Canvas, IPlanner
                 _ccx.Background = new SolidColorBrush(Colors.Transparent);
             }
             // Both anchors start at the starting cell.
-            anchorName = homeSuffix;
-            anchorName2 = homeSuffix;
+            anchorName = firstDayCellName;
+            movingEndCellName = firstDayCellName;
             AddHelpLink();
 
             // To enable keyboardinput you need a control to recieve keyboard input.

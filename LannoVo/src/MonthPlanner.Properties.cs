@@ -28,7 +28,7 @@ namespace LannoVo
             // Each BeginUpdate must be paired with exactly one EndUpdate or StopUpdate; the
             // counter tracks nesting depth, so binding stays suspended until the outermost call
             // ends.
-            pendingIndex++;
+            updateDepth++;
             isBindingSuspended = true;
         }
 
@@ -40,8 +40,8 @@ namespace LannoVo
             // Only the call that brings the nesting counter back to zero lifts the suspension and
             // redraws; inner calls just unwind one level. An extra call drives the counter below
             // zero, and after that no later call reaches zero again.
-            pendingIndex--;
-            if (pendingIndex == 0)
+            updateDepth--;
+            if (updateDepth == 0)
             {
                 isBindingSuspended = false;
                 Refresh();
@@ -56,8 +56,8 @@ namespace LannoVo
         {
             // Same unwinding rule as EndUpdate, but the redraw is skipped, so the caller must
             // refresh later if the display has to reflect changes made while suspended.
-            pendingIndex--;
-            if (pendingIndex == 0)
+            updateDepth--;
+            if (updateDepth == 0)
             {
                 isBindingSuspended = false;
             }
@@ -68,7 +68,7 @@ namespace LannoVo
         /// <summary>
         /// Gets the unit width of the column that shows the week numbers
         /// </summary>
-        public double ColWeekNumbersWidth { get { return cellWidth; } set { cellWidth = value; Refresh(); } }
+        public double ColWeekNumbersWidth { get { return colWeekNumbersWidth; } set { colWeekNumbersWidth = value; Refresh(); } }
 
 
         /// <summary>
@@ -175,28 +175,28 @@ namespace LannoVo
         /// Gets or sets the height of the MonthPlanner Header layer
         /// </summary>
         [Category("Header")]
-        public double HeaderHeight { get { return cellHeight; } set { cellHeight = value; Refresh(); } }
+        public double HeaderHeight { get { return headerHeight; } set { headerHeight = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the height DayNamesPanel
         /// </summary>
         [Category("Header")]
-        public double DayNamesHeight { get { return dayNameRowTop; } set { dayNameRowTop = value; Refresh(); } }
+        public double DayNamesHeight { get { return dayNamesHeight; } set { dayNamesHeight = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the width of the border around the Today day
         /// </summary>
         [Category("DaysGrid")]
-        public double TodayStrokeThickness { get { return scaleFactor; } set { scaleFactor = value; Refresh(); } }
+        public double TodayStrokeThickness { get { return todayStrokeThickness; } set { todayStrokeThickness = value; Refresh(); } }
 
-        public bool RotateWeekNumbers { get { return enableKeyboard; } set { enableKeyboard = value; Refresh(); } }
+        public bool RotateWeekNumbers { get { return rotateWeekNumbers; } set { rotateWeekNumbers = value; Refresh(); } }
 
 
 
         /// <summary>
         /// Shows preview of any changes made to the selection
         /// </summary>
-        public bool ShowSelectionPreview { get { return showHeader; } set { showHeader = value; Refresh(); } }
+        public bool ShowSelectionPreview { get { return showSelectionPreview; } set { showSelectionPreview = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the boolean value that indicates if the days that belong to the month before the current one must be displayed
@@ -208,10 +208,10 @@ namespace LannoVo
         /// Gets or sets the boolean value that indicates if the days that belong to the month after the current one must be displayed
         /// </summary>
         [Category("DaysGrid")]
-        public bool ShowDaysAfterMonth { get { return enableSelection; } set { enableSelection = value; Refresh(); } }
+        public bool ShowDaysAfterMonth { get { return showDaysAfterMonth; } set { showDaysAfterMonth = value; Refresh(); } }
 
         [Category("DaysGrid")]
-        public bool ShowToday { get { return isSuspended; } set { isSuspended = value; Refresh(); } }
+        public bool ShowToday { get { return showToday; } set { showToday = value; Refresh(); } }
 
         public bool AutoCreateOnSelect { get { return autoCreateOnSelect; } set { autoCreateOnSelect = value; Refresh(); } }
 
@@ -223,36 +223,36 @@ namespace LannoVo
         /// <summary>
         /// Gets or sets the boolean value that indicates if the button used to show the menu hosting the NextMonthButton is visible
         /// </summary>
-        public bool NextMonthButtonVisible { get { return autoScroll; } set { autoScroll = value; Refresh(); } }
+        public bool NextMonthButtonVisible { get { return nextMonthButtonVisible; } set { nextMonthButtonVisible = value; Refresh(); } }
 
 
         /// <summary>
         /// Gets or sets the boolean value that indicates if the Header is visible
         /// </summary>
-        public bool HeaderVisible { get { return acceptsInput; } set { acceptsInput = value; Refresh(); } }
+        public bool HeaderVisible { get { return headerVisible; } set { headerVisible = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the boolean value that indicates if the column containing the week numbers is visible
         /// </summary>
-        public bool ColWeeknumbersVisible { get { return acceptsDrop; } set { acceptsDrop = value; Refresh(); } }
+        public bool ColWeeknumbersVisible { get { return colWeekNumbersVisible; } set { colWeekNumbersVisible = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the Brush for the background of the cell representing the today if visible
         /// </summary>
         [Category("DaysGrid")]
-        public Brush TodayFillBrush { get { return activeMonthHeaderBackBrushCache; } set { activeMonthHeaderBackBrushCache = value; Refresh(); } }
+        public Brush TodayFillBrush { get { return todayFillBrush; } set { todayFillBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the Brush for the border of the cell representing the today if visible
         /// </summary>
         [Category("DaysGrid")]
-        public Brush TodayStrokeBrush { get { return inactiveMonthHeaderBackBrushCache; } set { inactiveMonthHeaderBackBrushCache = value; Refresh(); } }
+        public Brush TodayStrokeBrush { get { return todayStrokeBrush; } set { todayStrokeBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the back ground color of the cells on the DaysGrid representing the days inside the displayed months which are NOT the current month
         /// </summary>
         [Category("DaysGrid")]
-        public Brush InactiveMonthBackBrush { get { return activeMonthBackBrushCache; } set { activeMonthBackBrushCache = value; Refresh(); } }
+        public Brush InactiveMonthBackBrush { get { return inactiveMonthBackBrush; } set { inactiveMonthBackBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the back ground color of the cells on the DaysGrid representing the days of the current displayed month
@@ -270,7 +270,7 @@ namespace LannoVo
         /// Gets or sets the brush used to draw the text of the cells on the DaysGrid representing the days inside the displayed months which are NOT the current month
         /// </summary>
         [Category("DaysGrid")]
-        public Brush InactiveMonthTextBrush { get { return activeMonthTextBrushCache; } set { activeMonthTextBrushCache = value; Refresh(); } }
+        public Brush InactiveMonthTextBrush { get { return inactiveMonthTextBrush; } set { inactiveMonthTextBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the back ground color of the cells of the HeaderLayer showing an overview of the displayed months and which are NOT the current month
@@ -288,13 +288,13 @@ namespace LannoVo
         /// Gets or sets the back ground color of the DayNames panel located just under the HeaderLayer
         /// </summary>
         [Category("Header")]
-        public Brush DayNamesBackBrush { get { return colWeekNumbersBackBrushCache; } set { colWeekNumbersBackBrushCache = value; Refresh(); } }
+        public Brush DayNamesBackBrush { get { return dayNamesBackBrush; } set { dayNamesBackBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the brush used to write the week numbers on the column at the leftside of the DaysGrid
         /// </summary>
         [Category("WeekNumbers")]
-        public Brush WeekNumberTextBrush { get { return dayBorderBrushCache; } set { dayBorderBrushCache = value; Refresh(); } }
+        public Brush WeekNumberTextBrush { get { return weekNumberTextBrush; } set { weekNumberTextBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the brush of the text on the Header
@@ -312,7 +312,7 @@ namespace LannoVo
         /// Gets or sets the brush used to represent the selected days
         /// </summary>
         [Category("DaysGrid")]
-        public Brush SelectionBrush { get { return headerBackBrushCache; } set { headerBackBrushCache = value; Refresh(); } }
+        public Brush SelectionBrush { get { return selectionBrush; } set { selectionBrush = value; Refresh(); } }
 
         /// <summary>
         /// Gets or sets the back ground color of the column at the left side of the DaysGrid which is showing the weeks numbers
@@ -376,15 +376,15 @@ namespace LannoVo
         /// </summary>
         public event EventHandler<MonthPlannerItemEventArgs> ItemRetrieved
         {
-            add { itemActivatedHandler += value; }
-            remove { itemActivatedHandler -= value; }
+            add { itemRetrievedHandler += value; }
+            remove { itemRetrievedHandler -= value; }
         }
 
         private void OnItemRetrieved(MonthPlannerItemEventArgs e)
         {
             // The delegate is copied to a local first, so a handler that is removed between the
             // null check and the call cannot cause a null call.
-            EventHandler<MonthPlannerItemEventArgs> handler = itemActivatedHandler;
+            EventHandler<MonthPlannerItemEventArgs> handler = itemRetrievedHandler;
             if (handler != null)
             { handler(this, e); };
         }
@@ -478,11 +478,11 @@ namespace LannoVo
 
         public string FieldKey { get { return fieldKey; } set { fieldKey = value; } }
 
-        public string FieldSubject { get { return draggedItemText; } set { draggedItemText = value; } }
+        public string FieldSubject { get { return fieldSubject; } set { fieldSubject = value; } }
 
         public string FieldNotes { get { return fieldNotes; } set { fieldNotes = value; } }
 
-        public string FieldStartTime { get { return emptyDayText; } set { emptyDayText = value; } }
+        public string FieldStartTime { get { return fieldStartTime; } set { fieldStartTime = value; } }
 
         public string FieldEndTime { get { return fieldEndTime; } set { fieldEndTime = value; } }
 
@@ -490,7 +490,7 @@ namespace LannoVo
 
         public string FieldRecurrency { get { return fieldRecurrency; } set { fieldRecurrency = value; } }
 
-        public string FieldFirstEndTime { get { return cellCaptionFormat; } set { cellCaptionFormat = value; } }
+        public string FieldFirstEndTime { get { return fieldFirstEndTime; } set { fieldFirstEndTime = value; } }
 
         public string FieldFirstStartTime { get { return fieldFirstStartTime; } set { fieldFirstStartTime = value; } }
 
@@ -506,11 +506,11 @@ namespace LannoVo
         {
             get
             {
-                return monthStartDate;
+                return periodEndDate;
             }
             set
             {
-                monthStartDate = value;
+                periodEndDate = value;
             }
         }
 
@@ -522,11 +522,11 @@ namespace LannoVo
         {
             get
             {
-                return monthEndDate;
+                return periodStartDate;
             }
             set
             {
-                monthEndDate = value;
+                periodStartDate = value;
             }
         }
 
@@ -708,7 +708,7 @@ namespace LannoVo
 
         private bool IsReady
         {
-            get { return isReady; }
+            get { return smallWeekend; }
         }
 
         #endregion
@@ -829,8 +829,8 @@ namespace LannoVo
         /// </summary>
         public string RecurrencyGlyph
         {
-            get { return legacyTag; }
-            set { legacyTag = value; }
+            get { return recurrencyGlyph; }
+            set { recurrencyGlyph = value; }
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// Moves the moving end of the selection (anchorName2) one step for the given key. When the
+        /// Moves the moving end of the selection (movingEndCellName) one step for the given key. When the
         /// step leaves the grid vertically, or on PageUp and PageDown, it switches month and
         /// rebuilds the highlight on the edge row. element must be a FrameworkElement whose
         /// namescope holds the cell names.
@@ -160,10 +160,10 @@ namespace LannoVo
         {
             FrameworkElement pickedElement = element as FrameworkElement;
             Rectangle selectedRect = pickedElement.FindName(this.Name + anchorName) as Rectangle;
-            anchorName2 = anchorName2.Replace(this.Name, StringDecoder.Decode(313114943));
-            // anchorName2 is parsed like the names in SelectRange: a 13-character prefix, then
+            movingEndCellName = movingEndCellName.Replace(this.Name, StringDecoder.Decode(313114943));
+            // movingEndCellName is parsed like the names in SelectRange: a 13-character prefix, then
             // column 'X' row.
-            string[] statesSelection = anchorName2.Substring(13, anchorName2.Length - 13).Split('X');
+            string[] statesSelection = movingEndCellName.Substring(13, movingEndCellName.Length - 13).Split('X');
             int selectedNameOldIndexMonth = int.Parse(statesSelection[0]);
             int selectedNameOldIndexWeek = int.Parse(statesSelection[1]);
             switch (direction)
@@ -174,14 +174,14 @@ namespace LannoVo
                     if (this.IsValidCell(selectedNameOldIndexMonth + 1, selectedNameOldIndexWeek))
                     {
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (selectedNameOldIndexMonth + 1) + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
-                        // Every in-grid branch updates anchorName2 before deriving VisibleEndDate
+                        // Every in-grid branch updates movingEndCellName before deriving VisibleEndDate
                         // from it. Reversing those two steps would take the date from the previous
                         // cell.
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
-                        anchorName2 = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
-                        currentName = anchorName2;
+                        movingEndCellName = selectedRect.Name;
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
+                        currentName = movingEndCellName;
                     }
                     break;
                 case NavigationKey.Left:
@@ -191,9 +191,9 @@ namespace LannoVo
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + (selectedNameOldIndexMonth - 1) + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
-                        anchorName2 = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
-                        currentName = anchorName2;
+                        movingEndCellName = selectedRect.Name;
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
+                        currentName = movingEndCellName;
                     }
                     break;
                 case NavigationKey.Down:
@@ -203,16 +203,16 @@ namespace LannoVo
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + (selectedNameOldIndexWeek + 1)) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
-                        anchorName2 = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
-                        currentName = anchorName2;
+                        movingEndCellName = selectedRect.Name;
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
+                        currentName = movingEndCellName;
                     }
                     else
                     {
                         NextMonth();
                         // The moving end goes to the same column on the first row (row 0).
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + 0) as Rectangle;
-                        anchorName2 = selectedRect.Name;
+                        movingEndCellName = selectedRect.Name;
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                         anchorName = selectedRect.Name;
                         // Columns 0 through the old column on row 0 are highlighted one at a time,
@@ -229,7 +229,7 @@ namespace LannoVo
                         // runs from (0,0) to the moving end.
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                         anchorName = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     }
                     break;
                 case NavigationKey.Up:
@@ -239,14 +239,14 @@ namespace LannoVo
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + (selectedNameOldIndexWeek - 1)) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
-                        anchorName2 = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                        movingEndCellName = selectedRect.Name;
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     }
                     else
                     {
                         PreviousMonth();
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + 5) as Rectangle;
-                        anchorName2 = selectedRect.Name;
+                        movingEndCellName = selectedRect.Name;
                         anchorName = selectedRect.Name;
                         for (int i = 0; i < this.columnCount; i++)
                         {
@@ -263,22 +263,22 @@ namespace LannoVo
                         // the moving end to the bottom-right cell.
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (this.columnCount - 1) + StringDecoder.Decode(313114934) + 5) as Rectangle;
                         anchorName = selectedRect.Name;
-                        VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                        VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     }
                     break;
                 case NavigationKey.Home:
-                    // Home and End jump to fixed cells named by homeSuffix and dayNameFormat. They
+                    // Home and End jump to fixed cells named by firstDayCellName and lastDayCellName. They
                     // do not switch month and they leave anchorName unchanged.
-                    selectedRect = pickedElement.FindName(this.Name + homeSuffix) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + firstDayCellName) as Rectangle;
                     HighlightSelection(pickedElement, selectedRect.Name);
-                    anchorName2 = selectedRect.Name;
-                    VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                    movingEndCellName = selectedRect.Name;
+                    VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     break;
                 case NavigationKey.End:
-                    selectedRect = pickedElement.FindName(this.Name + dayNameFormat) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + lastDayCellName) as Rectangle;
                     HighlightSelection(pickedElement, selectedRect.Name);
-                    anchorName2 = selectedRect.Name;
-                    VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                    movingEndCellName = selectedRect.Name;
+                    VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     break;
                 case NavigationKey.PageUp:
                     // PageUp rebuilds the selection the same way as Up past the top edge. The
@@ -286,7 +286,7 @@ namespace LannoVo
                     // runs along row 5.
                     PreviousMonth();
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
-                    anchorName2 = selectedRect.Name;
+                    movingEndCellName = selectedRect.Name;
                     anchorName = selectedRect.Name;
                     for (int i = 0; i < this.columnCount; i++)
                     {
@@ -298,7 +298,7 @@ namespace LannoVo
                     }
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (this.columnCount - 1) + StringDecoder.Decode(313114934) + 5) as Rectangle;
                     anchorName = selectedRect.Name;
-                    VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                    VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     break;
                 case NavigationKey.PageDown:
                     // PageDown mirrors Down past the bottom edge. It keeps the old column and row
@@ -306,7 +306,7 @@ namespace LannoVo
                     // old row, while the fixed end is reset to (0,0).
                     NextMonth();
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
-                    anchorName2 = selectedRect.Name;
+                    movingEndCellName = selectedRect.Name;
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                     anchorName = selectedRect.Name;
                     for (int i = 0; i < this.columnCount; i++)
@@ -321,7 +321,7 @@ namespace LannoVo
                     // the loop happen while anchorName already points there.
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                     anchorName = selectedRect.Name;
-                    VisibleEndDate = GetCellDate(anchorName2, pickedElement);
+                    VisibleEndDate = GetCellDate(movingEndCellName, pickedElement);
                     break;
 
             }

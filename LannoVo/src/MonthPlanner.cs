@@ -27,41 +27,38 @@ namespace LannoVo
     /// One column per weekday. The week number column is separate and sized by ColWeekNumbersWidth.
     /// </summary>
     int columnCount = 7;
-    double cellWidth = 0;
-    double cellHeight = 0;
+    double colWeekNumbersWidth = 0;
+    double headerHeight = 0;
     /// <summary>
     /// -1 means no selection. The same rule applies to activeEditIndex, editIndex and
-    /// hoverColumnIndex.
+    /// editDisplayIndex.
     /// </summary>
     int selectedIndex = -1;
     int activeEditIndex = -1;
     int editIndex = -1;
-    int hoverColumnIndex = -1;
-    double dayNameRowTop = 0;
+    int editDisplayIndex = -1;
+    double dayNamesHeight = 0;
     double SavedItemWidth = 0;
     double SavedItemHeight = 0;
-    double cellHeight2;
-    double gridBottom;
-    double gridRight;
-    double gridBottom2;
-    double dayCellPadding;
-    double dragOriginY;
-    double itemSpacing;
+    double dayNumberHeight;
+    double cellSlotHeight;
+    double minItemWidth;
+    double dayRowHeight;
+    double lastMouseX;
+    double lastMouseY;
+    double savedTop;
     double savedLeft;
     double clipRightPadding = 0.0;
     double clipBottomPadding;
     int detailEditHeight = 200;
     int detailEditWidth = 200;
-    /// <summary>
-    /// 1 means no scaling.
-    /// </summary>
-    double scaleFactor = 1;
-    bool isReady;
+    double todayStrokeThickness = 1;
+    bool smallWeekend;
     bool IsDragging;
     bool autoCreateOnSelect;
-    bool acceptsInput = true;
-    bool acceptsDrop = true;
-    bool autoScroll = true;
+    bool headerVisible = true;
+    bool colWeekNumbersVisible = true;
+    bool nextMonthButtonVisible = true;
     bool previousMonthButtonVisible = true;
     bool isDragging = false;
     bool isModifierHeld;
@@ -69,16 +66,16 @@ namespace LannoVo
     bool IsMovePending;
     bool IsEditRequested;
     bool isRecurrencyPressed;
-    bool showHeader;
+    bool showSelectionPreview;
     bool IsInPlaceEditActive;
     bool IsPressed;
     bool IsDeleteButtonPressed;
-    bool IsResizingStart;
-    bool enableKeyboard = true;
-    bool enableSelection = true;
-    bool IsResizingEnd;
+    bool isResizingEnd;
+    bool rotateWeekNumbers = true;
+    bool showDaysAfterMonth = true;
+    bool isResizingStart;
     bool showDaysBeforeMonth = true;
-    bool isSuspended;
+    bool showToday;
     bool IsMoveMode;
     bool isBindingSuspended;
     bool isCalendarLoaded;
@@ -93,20 +90,20 @@ namespace LannoVo
     DateTime anchorDate = DateTime.Now;
     DateTime selectionStart = new DateTime();
     DateTime selectionEnd = new DateTime();
-    DateTime monthStartDate;
-    DateTime monthEndDate;
+    DateTime periodEndDate;
+    DateTime periodStartDate;
     DayOfWeek firstDayOfWeek = DayOfWeek.Monday;
     Brush activeMonthBackBrush;
-    Brush activeMonthBackBrushCache;
+    Brush inactiveMonthBackBrush;
     Brush activeMonthTextBrush;
-    Brush activeMonthTextBrushCache;
+    Brush inactiveMonthTextBrush;
     Brush dayNamesTextBrush;
     Brush headerTextBrush;
-    Brush dayBorderBrushCache;
-    Brush colWeekNumbersBackBrushCache;
-    Brush headerBackBrushCache;
-    Brush activeMonthHeaderBackBrushCache;
-    Brush inactiveMonthHeaderBackBrushCache;
+    Brush weekNumberTextBrush;
+    Brush dayNamesBackBrush;
+    Brush selectionBrush;
+    Brush todayFillBrush;
+    Brush todayStrokeBrush;
     Brush activeMonthHeaderBackBrush;
     Brush inactiveMonthHeaderBackBrush;
     Brush dayBorderBrush;
@@ -122,20 +119,20 @@ namespace LannoVo
     double fallbackWidth = 500;
     string anchorName;
     string currentName;
-    string anchorName2;
-    string headerFormat;
-    string homeSuffix;
-    string dayNameFormat;
+    string movingEndCellName;
+    string lastPlacedCellName;
+    string firstDayCellName;
+    string lastDayCellName;
     string filterText = string.Empty;
     string fieldKey;
-    string draggedItemText;
+    string fieldSubject;
     string fieldNotes;
-    string emptyDayText;
+    string fieldStartTime;
     string fieldEndTime;
     string fieldResource;
     string fieldRecurrency;
     string fieldFirstStartTime;
-    string cellCaptionFormat;
+    string fieldFirstEndTime;
     [EditorBrowsable(EditorBrowsableState.Never)]
     string displayFormat;
     [EditorBrowsable(EditorBrowsableState.Never)]
@@ -149,7 +146,7 @@ namespace LannoVo
     PlannerDatabinding binding;
     PlannerItemLoader binder;
     [EditorBrowsable(EditorBrowsableState.Never)]
-    string legacyTag = string.Empty;
+    string recurrencyGlyph = string.Empty;
     List<string> cellKeys = new List<string>();
     List<string> filledCellKeys = new List<string>();
     /// <summary>
@@ -158,7 +155,7 @@ namespace LannoVo
     /// </summary>
     public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(StringDecoder.Decode(313114923), typeof(IEnumerable), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsSourceChanged)));
     public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register(StringDecoder.Decode(313114922), typeof(PlannerItemList), typeof(MonthPlanner), new PropertyMetadata(new PropertyChangedCallback(OnItemsChanged)));
-    int pendingIndex;
+    int updateDepth;
     string generatedName;
     public PlannerItemList DisplayList;
     EventHandler<MonthPlannerItemEventArgs> itemSelectedHandler;
@@ -168,12 +165,12 @@ namespace LannoVo
     EventHandler<MonthPlannerItemEventArgs> itemResizedHandler;
     EventHandler<MonthPlannerItemOffsetEventArgs> itemEditingHandler;
     EventHandler<MonthPlannerItemEventArgs> itemEditedHandler;
-    EventHandler<EventArgs> monthChangedHandler;
-    EventHandler<MonthPlannerItemEventArgs> itemEditedHandler2;
-    EventHandler<MonthPlannerItemEventArgs> itemDroppedHandler;
-    EventHandler<MonthPlannerItemEventArgs> itemDraggedHandler;
-    IEnumerable boundItems;
-    EventHandler<MonthPlannerItemEventArgs> itemActivatedHandler;
+    EventHandler<EventArgs> refreshedHandler;
+    EventHandler<MonthPlannerItemEventArgs> selectionChangingHandler;
+    EventHandler<MonthPlannerItemEventArgs> selectionChangedHandler;
+    EventHandler<MonthPlannerItemEventArgs> itemRecurrencyClickHandler;
+    IEnumerable hitElements;
+    EventHandler<MonthPlannerItemEventArgs> itemRetrievedHandler;
     EventHandler<EventArgs> itemsRetrievedHandlers;
     #endregion "private variables"
     #region "MonthPlanner"
@@ -293,8 +290,8 @@ namespace LannoVo
       SelectionGradientStop.Offset = Convert.ToDouble(1);
       SelectionLinearGradientBrush.GradientStops.Add(SelectionGradientStop);
       SelectionBrush = SelectionLinearGradientBrush;
-      monthEndDate = new DateTime(StartMonth.Year, StartMonth.Month, 1, 0, 0, 0);
-      monthStartDate = new DateTime(StartMonth.Year, StartMonth.Month, DateTime.DaysInMonth(StartMonth.Year, StartMonth.Month), 23, 59, 59);
+      periodStartDate = new DateTime(StartMonth.Year, StartMonth.Month, 1, 0, 0, 0);
+      periodEndDate = new DateTime(StartMonth.Year, StartMonth.Month, DateTime.DaysInMonth(StartMonth.Year, StartMonth.Month), 23, 59, 59);
       // Only fill in a background when none is set yet, so a background from a style or from
       // markup is kept.
       if (Background == null)
