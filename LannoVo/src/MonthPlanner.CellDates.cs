@@ -37,9 +37,9 @@ namespace LannoVo
                 Header = (Canvas)parent.FindName(Name + "H" + cCol + "C" + cRow);
                 if (Header == null) Header = (Canvas)parent.FindName("H" + cCol + "C" + cRow);
                 Switch = false;
-                // When IsReady is set, column 6 has no cell of its own. Its styling goes to the
+                // When SmallWeekend is set, column 6 has no cell of its own. Its styling goes to the
                 // column 5 "A" and "HDF" elements instead, and the header brush is left alone.
-                if (IsReady & int.Parse(cCol) == 6)
+                if (SmallWeekend & int.Parse(cCol) == 6)
                 {
                     Switch = true;
                     iCRow = int.Parse(cCol) - 1;
@@ -52,7 +52,7 @@ namespace LannoVo
                     {
                         Active.Fill = this.ActiveMonthBackBrush;
                         HideHighlight(Active);
-                        if (!IsReady)
+                        if (!SmallWeekend)
                         {
                             Header.Background = this.ActiveMonthHeaderBackBrush;
                         }
@@ -81,7 +81,7 @@ namespace LannoVo
                     {
                         Active.Fill = this.InactiveMonthBackBrush;
                         HideHighlight(Active);
-                        if (!IsReady)
+                        if (!SmallWeekend)
                         {
                             Header.Background = this.InactiveMonthHeaderBackBrush;
                         }

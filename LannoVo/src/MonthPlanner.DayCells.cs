@@ -178,7 +178,7 @@ namespace LannoVo
 
                 // On the sixth week row (index 5), a bound item under the pointer takes over the
                 // highlighted target. Otherwise the hovered cell itself is used.
-                if (IsReady && row == 5)
+                if (SmallWeekend && row == 5)
                 {
                     Rectangle newrect = new Rectangle();
                     TextBlock tb = new TextBlock();
@@ -249,7 +249,7 @@ namespace LannoVo
             isKeyboardDragging = false;
             if (Object2Bdragged != null)
             {
-                if (IsReady)
+                if (SmallWeekend)
                 {
                     HitTestAt(new Point(e.GetPosition(positionReference).X,e.GetPosition(positionReference).Y));
                     foreach (UIElement element in hitElements)

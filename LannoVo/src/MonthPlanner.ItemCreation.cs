@@ -114,12 +114,12 @@ namespace LannoVo
                     SetItem.EndTime = EndTime;
 
             string p = FindCellForDate(SetItem.StartTime);
-            if ((p.Equals(StringDecoder.Decode(313114917))) & IsReady)
+            if ((p.Equals(StringDecoder.Decode(313114917))) & SmallWeekend)
                 p = FindCellForDate(item.StartTime.AddDays(-1));
             if ((p.Equals(StringDecoder.Decode(313114916))) & !ShowDaysBeforeMonth)
                 p = firstDayCellName;
             string q = FindCellForDate(SetItem.EndTime);
-            if ((q.Equals(StringDecoder.Decode(313114916))) & IsReady)
+            if ((q.Equals(StringDecoder.Decode(313114916))) & SmallWeekend)
                 q = FindCellForDate(item.EndTime.AddDays(-1));
 
             bool alternateStart = false;
@@ -245,7 +245,7 @@ namespace LannoVo
 
             string g = FindCellForDate(item.StartTime);
 
-            if ((g.Equals(StringDecoder.Decode(313114916))) & IsReady)
+            if ((g.Equals(StringDecoder.Decode(313114916))) & SmallWeekend)
                 g = FindCellForDate(item.StartTime.AddDays(-1));
 
             g = g.Replace(this.Name, StringDecoder.Decode(313114910));
@@ -477,9 +477,9 @@ namespace LannoVo
             int SI = selectedIndex;
 
             Children.Clear();
-            // IsReady gives a 6-column grid and otherwise the grid has 7 columns. The width and
+            // SmallWeekend gives a 6-column grid and otherwise the grid has 7 columns. The width and
             // position math in CopyItem depends on this value.
-            if (IsReady)
+            if (SmallWeekend)
                 columnCount = 6;
             else
                 columnCount = 7;

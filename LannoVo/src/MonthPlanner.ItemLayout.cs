@@ -55,7 +55,7 @@ namespace LannoVo
                 // For example, if columnCount is 7, a start of 1 Mar 00:00 gives 7 Mar 23:00.
                 var saveEndTime = saveStartTime.AddDays(columnCount).AddHours(-1);
 
-                if (IsReady)
+                if (SmallWeekend)
                     saveEndTime = saveEndTime.AddDays(1);
                 // prevDay and currTime carry this row's end into the month-rollover tests of the
                 // next row.
@@ -77,7 +77,7 @@ namespace LannoVo
                             // gap. For example, a slot of 60 with GetOverlapCount 3 gives 19.
                             rec.Height = (cellSlotHeight - dayNumberHeight) / rec.GetOverlapCount() - 1;
                             var entryCounter = 1;
-                            if (IsReady)
+                            if (SmallWeekend)
                             {
                                 // This counts every item ending in column 6 or 7. entryCounter
                                 // starts at 1, so two such items divide the height by 3.
@@ -98,8 +98,8 @@ namespace LannoVo
                             // a span of 3 gives 297.
                             rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos) - (rec.EndPos - rec.StartPos);
 
-                            // With IsReady, an item ending at 7 gives up its last column.
-                            if (IsReady & rec.EndPos == 7)
+                            // With SmallWeekend, an item ending at 7 gives up its last column.
+                            if (SmallWeekend & rec.EndPos == 7)
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - 1 - rec.StartPos);
 
                             // Left edge plus 1.5, less one pixel per preceding column. For
@@ -111,9 +111,9 @@ namespace LannoVo
 
                             rec.Margin = new Thickness(_left, _top, 0, 0);
 
-                            // & binds tighter than |, so this reads (IsReady and EndPos 6) or
-                            // (IsReady and EndPos 7).
-                            if (IsReady & rec.EndPos == 6 | IsReady & rec.EndPos == 7)
+                            // & binds tighter than |, so this reads (SmallWeekend and EndPos 6) or
+                            // (SmallWeekend and EndPos 7).
+                            if (SmallWeekend & rec.EndPos == 6 | SmallWeekend & rec.EndPos == 7)
                             {
                                 // This counts the pieces sharing rec's Key, rec included, so
                                 // ccounter is never below 1.
@@ -174,7 +174,7 @@ namespace LannoVo
                             if (ShowDaysAfterMonth == false & rec.StartTime.Day == GetCellDate(lastDayCellName, this).Day)
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount;
 
-                            if (IsReady & rec.EndPos == 7)
+                            if (SmallWeekend & rec.EndPos == 7)
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - 1 - rec.StartPos);
 
                             double _left = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount * rec.StartPos + 1.5 - rec.StartPos);
@@ -184,7 +184,7 @@ namespace LannoVo
 
                             // An item spanning only column 6 to 7 is moved to column 5, in the
                             // lower half of the row, at half height.
-                            if (IsReady & rec.EndPos == 7 & rec.StartPos == 6)
+                            if (SmallWeekend & rec.EndPos == 7 & rec.StartPos == 6)
                             {
                                 var _left2 = ColWeekNumbersWidth + (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * 5;
                                 var _top2 = dayRowHeight * rec.ResPos + HeaderHeight + DayNamesHeight + dayNumberHeight + 2 + dayRowHeight / 2;
@@ -195,7 +195,7 @@ namespace LannoVo
                                 rec.Width = (GetSafeWidth() - ColWeekNumbersWidth) / columnCount * (rec.EndPos - rec.StartPos);
                             }
                             
-                            if (IsReady & rec.EndPos == 6)
+                            if (SmallWeekend & rec.EndPos == 6)
                             {
                                 var ccounter = 0;
                                 var maxTime = rec.EndTime;
@@ -469,13 +469,13 @@ namespace LannoVo
             var strBT1 = FindCellForDate(argfrom);
             var strBT2 = FindCellForDate(argto);
 
-            // With IsReady, a Sunday at either end moves back to the Saturday before.
-            if (IsReady & argfrom.DayOfWeek == DayOfWeek.Sunday)
+            // With SmallWeekend, a Sunday at either end moves back to the Saturday before.
+            if (SmallWeekend & argfrom.DayOfWeek == DayOfWeek.Sunday)
                 argfrom = argfrom.AddDays(-1);
 
             strBT1 = FindCellForDate(argfrom);
 
-            if (IsReady & argto.DayOfWeek == DayOfWeek.Sunday)
+            if (SmallWeekend & argto.DayOfWeek == DayOfWeek.Sunday)
                 argto = argto.AddDays(-1);
 
             strBT2 = FindCellForDate(argto);

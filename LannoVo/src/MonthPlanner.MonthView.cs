@@ -169,10 +169,10 @@ partial class MonthPlanner : Canvas, IPlanner
             // This is the position of the first weekday in dayNames. Day names are written from
             // here and wrap back to index 0.
             int iFoundIndex = Array.IndexOf(dayNames, FirstDayOfWeek.ToString());
-            // In IsReady mode the grid has six columns instead of seven. Column 5 stands for two
+            // In SmallWeekend mode the grid has six columns instead of seven. Column 5 stands for two
             // days and is labelled "Sa".
             int iamountofDayNames = 7;
-            if (IsReady)
+            if (SmallWeekend)
             {
                 iamountofDayNames = 6;
             }
@@ -205,7 +205,7 @@ partial class MonthPlanner : Canvas, IPlanner
                 // begins mid-list wrap around.
                 if (iFoundIndex < iamountofDayNames)
                 {
-                    if (IsReady && (iFoundIndex == 5))
+                    if (SmallWeekend && (iFoundIndex == 5))
                     {
                         txtDayName.Text = "Sa";
                         iFoundIndex = iFoundIndex + 1;
@@ -265,9 +265,9 @@ partial class MonthPlanner : Canvas, IPlanner
                     tmpRow = tmpRow + 1;
                 }
 
-                // In IsReady mode, column 5 takes two consecutive days. The loop counter therefore
+                // In SmallWeekend mode, column 5 takes two consecutive days. The loop counter therefore
                 // moves one extra step here, so the next cell starts two days later.
-                if (IsReady && (tmpColumnIncr == 5))
+                if (SmallWeekend && (tmpColumnIncr == 5))
                 {
                     Rectangle _rect = CreateDayRectangle(gdMain.Width / iamountofDayNames - 2, gdMain.Height / 6 - 2, tmpColumnIncr, tmpRow, ActiveMonthBackBrush);
                     gdMain.Children.Add(_rect);
@@ -335,14 +335,14 @@ partial class MonthPlanner : Canvas, IPlanner
                 {
                     double rectwidth = (gdMain.Width / iamountofDayNames) - 2;
                     double rectheight = (gdMain.Height / 6) - 3;
-                    if (IsReady && (i == 5))
+                    if (SmallWeekend && (i == 5))
                     {
                         Rectangle _prevrect = CreateDayRectangle(gdMain.Width / iamountofDayNames - 2, gdMain.Height / 6 - 2, i, 0, InactiveMonthBackBrush);
                         gdMain.Children.Add(_prevrect);
                         double textprevmonth = amountofdaysinpreviousmonth - FoundIndex;
                         Canvas _iccprevmonth = CreateDayCell(textprevmonth.ToString(), i, 0, InactiveMonthTextBrush, InactiveMonthHeaderBackBrush);
                         gdMain.Children.Add(_iccprevmonth);
-                        // In IsReady mode this column stands for two days, so the running total
+                        // In SmallWeekend mode this column stands for two days, so the running total
                         // moves ahead by two.
                         amountofdaysinpreviousmonth = amountofdaysinpreviousmonth + 2;
                     }
@@ -375,7 +375,7 @@ partial class MonthPlanner : Canvas, IPlanner
                         tmpColumnIncr = 0;
                         tmpRow = tmpRow + 1;
                     }
-                    else if (IsReady && (tmpColumnIncr == 5))
+                    else if (SmallWeekend && (tmpColumnIncr == 5))
                     {
                         if (tmpRow == 5)
                         {

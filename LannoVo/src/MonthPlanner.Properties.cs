@@ -706,7 +706,7 @@ namespace LannoVo
             }
         }
 
-        private bool IsReady
+        private bool SmallWeekend
         {
             get { return smallWeekend; }
         }

@@ -31,7 +31,7 @@ anchorHalf=rawAnchorParts[2];
 Rectangle anchorRectangle=new Rectangle();
 // Column 5 is the split column, so the anchor is filled as a whole cell only when it is elsewhere.
 // The split column gets per-half fills from the loops below.
-if(IsReady&(anchorColumn!=5)){
+if(SmallWeekend&(anchorColumn!=5)){
 anchorRectangle=(Rectangle)container.FindName(string.Concat(Name,StringDecoder.Decode(313114942),anchorColumn,StringDecoder.Decode(313114934),anchorRow));
 anchorRectangle.Fill=SelectionBrush;
 SyncHighlight(anchorRectangle);
@@ -86,7 +86,7 @@ Rectangle rectangle=(Rectangle)container.FindName(string.Concat(Name,StringDecod
 rectangle.Fill=SelectionBrush;
 Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114930),column,StringDecoder.Decode(313114934),startRow));
 canvas.Background=new SolidColorBrush(Colors.Transparent);
-if(IsReady&(column==5)){
+if(SmallWeekend&(column==5)){
 canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114928),column,StringDecoder.Decode(313114934),startRow,StringDecoder.Decode(313114932)));
 // If the prefixed name is not found, the lookup is retried without the Name prefix. A miss on both
 // lookups throws at the Background assignment.
@@ -131,7 +131,7 @@ Rectangle targetRectangle=(Rectangle)FindName(string.Concat(Name,StringDecoder.D
 SyncHighlight(targetRectangle);
 // When the anchor's half part equals this marker, the visible end date moves one day past the
 // chosen cell.
-if(anchorHalf.Equals(StringDecoder.Decode(313114939))&IsReady){
+if(anchorHalf.Equals(StringDecoder.Decode(313114939))&SmallWeekend){
 VisibleEndDate=VisibleEndDate.AddDays(1);}}}
 /// <summary>
 /// On a split cell, the whole-cell fill is reverted and only the half chosen by "half" is filled.
@@ -143,7 +143,7 @@ Brush previousFill=rectangle.Fill;
 rectangle.Fill=SelectionBrush;
 Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114928),column,StringDecoder.Decode(313114934),row));
 canvas.Background=new SolidColorBrush(Colors.Transparent);
-if(IsReady&(column==5)){
+if(SmallWeekend&(column==5)){
 // The original fill is restored so a split cell never shows as fully selected unless both halves
 // are filled.
 rectangle.Fill=previousFill;
@@ -165,7 +165,7 @@ Brush previousFill=rectangle.Fill;
 rectangle.Fill=SelectionBrush;
 Canvas canvas=(Canvas)container.FindName(string.Concat(Name,StringDecoder.Decode(313114930),column,StringDecoder.Decode(313114934),row));
 canvas.Background=new SolidColorBrush(Colors.Transparent);
-if(IsReady&(column==5)){
+if(SmallWeekend&(column==5)){
 rectangle.Fill=previousFill;
 if(half.Equals(StringDecoder.Decode(313114939))){
 FillSecondHalf(container,column,row,true);
