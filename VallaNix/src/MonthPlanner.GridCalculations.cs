@@ -213,7 +213,7 @@ namespace VallaNix
       DateTime firstOfMonth = new DateTime(StartMonth.Year, StartMonth.Month, 1);
       int firstDayIndex = Array.IndexOf(days, firstOfMonth.DayOfWeek.ToString());
 
-      lastDayOfMonth = lastDayOfMonth.Replace(this.Name, "");
+      lastDrawnCellName = lastDrawnCellName.Replace(this.Name, "");
       string lastID = lastDayOfMonthID.Replace(this.Name, "");
 
       string numbers = lastID.Substring(13, (lastID.Length - 13));

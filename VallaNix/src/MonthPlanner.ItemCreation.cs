@@ -261,12 +261,12 @@ namespace VallaNix
         /// </summary>
         private void SetStartAndEndTime()
         {
-            String lastDayOfMonth = lastDayOfMonthID.Replace(this.Name, "");
+            String lastDrawnCellName = lastDayOfMonthID.Replace(this.Name, "");
             String firstDayOfMonth = firstDayOfMonthID.Replace(this.Name, "");
 
             // The variable names are swapped here: startPos comes from the last-day cell and
             // endPos from the first-day cell.
-            String left = lastDayOfMonth.Substring(13, (lastDayOfMonth.Length - 13));
+            String left = lastDrawnCellName.Substring(13, (lastDrawnCellName.Length - 13));
             String[] startPos = left.Split('X');
 
             String right = firstDayOfMonth.Substring(13, (firstDayOfMonth.Length - 13));
@@ -360,14 +360,14 @@ namespace VallaNix
             }
 
             Boolean isColored = false;
-            String thedate = firstDayOfMonthID.Replace(this.Name, "");
-            String headerdate = lastDayOfMonthID.Replace(this.Name, "");
+            String firstDayId = firstDayOfMonthID.Replace(this.Name, "");
+            String lastDayId = lastDayOfMonthID.Replace(this.Name, "");
 
-            String left = thedate.Substring(13, (thedate.Length - 13));
+            String left = firstDayId.Substring(13, (firstDayId.Length - 13));
 
             String[] startPos = left.Split('X');
 
-            String right = headerdate.Substring(13, (headerdate.Length - 13));
+            String right = lastDayId.Substring(13, (lastDayId.Length - 13));
             String[] endPos = right.Split('X');
 
             Int32 startDay = int.Parse(startPos[0]);
@@ -718,8 +718,8 @@ namespace VallaNix
             // is computed the same way from the six rows below the header and day names.
             Double x = this.ColWeekNumbersWidth + (this.GetWidth() - this.ColWeekNumbersWidth) / numberOfDays * (realStartDayRow) + 1.5;
             Double y = this.HeaderHeight + this.DayNamesHeight + (this.GetHeight() - this.HeaderHeight - this.DayNamesHeight) / 6 * ((startRes)) + 1.5;
-            iWidthPlanner = r.Width;
-            iHeightPlanner = r.Height;
+            dayCellWidth = r.Width;
+            dayCellHeight = r.Height;
 
             pi.Margin = new Thickness(x, y, 0, 0);
 

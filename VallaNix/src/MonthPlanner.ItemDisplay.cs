@@ -176,8 +176,8 @@ namespace VallaNix
 
                 // The row end is one hour before the start of the day after the last shown column,
                 // so items ending at midnight of that day fall outside the row.
-                var pom = resStart.AddDays(numberOfDays);
-                resEnd = pom.AddHours(-1);
+                var nextRowStart = resStart.AddDays(numberOfDays);
+                resEnd = nextRowStart.AddHours(-1);
                 // With the compact weekend the six columns cover seven days, so the row end is
                 // pushed one more day to include Sunday.
                 if (SmallWeekend) resEnd = resEnd.AddDays(1);
@@ -207,10 +207,10 @@ namespace VallaNix
                         {
                             // Overlapping pieces share the row height evenly. Example: a row body
                             // of 90 with 3 conflicts gives each piece a height of 29.
-                            pi.Height = (iHeightPlanner - dCanvasHeaderHeight) / pi.Conflicts - 1;
+                            pi.Height = (dayCellHeight - dCanvasHeaderHeight) / pi.Conflicts - 1;
 
 
-                            int todayWe = 1;
+                            int weekendPieceCount = 1;
                             if (SmallWeekend)
                             {
 
@@ -221,11 +221,11 @@ namespace VallaNix
                                     // Saturday and Sunday pieces.
                                     if (p.EndPos == 6 | p.EndPos == 7)
                                     {
-                                        todayWe++;
+                                        weekendPieceCount++;
                                     }
                                 }
 
-                                if (pi.EndPos != 6 & pi.ConflictPos == 0) pi.Height = pi.Height / todayWe;
+                                if (pi.EndPos != 6 & pi.ConflictPos == 0) pi.Height = pi.Height / weekendPieceCount;
                             }
 
                             // The width spans the covered columns, minus one pixel per column for
@@ -303,7 +303,7 @@ namespace VallaNix
                                                 int pos = DisplayList.IndexOf(p);
                                                 PlannerItem pitem = DisplayList[pos];
 
-                                                pitem.Height = (this.iHeightPlanner - dCanvasHeaderHeight) / pi.Conflicts - 1;
+                                                pitem.Height = (this.dayCellHeight - dCanvasHeaderHeight) / pi.Conflicts - 1;
                                             }
                                         }
                                     }
@@ -315,7 +315,7 @@ namespace VallaNix
                         {
                             // With no overlap the piece fills the row body, minus two pixels for
                             // the borders.
-                            pi.Height = this.iHeightPlanner - dCanvasHeaderHeight - 2;
+                            pi.Height = this.dayCellHeight - dCanvasHeaderHeight - 2;
 
 
                             pi.Width = ((this.GetWidth() - ColWeekNumbersWidth) / this.numberOfDays) * (pi.EndPos - pi.StartPos) - (pi.EndPos - pi.StartPos);
@@ -398,7 +398,7 @@ namespace VallaNix
                                             {
                                                 int pos = DisplayList.IndexOf(p);
                                                 PlannerItem pitem = DisplayList[pos];
-                                                pitem.Height = iHeightPlanner - dCanvasHeaderHeight;
+                                                pitem.Height = dayCellHeight - dCanvasHeaderHeight;
                                             }
                                         }
                                     }

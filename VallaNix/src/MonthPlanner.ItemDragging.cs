@@ -176,12 +176,12 @@ namespace VallaNix
                         var l = z1.Left + (x1 - beginX);
                         var nx = frameworkElement.Width - x1 + beginX;
 
-                        // iWidthPlanner is the minimum width. When it is reached, the left margin
+                        // dayCellWidth is the minimum width. When it is reached, the left margin
                         // is also held, so the item cannot slide right once it is at minimum
                         // width.
-                        if (nx < iWidthPlanner)
+                        if (nx < dayCellWidth)
                         {
-                            nx = iWidthPlanner;
+                            nx = dayCellWidth;
                             l = z1.Left;
                         }
                         frameworkElement.Width = nx;
@@ -200,9 +200,9 @@ namespace VallaNix
 	                    // The right edge follows the pointer directly; the margin is unchanged, so
 	                    // the left edge stays put.
 	                    var nx = frameworkElement.Width + ( x1 - beginX);
-                        if (nx < iWidthPlanner)
+                        if (nx < dayCellWidth)
                         {
-                            nx = iWidthPlanner;
+                            nx = dayCellWidth;
                         }
                         frameworkElement.Width = nx;
                         var itemp = (PlannerItem)frameworkElement;

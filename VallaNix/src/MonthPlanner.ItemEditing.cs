@@ -115,19 +115,19 @@ namespace VallaNix
 							// of day.
 							TimeSpan extendedTimeSpan = ed - sd;
 
-							PlannerItem bla = null;
+							PlannerItem sourceItem = null;
 
 							// When several items share the key, the last one found wins.
 							foreach (PlannerItem edI in this.Items)
 							{
 								if (edI.Key == item.Key)
 								{
-									bla = edI;
+									sourceItem = edI;
 								}
 							}
 
 							// The index is taken from Items, the same list it is used in.
-							int curTarget = this.Items.IndexOf(bla);
+							int curTarget = this.Items.IndexOf(sourceItem);
 
 							PlannerItem target = this.Items[curTarget];
 							// Keeps the original time of day and moves only the date, then adds
@@ -164,7 +164,7 @@ namespace VallaNix
 								DateTime newStartDay = CalculateDate(rectCellName, this);
 								newStartDay = newStartDay.AddDays(-iDragExtraDays);
 
-								PlannerItem bla = null;
+								PlannerItem sourceItem = null;
 
 								// isLastItem marks a drop made through the last piece of a split
 								// item. The grab point is then the item's end, so the start is
@@ -192,26 +192,26 @@ namespace VallaNix
 									{
 										if (edI.Key == item.Key)
 										{
-											bla = edI;
+											sourceItem = edI;
 										}
 									}
 
 									// Returns before EndUpdate is reached, so the update begun
 									// above stays open.
-									if (bla == null)
+									if (sourceItem == null)
 										return;
 
-									if (bla.EndTime > ed)
-										ed = bla.EndTime;
+									if (sourceItem.EndTime > ed)
+										ed = sourceItem.EndTime;
 									TimeSpan extendedTimeSpan = ed - sd;
 
 									int newDaySpan = 0;
 									// The day count comes from the calendar dates, so it also holds
 									// across a month end.
-									if (bla.StartTime != bla.EndTime)
-										newDaySpan = (bla.EndTime.Date - bla.StartTime.Date).Days;
+									if (sourceItem.StartTime != sourceItem.EndTime)
+										newDaySpan = (sourceItem.EndTime.Date - sourceItem.StartTime.Date).Days;
 
-									int curTarget = this.Items.IndexOf(bla);
+									int curTarget = this.Items.IndexOf(sourceItem);
 
 									PlannerItem target = this.Items[curTarget];
 									target.StartTime = new DateTime(
@@ -261,15 +261,15 @@ namespace VallaNix
 									{
 										if (edI.Key == item.Key)
 										{
-											bla = edI;
+											sourceItem = edI;
 										}
 									}
 
-									int curTarget = this.Items.IndexOf(bla);
+									int curTarget = this.Items.IndexOf(sourceItem);
 									// The drop date plus the extra days is taken as the end, and
 									// the start is the end minus the full span.
-									bla.StartTime = newStartDay.Add(-extendedTimeSpan).AddDays(this.iDragExtraDays);
-									bla.EndTime = newStartDay.AddDays(this.iDragExtraDays);
+									sourceItem.StartTime = newStartDay.Add(-extendedTimeSpan).AddDays(this.iDragExtraDays);
+									sourceItem.EndTime = newStartDay.AddDays(this.iDragExtraDays);
 									PlannerItem target = this.Items[curTarget];
 
 									target.StartTime = newStartDay.Add(-extendedTimeSpan).AddDays(this.iDragExtraDays);
@@ -340,22 +340,22 @@ namespace VallaNix
 
 							TimeSpan extendedTimeSpan = ed - sd;
 
-							PlannerItem bla = null;
+							PlannerItem sourceItem = null;
 							foreach (PlannerItem edI in this.Items)
 							{
 								if (edI.Key == pi2.Key)
 								{
-									bla = edI;
+									sourceItem = edI;
 								}
 							}
 
 							// A start later than the end is ignored, so the item cannot turn
 							// inside out.
-							if (newStartDay <= bla.EndTime)
-								bla.StartTime = newStartDay;
+							if (newStartDay <= sourceItem.EndTime)
+								sourceItem.StartTime = newStartDay;
 
-							int curTarget = this.Items.IndexOf(bla);
-							bla.EndTime = ed;
+							int curTarget = this.Items.IndexOf(sourceItem);
+							sourceItem.EndTime = ed;
 
 							// The target is the entry found by the key search, and its index is
 							// kept as the selected index.
@@ -430,19 +430,19 @@ namespace VallaNix
 						}
 					}
 
-					PlannerItem tmpBla = null;
+					PlannerItem sourceItem = null;
 					foreach (PlannerItem edI in this.Items)
 					{
 						if (edI.Key == pi2.Key)
 						{
-							tmpBla = edI;
+							sourceItem = edI;
 						}
 					}
 
-					tmpBla.StartTime = pi2.StartTime;
-					tmpBla.EndTime = ed;
+					sourceItem.StartTime = pi2.StartTime;
+					sourceItem.EndTime = ed;
 
-					PlannerItem target = tmpBla;
+					PlannerItem target = sourceItem;
 					target.StartTime = pi2.StartTime;
 					target.EndTime = ed;
 
@@ -501,29 +501,29 @@ namespace VallaNix
 								}
 							}
 
-							PlannerItem bla = null;
+							PlannerItem sourceItem = null;
 
 							foreach (PlannerItem edI in this.Items)
 							{
 								if (edI.Key == pi2.Key)
 								{
-									bla = edI;
+									sourceItem = edI;
 								}
 							}
 
 							bool changedEndDate = false;
 
-							bla.StartTime = sd;
+							sourceItem.StartTime = sd;
 
 							// The end moves only if it stays at least one full day after the
 							// start. A drop on the start day itself leaves the end unchanged.
-							if ((newStartDay - bla.StartTime).TotalDays >= 1)
+							if ((newStartDay - sourceItem.StartTime).TotalDays >= 1)
 							{
-								bla.EndTime = newStartDay;
+								sourceItem.EndTime = newStartDay;
 								changedEndDate = true;
 							}
 
-							int curTarget = this.Items.IndexOf(bla);
+							int curTarget = this.Items.IndexOf(sourceItem);
 
 							PlannerItem target = this.Items[curTarget];
 							DateTime old = target.EndTime;
@@ -602,20 +602,20 @@ namespace VallaNix
 						}
 					}
 
-					PlannerItem bla = null;
+					PlannerItem sourceItem = null;
 					foreach (PlannerItem edI in this.Items)
 					{
 						if (edI.Key == pi2.Key)
 						{
-							bla = edI;
+							sourceItem = edI;
 						}
 					}
-					bla.StartTime = sd;
+					sourceItem.StartTime = sd;
 
-					if (ed >= bla.StartTime)
-						bla.EndTime = ed;
+					if (ed >= sourceItem.StartTime)
+						sourceItem.EndTime = ed;
 
-					int curTarget = this.Items.IndexOf(bla);
+					int curTarget = this.Items.IndexOf(sourceItem);
 
 					PlannerItem target = this.Items[curTarget];
 					target.StartTime = sd;

@@ -152,17 +152,17 @@ namespace VallaNix
             }
 
             //TextBlock f√ºr Monatsanzeige oben
-            TextBlock tbTest = new TextBlock();
-            tbTest.SetValue(Grid.ColumnProperty, 1);
-            tbTest.TextAlignment = TextAlignment.Center;
-            tbTest.Width = gHead.Width - 50;
-            tbTest.Text = months.GetValue(this.StartMonth.Month -1) + " " + this.StartMonth.Year;
-            tbTest.Foreground = HeaderTextBrush;
+            TextBlock tbMonthTitle = new TextBlock();
+            tbMonthTitle.SetValue(Grid.ColumnProperty, 1);
+            tbMonthTitle.TextAlignment = TextAlignment.Center;
+            tbMonthTitle.Width = gHead.Width - 50;
+            tbMonthTitle.Text = months.GetValue(this.StartMonth.Month -1) + " " + this.StartMonth.Year;
+            tbMonthTitle.Foreground = HeaderTextBrush;
 
             //Berechnung der y-Position des TB
-            double ypos = HeaderHeight / 2 - tbTest.ActualHeight / 2;
+            double ypos = HeaderHeight / 2 - tbMonthTitle.ActualHeight / 2;
             //Monatsanzeige an y-Position verschieben
-            tbTest.Margin = new Thickness(0, ypos, 0, 0);
+            tbMonthTitle.Margin = new Thickness(0, ypos, 0, 0);
 
             //>> Button rechter Pfeil Monatsleiste
             Button hbNext = new Button();
@@ -195,7 +195,7 @@ namespace VallaNix
             //Monatsleiste hinzuf√ºgen
             gHead.Children.Add(headerBackground);
             gHead.Children.Add(hbPrevious);
-            gHead.Children.Add(tbTest);
+            gHead.Children.Add(tbMonthTitle);
             gHead.Children.Add(hbNext);
 
             //Suchindex f√ºr den Start des Datums des in der Woche)
@@ -311,7 +311,7 @@ namespace VallaNix
                     gMonth.Children.Add(rSmallDay2);
                     Canvas cvSmallDay2 = MakeSmallWeekendCanvas(f.ToString(), iColumnCN, iRowCN, ActiveMonthTextBrush, ActiveMonthHeaderBackBrush);
                     gMonth.Children.Add(cvSmallDay2);
-                    lastDayOfMonth = rSmallDay2.Name;     
+                    lastDrawnCellName = rSmallDay2.Name;     
                     // In a combined cell f is the first of two days, so the month's last day falls
                     // into this cell when f equals DaysInMonth - 1 or DaysInMonth. The first match sets
                     // firstDayOfMonthID and later matches set lastDayOfMonthID.
@@ -334,7 +334,7 @@ namespace VallaNix
                 {   //neues Rechteck hinzuf√ºgen
                     Rectangle rDay = MakeRectangle(wBreite, whoehe, iColumnCN, iRowCN, ActiveMonthBackBrush);
                     gMonth.Children.Add(rDay);
-                    lastDayOfMonth = rDay.Name;
+                    lastDrawnCellName = rDay.Name;
                     // The first match (f == 1) records firstDayOfMonthID and raises
                     // iActiveDayOfMonth, so a later match with the month's last day only records
                     // lastDayOfMonthID.
@@ -450,10 +450,10 @@ namespace VallaNix
 
                         iDtDay++;
                         iColumnCN++;
-                        // lastDayOfMonth stops following trailing cells once they reach row 5.
+                        // lastDrawnCellName stops following trailing cells once they reach row 5.
                         if (iRowCN != 5)
                         {
-                            lastDayOfMonth = rDay2.Name;
+                            lastDrawnCellName = rDay2.Name;
                         }
                     }
                     iRow++;

@@ -47,24 +47,24 @@ namespace VallaNix
         }
 
         //Check for Small Week End Mode, the min point is always X = 5, if we are at point y=5, we just use one day
-        Rectangle objt = new Rectangle();
-        Canvas objt2 = new Canvas();
+        Rectangle startCellRect = new Rectangle();
+        Canvas startCellCanvas = new Canvas();
         // In compact weekend mode, column 5 holds two half cells, so the start cell is filled here
-        // only when it is not that column. When SmallWeekend is false, objt stays the unattached
+        // only when it is not that column. When SmallWeekend is false, startCellRect stays the unattached
         // Rectangle created above.
         if (SmallWeekend == true && startYNummer != 5)
         {
-          objt = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + startYNummer + "X" + startXNummer);
+          startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + startYNummer + "X" + startXNummer);
 
-          objt.Fill = SelectionBrush;
-          SetFocusIndicator(objt);
+          startCellRect.Fill = SelectionBrush;
+          SetFocusIndicator(startCellRect);
 
-          objt2 = (Canvas)fe.FindName(this.Name + "RectangleCANV" + startYNummer + "X" + startXNummer);
-          objt2.Background = new SolidColorBrush(Colors.Transparent);
+          startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + startYNummer + "X" + startXNummer);
+          startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
         }
 
         //Visibly hide our netface
-        objt.Stroke = new SolidColorBrush(Colors.Transparent);
+        startCellRect.Stroke = new SolidColorBrush(Colors.Transparent);
 
         //Calculate the Starring ID
         String stringStartDateID = startDragID.Replace(this.Name, "");
@@ -108,35 +108,35 @@ namespace VallaNix
               for (int yView = stopYValue; yView < numberOfDays; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
                 // The original fill is kept so that the folded weekend cell can get it back below,
                 // while its DayOne and DayTwo halves carry the selection.
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  objTen.Fill = rectangleFill;
+                  cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -148,31 +148,31 @@ namespace VallaNix
               for (int yView = 0; yView <= startYValue; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  objTen.Fill = rectangleFill;
+                  cellRect.Fill = rectangleFill;
 
                   if (secondStatus.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
                     // Only DayOne is filled on this row unless the start cell was a DayTwo half.
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -182,33 +182,33 @@ namespace VallaNix
               for (int yView = 0; yView < numberOfDays; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  var wat = objTen.Fill = rectangleFill;
+                  var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -224,30 +224,30 @@ namespace VallaNix
             for (int yView = startYValue; yView <= stopYValue; yView++)
             {
               //This is the rectangle
-              Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
-              Brush rectangleFill = objTen.Fill;
-              objTen.Fill = SelectionBrush;
+              Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
+              Brush rectangleFill = cellRect.Fill;
+              cellRect.Fill = SelectionBrush;
 
               //This is the wrapper rectangle
-              Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
-              objElv.Background = new SolidColorBrush(Colors.Transparent);
+              Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
+              cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
               if (SmallWeekend == true && yView == 5)
               {
-                objTen.Fill = rectangleFill;
+                cellRect.Fill = rectangleFill;
 
                 if (addedEnding.Equals("DayTwo"))
                 {
-                  Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
-                  objwat.Fill = SelectionBrush;
+                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
+                  dayOneRect.Fill = SelectionBrush;
 
-                  Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayTwo");
-                  ywat.Fill = SelectionBrush;
+                  Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayTwo");
+                  dayTwoRect.Fill = SelectionBrush;
                 }
                 else
                 {
-                  Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
-                  objwat.Fill = SelectionBrush;
+                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
+                  dayOneRect.Fill = SelectionBrush;
                 }
               }
             }
@@ -258,32 +258,32 @@ namespace VallaNix
             // does not refill their rectangles.
             for (int yView = stopYValue; yView <= startYValue; yView++)
             {
-              objt = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
-              objt.Fill = SelectionBrush;
+              startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
+              startCellRect.Fill = SelectionBrush;
 
-              objt2 = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
-              objt2.Background = new SolidColorBrush(Colors.Transparent);
+              startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
+              startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
               //Insert Day One and Day Two as well
               if (SmallWeekend == true && yView == 5)
               {
-                objt2 = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayOne");
+                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayOne");
                 // If no half-cell canvas is found under the name with the control-name prefix, the
                 // lookup retries with the bare name.
-                if (objt2 == null)
+                if (startCellCanvas == null)
                 {
-                  objt2 = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayOne");
+                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayOne");
                 }
 
-                objt2.Background = new SolidColorBrush(Colors.Transparent);
+                startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                objt2 = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
-                if (objt2 == null)
+                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
+                if (startCellCanvas == null)
                 {
-                  objt2 = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
+                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
                 }
 
-                objt2.Background = new SolidColorBrush(Colors.Transparent);
+                startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
               }
             }
           }
@@ -300,33 +300,33 @@ namespace VallaNix
               for (int yView = startYValue; yView < numberOfDays; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  var wat = objTen.Fill = rectangleFill;
+                  var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -338,30 +338,30 @@ namespace VallaNix
               for (int yView = 0; yView <= stopYValue; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  var wat = objTen.Fill = rectangleFill;
+                  var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -371,33 +371,33 @@ namespace VallaNix
               for (int yView = 0; yView < numberOfDays; yView++)
               {
                 //This is the rectangle
-                Rectangle objTen = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
-                Brush rectangleFill = objTen.Fill;
-                objTen.Fill = SelectionBrush;
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Brush rectangleFill = cellRect.Fill;
+                cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas objElv = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
-                objElv.Background = new SolidColorBrush(Colors.Transparent);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
                 if (SmallWeekend == true && yView == 5)
                 {
-                  var wat = objTen.Fill = rectangleFill;
+                  var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle objwat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
-                    objwat.Fill = SelectionBrush;
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle ywat = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
-                    ywat.Fill = SelectionBrush;
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
@@ -412,8 +412,8 @@ namespace VallaNix
         string[] splitStopDate = stringStopDateIDEnd.Split('X');
 
         // This looks the cell up through this.FindName, while the loops above use fe.FindName.
-        objt = (Rectangle)this.FindName(this.Name + "RectangleCELL" + splitStopDate[0] + "X" + splitStopDate[1]);
-        SetFocusIndicator(objt);
+        startCellRect = (Rectangle)this.FindName(this.Name + "RectangleCELL" + splitStopDate[0] + "X" + splitStopDate[1]);
+        SetFocusIndicator(startCellRect);
 
         //Calcuate the values in smallWeekMode
         if (addedEnding.Equals("DayTwo") && SmallWeekend == true)

@@ -69,7 +69,7 @@ namespace VallaNix
         private string startDragID = null;
         private string stopDragID = null;
         private string startKeyBID = null;
-        private string lastDayOfMonth = null;
+        private string lastDrawnCellName = null;
         private string firstDayOfMonthID = null;
         private string lastDayOfMonthID = null;
         private double _defaultHeight = 500;
@@ -77,8 +77,8 @@ namespace VallaNix
         private double ItemWidth;
         private double ItemHeight;
         private double dCanvasHeaderHeight;
-        private double iHeightPlanner;
-        private double iWidthPlanner;
+        private double dayCellHeight;
+        private double dayCellWidth;
         private double dRowHeight;
         private double beginX;
         private double beginY;

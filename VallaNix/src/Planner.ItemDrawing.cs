@@ -456,15 +456,15 @@ namespace VallaNix
             editItem.SetValue(ZIndexProperty, 0);
             editItem.GoToSelectedState(true);
       
-            TextBlock hiden = Items[EditIndex].GetNotesText();
+            TextBlock notesText = Items[EditIndex].GetNotesText();
 
             
             if (EditMode == EditModes.InPlace)
             {
                 TextBox txt = Items[EditIndex].GetEditor();
-                if (hiden != null && txt != null)
+                if (notesText != null && txt != null)
                 {
-                    hiden.Visibility = Visibility.Visible;
+                    notesText.Visibility = Visibility.Visible;
                     txt.Visibility = Visibility.Collapsed;
 
                     // In place editing commits the editor text back to the item when editing ends.
@@ -476,9 +476,9 @@ namespace VallaNix
                 // Resetting PrevIndex lets the next pop-up edit animate open even for the same
                 // item.
                 PrevIndex = -1;
-                if (hiden != null)
+                if (notesText != null)
                 {
-                    hiden.Visibility = Visibility.Visible;
+                    notesText.Visibility = Visibility.Visible;
                 }
                 // The saved ItemWidth and ItemHeight let the pop-up animation shrink the item back
                 // to the size it had before editing.
@@ -620,13 +620,13 @@ namespace VallaNix
                     {
                         if (EditMode == EditModes.InPlace)
                         {
-                            TextBlock hiden = editItem.GetNotesText();
+                            TextBlock notesText = editItem.GetNotesText();
                             currentEdit = editItem.GetEditor();
                             if (currentEdit != null)
                             {
-                                if (hiden != null)
+                                if (notesText != null)
                                 {
-                                    hiden.Visibility = Visibility.Collapsed;
+                                    notesText.Visibility = Visibility.Collapsed;
                                 }
                                 if (editItem.Text == null )
                                 {
@@ -737,7 +737,7 @@ namespace VallaNix
                     StartPosition += Groups[t].Positions;
                 }
             }
-            String SenderName = String.Empty;
+            String cellElementName = String.Empty;
             Double LeftPos = 0;
             Double TopPos = 0;
 
@@ -779,11 +779,11 @@ namespace VallaNix
                     LeftPos = LeftPos - StartPosition;
                 if (First)
                 {
-                    SenderName = "GROUPF" + Pos;
+                    cellElementName = "GROUPF" + Pos;
                 }
                 else
                 {
-                    SenderName = "GROUPL" + Pos;
+                    cellElementName = "GROUPL" + Pos;
                     // The last-side group row sits at the bottom edge, one header height above the
                     // full control height.
                     TopPos = GetHeight() - _headerSize;
@@ -845,11 +845,11 @@ namespace VallaNix
 
                 if (First)
                 {
-                    SenderName = "GROUPF" + Pos;
+                    cellElementName = "GROUPF" + Pos;
                 }
                 else
                 {
-                    SenderName = "GROUPL" + Pos;
+                    cellElementName = "GROUPL" + Pos;
                     LeftPos = GetWidth() - _headerSize;
                 }
 
@@ -859,7 +859,7 @@ namespace VallaNix
                 }
             }
             Grid pnlPos = new Grid();
-            SetNameProperty(pnlPos, SenderName);
+            SetNameProperty(pnlPos, cellElementName);
 
             if (Vertical)
             {
@@ -955,7 +955,7 @@ namespace VallaNix
 
         private void AddHeaderCell(Boolean Vertical, Boolean First, Int32 Pos, Canvas Container)
         {
-            String SenderName = String.Empty;
+            String cellElementName = String.Empty;
             Double LeftPos = 0;
             Double TopPos = 0;
 
@@ -996,11 +996,11 @@ namespace VallaNix
 
                 if (First)
                 {
-                    SenderName = "HEADERF" + Pos;
+                    cellElementName = "HEADERF" + Pos;
                 }
                 else
                 {
-                    SenderName = "HEADERL" + Pos;
+                    cellElementName = "HEADERL" + Pos;
 
                     // Last-side headers are placed from the bottom. FullHeaderSize includes space
                     // that the header-events row and completion bar take up, which is then added
@@ -1033,13 +1033,13 @@ namespace VallaNix
 
                 if (First)
                 {
-                    SenderName = "HEADERF" + Pos;
+                    cellElementName = "HEADERF" + Pos;
                     // Rows use the same one-pixel overlap, so row 3 at height 20 starts at 57.
                     TopPos = Pos * _rowHeight - Pos;
                 }
                 else
                 {
-                    SenderName = "HEADERL" + Pos;
+                    cellElementName = "HEADERL" + Pos;
                     TopPos = Pos * _rowHeight - Pos;
                     LeftPos = GetWidth() - FullHeaderSize;
                     if (_inHeaderEvents)
@@ -1065,7 +1065,7 @@ namespace VallaNix
                 }
             }
             Grid headerCell = new Grid();
-            SetNameProperty(headerCell, SenderName);
+            SetNameProperty(headerCell, cellElementName);
 
             if (Vertical)
             {

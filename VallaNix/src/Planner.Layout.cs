@@ -31,11 +31,11 @@ namespace VallaNix
                 AllowType _allow = OnItemDeleted(new PlannerItemAllowEventArgs(plannerItem, AllowType.AllowWithConfirmation));
                 if (_allow != AllowType.NotAllowed)
                 {
-                    bool pouse = true;
+                    bool doDelete = true;
                     if (_allow == AllowType.AllowWithConfirmation)
-                        pouse = ShowMessageBox(MsgConfirmDelete);
+                        doDelete = ShowMessageBox(MsgConfirmDelete);
 
-                    if (pouse)
+                    if (doDelete)
                     {
                         // The bound data is updated first, and only for items that came from it
                         // (DBItem), so the source and the visual list stay in step.
