@@ -110,7 +110,7 @@ namespace LannoVo
                                         // The width is recomputed over the old start-to-end span
                                         // so the redraw covers cells that were previously
                                         // occupied.
-                                        GetTotalWidth(pi, pi.StartPos, pose);
+                                        UpdateLinkedItems(pi, pi.StartPos, pose);
                                     }
                                 }
                             }
@@ -185,7 +185,7 @@ namespace LannoVo
                                         PlannerItemEventArgs pe = new PlannerItemEventArgs(pi);
                                         CommitItemChange(pe, false, false);
 
-                                        GetTotalWidth(pi, pi.StartPos, pose);
+                                        UpdateLinkedItems(pi, pi.StartPos, pose);
                                     }
                                 }
                             }
@@ -266,7 +266,7 @@ namespace LannoVo
                                         // The redraw span runs from the old start to the new end,
                                         // covering both the area the item left and the area it now
                                         // occupies.
-                                        GetTotalWidth(pi, poss, pi.EndPos);
+                                        UpdateLinkedItems(pi, poss, pi.EndPos);
                                     }
                                 }
                             }
@@ -338,7 +338,7 @@ namespace LannoVo
                                         PlannerItemEventArgs pe = new PlannerItemEventArgs(pi);
                                         CommitItemChange(pe, true, false);
 
-                                        GetTotalWidth(pi, poss, pi.EndPos);
+                                        UpdateLinkedItems(pi, poss, pi.EndPos);
                                     }
                                 }
                             }
@@ -541,7 +541,7 @@ namespace LannoVo
                                         // the item moved within the grid. Header transitions skip
                                         // this step.
                                         if (changed)
-                                             GetTotalWidth(pi, orgstart, orgend);
+                                             UpdateLinkedItems(pi, orgstart, orgend);
                                     }
                                 }
                             }
@@ -706,14 +706,14 @@ namespace LannoVo
         }
 
         /// <summary>
-        /// The item is built with a 1-based resource index (res + 1). Its times are taken from the
+        /// The item's end position is endPos + 1, one past its last cell. Its times are taken from the
         /// grid positions, and the end uses the end-of-cell flag.
         /// </summary>
-        private void AddItem(String atask, int pos, int res, int ort, bool instant )
+        private void AddItem(String text, int startPos, int endPos, int resourcePos, bool confirmInsert )
         {
             BeginUpdate();
            
-            PlannerItem item = new PlannerItem(this,atask,pos,res+1,ort);
+            PlannerItem item = new PlannerItem(this,text,startPos,endPos+1,resourcePos);
                         
             item.StartTime = PosToTimeStamp(item.StartPos + 1,
                 item.ResPos, null, false);
@@ -729,11 +729,11 @@ namespace LannoVo
          
             AllowType at = AllowType.AllowWithoutConfirmation;
 
-            if (instant)
+            if (confirmInsert)
                 at = AllowType.AllowWithConfirmation;
 
             // The host can refuse the insert, allow it, or require confirmation. Confirmation is
-            // requested by default only when the insert is instant.
+            // requested by default only when confirmInsert is set.
             AllowType result = RaiseItemInserted(new PlannerItemAllowEventArgs(item, at));
 
             bool res2 = !(result == AllowType.NotAllowed);

@@ -125,24 +125,24 @@ namespace LannoVo {
             sbH.Width = this.GetWidthOrDefault();
             sbH.Height = scrollBarThickness;
 
-            double Left = 0, Top = 0;
+            double top = 0, left = 0;
 
             // Each branch mirrors the vertical bar: space is reserved for the header in horizontal
             // mode and for the time axis in vertical mode, once per end that shows it.
             if (Mode == SelectionMode.Horizontal) {
                 //work out where it has to go
                 if (TimeAxisPosition == Position.Both)
-                    Left = this.GetHeightOrDefault() - TimeAxisSize - sbH.Height;
+                    top = this.GetHeightOrDefault() - TimeAxisSize - sbH.Height;
                 else if (TimeAxisPosition == Position.First)
-                    Left = this.GetHeightOrDefault() - sbH.Height;
+                    top = this.GetHeightOrDefault() - sbH.Height;
                 else if (TimeAxisPosition == Position.Last)
-                    Left = this.GetHeightOrDefault() - TimeAxisSize - sbH.Height;
+                    top = this.GetHeightOrDefault() - TimeAxisSize - sbH.Height;
                 else
-                    Left = this.GetHeightOrDefault() - sbH.Height;
+                    top = this.GetHeightOrDefault() - sbH.Height;
 
                 //do we need space for the heading?
                 if (HeaderPosition == Position.First || HeaderPosition == Position.Both) {
-                    Top = FullHeaderSize;
+                    left = FullHeaderSize;
                     sbH.Width -= FullHeaderSize;
 
                     //do we need space for the repeater?
@@ -155,32 +155,32 @@ namespace LannoVo {
             }
             else {
                 if (HeaderPosition == Position.Both) {
-                    Left = this.GetHeightOrDefault() - FullHeaderSize - sbH.Height;
+                    top = this.GetHeightOrDefault() - FullHeaderSize - sbH.Height;
 
                     if (hasVisibleHeaderItem)
-                        Left += cellHeight;
+                        top += cellHeight;
 
                     // Two extra pixels are added to the offset only when headers are shown at both
                     // ends.
-                    Left += 2;
+                    top += 2;
 
                     if (CompletionPosition == Position.First)
-                        Left += completionSize;
+                        top += completionSize;
                 }
                 else if (HeaderPosition == Position.First)
-                    Left = this.GetHeightOrDefault() - sbH.Height;
+                    top = this.GetHeightOrDefault() - sbH.Height;
                 else if (HeaderPosition == Position.Last) {
-                    Left = this.GetHeightOrDefault() - FullHeaderSize - sbH.Height;
+                    top = this.GetHeightOrDefault() - FullHeaderSize - sbH.Height;
 
                     if (hasVisibleHeaderItem)
-                        Left += cellHeight;
+                        top += cellHeight;
                 }
                 else
-                    Left = this.GetHeightOrDefault() - sbH.Height;
+                    top = this.GetHeightOrDefault() - sbH.Height;
 
                 //do we need space for the time axis?
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both) {
-                    Top = TimeAxisSize;
+                    left = TimeAxisSize;
                     sbH.Width -= TimeAxisSize;
 
                     //do we need space for the duplicate?
@@ -192,8 +192,8 @@ namespace LannoVo {
                 }
             }
 
-            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.TopProperty, Left);
-            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.LeftProperty, Top);
+            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.TopProperty, top);
+            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.LeftProperty, left);
 
             sbH.ViewportSize = this.GetWidthOrDefault();
 
@@ -271,23 +271,23 @@ namespace LannoVo {
             SetElementName(cnvsInterior, StringDecoder.Decode(313114889));
             {
                 //calculate where to clip the interior bit
-                double clipLeft = 0, clipTop = 0, clipHeight = this.GetWidthOrDefault(), clipWidth = this.GetHeightOrDefault();
+                double clipLeft = 0, clipTop = 0, clipWidth = this.GetWidthOrDefault(), clipHeight = this.GetHeightOrDefault();
 
                 //if the scrollbars are here then remove the corner
                 if (horizontalScrollVisible) {
                     // The scroll bar thickness is removed from the clip, clamped at zero like the
                     // bars themselves.
-                    if (clipWidth >= scrollBarThickness)
-                        clipWidth -= scrollBarThickness;
-                    else
-                        clipWidth = 0;
-                }
-
-                if (verticalScrollVisible) {
                     if (clipHeight >= scrollBarThickness)
                         clipHeight -= scrollBarThickness;
                     else
                         clipHeight = 0;
+                }
+
+                if (verticalScrollVisible) {
+                    if (clipWidth >= scrollBarThickness)
+                        clipWidth -= scrollBarThickness;
+                    else
+                        clipWidth = 0;
                 }
 
                 //now subtract the header and time axis
@@ -296,7 +296,7 @@ namespace LannoVo {
                         clipLeft = TimeAxisSize;
 
                     if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
-                        clipHeight -= TimeAxisSize;
+                        clipWidth -= TimeAxisSize;
 
                     // The clip starts where the vertical bar was placed, below any leading header.
                     clipTop = (double)((System.Windows.DependencyObject)sbV).GetValue(Canvas.TopProperty);
@@ -309,26 +309,26 @@ namespace LannoVo {
                         clipLeft = FullHeaderSize;
 
                     if (HeaderPosition == Position.Last || HeaderPosition == Position.Both)
-                        clipHeight -= FullHeaderSize;
+                        clipWidth -= FullHeaderSize;
 
                     if (TimeAxisPosition == Position.Last || TimeAxisPosition == Position.Both)
-                        clipWidth -= TimeAxisSize;
+                        clipHeight -= TimeAxisSize;
                 }
 
                 // The clip extents are reduced by the clip offset so the rectangle ends inside the
                 // control. Each is clamped at zero because Rect rejects negative sizes.
-                clipHeight -= clipLeft;
-
-                if (clipHeight < 0)
-                    clipHeight = 0;
-
-                clipWidth -= clipTop;
+                clipWidth -= clipLeft;
 
                 if (clipWidth < 0)
                     clipWidth = 0;
 
+                clipHeight -= clipTop;
+
+                if (clipHeight < 0)
+                    clipHeight = 0;
+
                 //canvas
-                cnvsInterior.Clip = new RectangleGeometry() { Rect = new Rect(clipLeft, clipTop, clipHeight, clipWidth) };
+                cnvsInterior.Clip = new RectangleGeometry() { Rect = new Rect(clipLeft, clipTop, clipWidth, clipHeight) };
 
                 Canvas interior = new Canvas();
                 interior.Width = cnvsInterior.Width;

@@ -183,7 +183,7 @@ namespace LannoVo
         /// Creates an item from the drag when AutoInsDel is set. A negative start, end or resource
         /// means no complete drag. The cell fills are reset whether or not an item was added.
         /// </summary>
-        private void ProcessAutoInsertDelete(bool vertical)
+        private void ProcessAutoInsertDelete(bool confirmInsert)
         {
             if (AutoInsDel)
             {
@@ -191,9 +191,9 @@ namespace LannoVo
                 {
                     // A drag made backwards is swapped so AddItem always gets start ≤ end.
                     if (selectionStart > selectionEnd)
-                        AddItem(String.Empty, selectionEnd, selectionStart, selectionResource, vertical);
+                        AddItem(String.Empty, selectionEnd, selectionStart, selectionResource, confirmInsert);
                     else
-                        AddItem(String.Empty, selectionStart, selectionEnd, selectionResource, vertical);
+                        AddItem(String.Empty, selectionStart, selectionEnd, selectionResource, confirmInsert);
                 }
 
                 ResetCellFills(true);
@@ -567,7 +567,7 @@ namespace LannoVo
         /// Interval give -2 × 30 = -60 minutes. The link type of the moved item (p1) picks the rule
         /// for every item in the chain.
         /// </summary>
-        private void GetTotalWidth(PlannerItem item, int pos, int nPos)
+        private void UpdateLinkedItems(PlannerItem item, int pos, int nPos)
         {
             PlannerItem p1 = item;
             PlannerItem p2 = item;
