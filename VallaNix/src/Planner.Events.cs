@@ -354,20 +354,20 @@ namespace VallaNix
                     // 'X'. An underscore in a number stands for a minus sign, so "_1" parses as
                     // -1.
                     string[] coords = this.startDragID.Substring(13, this.startDragID.Length - 13).Split('X');
-                    int row = Int32.Parse(coords[0].Replace("_", "-"));
-                    int col = Int32.Parse(coords[1].Replace("_", "-"));
+                    int col = Int32.Parse(coords[0].Replace("_", "-"));
+                    int row = Int32.Parse(coords[1].Replace("_", "-"));
 
                     if (this.CellClick != null)
-                        this.OnCellClick(new CellEventArgs(col, row));
+                        this.OnCellClick(new CellEventArgs(row, col));
 
                     // In vertical mode the selection runs along rows inside one column, so Start
                     // and End hold rows and Position holds the column. Horizontal mode swaps these
                     // roles.
                     if (_mode == Planner.SelectionMode.Vertical)
                     {
-                        _selectionStart = col;
-                        _selectionEnd = col;
-                        _selectionPosition = row;
+                        _selectionStart = row;
+                        _selectionEnd = row;
+                        _selectionPosition = col;
                     }
                     else
                     {

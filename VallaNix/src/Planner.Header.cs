@@ -391,37 +391,37 @@ namespace VallaNix
             this.Children.Add(viewPort);
             if (_mode == SelectionMode.Vertical)
             {
-                double top = 0.0;
+                double left = 0.0;
                 // In vertical mode the header runs horizontally across the width. Scrollbar and
                 // time-axis widths are taken off so headers never draw over them. The result is
                 // clamped at 0 so the clip rect stays valid.
-                double height = GetWidth();
+                double width = GetWidth();
                 
                 if (ScrollBarVertical == true)
                 {
-                    height -= ScrollBarSize;
+                    width -= ScrollBarSize;
                 }
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
-                    top = TimeAxisSize;
-                    height -= TimeAxisSize;
+                    left = TimeAxisSize;
+                    width -= TimeAxisSize;
                     if (TimeAxisPosition == Position.Both)
                     {
-                        height -= TimeAxisSize;
+                        width -= TimeAxisSize;
                     }
                 }
                 else if (TimeAxisPosition == Position.Last)
                 {
-                    height -= TimeAxisSize;
+                    width -= TimeAxisSize;
                 }
 
-                if (height < 0.0)
+                if (width < 0.0)
                 {
-                    height = 0.0;
+                    width = 0.0;
                 }
                 // The clip spans the full height including the header and scrollbar, starting
                 // after a leading time axis.
-                viewPort.Clip = new RectangleGeometry() { Rect = new Rect(top, 0, height, this.GetHeight() + FullHeaderSize + this.ScrollBarSize) };
+                viewPort.Clip = new RectangleGeometry() { Rect = new Rect(left, 0, width, this.GetHeight() + FullHeaderSize + this.ScrollBarSize) };
 
                 // headerPanel takes the viewport's Width/Height, which are never set here. The
                 // visible area is set by the Clip.
@@ -470,7 +470,7 @@ namespace VallaNix
             }
             else
             {
-                double left = 0.0;
+                double top = 0.0;
                 double height = GetHeight();
 
                 if (ScrollBarHorizontal == true)
@@ -479,7 +479,7 @@ namespace VallaNix
                 }
                 if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
                 {
-                    left = TimeAxisSize;
+                    top = TimeAxisSize;
                     height -= TimeAxisSize;
                     if (TimeAxisPosition == Position.Both)
                     {
@@ -495,7 +495,7 @@ namespace VallaNix
                 {
                     height = 0.0;
                 }
-                viewPort.Clip = new RectangleGeometry() { Rect = new Rect(0, left, this.GetWidth() + FullHeaderSize + this.ScrollBarSize, height) };
+                viewPort.Clip = new RectangleGeometry() { Rect = new Rect(0, top, this.GetWidth() + FullHeaderSize + this.ScrollBarSize, height) };
 
                 headerPanel.Width = viewPort.Width;
                 headerPanel.Height = viewPort.Height;

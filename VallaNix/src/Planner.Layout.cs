@@ -507,14 +507,14 @@ namespace VallaNix
         }
 
         /// <summary>
-        /// Horizontal-mode twin of DrawTimeAxisCell with the axes swapped: "top" and "left" hold
-        /// the horizontal and vertical offsets, and are applied crosswise below.
+        /// Horizontal-mode twin of DrawTimeAxisCell: one cell per column, along the top edge or,
+        /// for Position.Last, the bottom edge.
         /// </summary>
         private void DrawTimeAxisCellH(Position position, int Row, int Col, Canvas container)
         {
             string name = "TIMEAXISF" + Col.ToString();
-            double top  = (Col * _colWidth) - (Col);
-            double left = 0;
+            double left  = (Col * _colWidth) - (Col);
+            double top = 0;
             DateTime timeStamp = OnGetTimeAxisTime(new TimeAxisTimeEventArgs(Col, -1, PosToTimeStamp(Col + 1, -1, null, false)));
             string text = OnGetTimeAxisText(new TimeAxisTextEventArgs(Col, -1, timeStamp.ToString(this.DisplayFormat)));
             double size = TimeAxisSize;
@@ -522,27 +522,27 @@ namespace VallaNix
             if (position == Position.Last)
             {
                 name = "TIMEAXISL" + Col.ToString();
-                left = GetHeight() - size;
+                top = GetHeight() - size;
             }
             else
                 if (Row > 0)
                 {
                     name = "TIMEAXISF" + Row.ToString() + "C" + Col.ToString();
-                    left += size * Row;
-                    left -= Row - 1;
+                    top += size * Row;
+                    top -= Row - 1;
 
                     for (int i = 0; i < Row; i++)
                     {
                         if (this.Positions[i].Size > 0)
-                            left += Positions[i].Size;
+                            top += Positions[i].Size;
                         else
-                            left += ColWidth;
+                            top += ColWidth;
                     }
                     size -= 1;
                 }
 
             if (HeaderPosition == Position.First || HeaderPosition == Position.Both)
-                top += FullHeaderSize;
+                left += FullHeaderSize;
 
             Grid cell = new Grid();
             SetNameProperty(cell, name);
@@ -556,8 +556,8 @@ namespace VallaNix
             else
                 cell.Background = _timeAxisBackBrush;
 
-            cell.SetValue(Canvas.LeftProperty, top);
-            cell.SetValue(Canvas.TopProperty, left);
+            cell.SetValue(Canvas.LeftProperty, left);
+            cell.SetValue(Canvas.TopProperty, top);
 
             TextBlock txt = new TextBlock();
             txt.Text = text;

@@ -842,16 +842,16 @@ namespace VallaNix
             // other items it collides with and widen both items' BeginExt/EndExt to the union of
             // their extents. Connected overlaps therefore share one extended span. Conflicts ends
             // up as the count plus one, so an item with no overlaps gets 1.
-            for (int row = 0; row < Items.Count; row++)  // appointment
+            for (int itemIndex = 0; itemIndex < Items.Count; itemIndex++)  // appointment
             {
                 int conflicts = 0; 
-                PlannerItem item = Items[row];
+                PlannerItem item = Items[itemIndex];
 
                 if (GetCheckInHeader(item, InHeader) && item.CanBeDisplayed() && item.AllowOverlap && !item.BackgroundItem)
                 {
-                    for (int another = 0; another < Items.Count; another++)
+                    for (int otherIndex = 0; otherIndex < Items.Count; otherIndex++)
                     {
-                        PlannerItem anotherItem = Items[another];
+                        PlannerItem anotherItem = Items[otherIndex];
                         if (InHeader)
                         {
                             if (anotherItem.InHeader)
@@ -859,7 +859,7 @@ namespace VallaNix
                                 i = item.BeginExt;
                                 int end = item.EndExt;
 
-                                if (row != another)
+                                if (itemIndex != otherIndex)
                                 {
                                     for (k = i; k < end; k++)
                                     {
@@ -891,7 +891,7 @@ namespace VallaNix
                         }
                         else
                         {
-                            if ((!anotherItem.InHeader) && (row != another) && (item.ResPos == anotherItem.ResPos))  // another planner events for the same resource
+                            if ((!anotherItem.InHeader) && (itemIndex != otherIndex) && (item.ResPos == anotherItem.ResPos))  // another planner events for the same resource
                             {
                                 // calculate conflicts
                                 for (k = item.StartPos; k < item.EndPos; k++)  // for each planner event position
