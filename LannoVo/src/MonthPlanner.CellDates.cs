@@ -124,25 +124,25 @@ namespace LannoVo
             this.firstDayCellName = this.firstDayCellName.Replace(this.Name, "H");
             // After the name prefix is swapped for one letter, the text from index 13 onward is
             // "colXrow".
-            string[] arrCol = lastDayCellName.Substring(13, lastDayCellName.Length - 13).Split('X');
-            string[] arrRow = firstDayCellName.Substring(13, firstDayCellName.Length - 13).Split('X');
+            string[] lastDayParts = lastDayCellName.Substring(13, lastDayCellName.Length - 13).Split('X');
+            string[] firstDayParts = firstDayCellName.Substring(13, firstDayCellName.Length - 13).Split('X');
             int aCol = int.Parse(col);
             int aRow = int.Parse(row);
-            int firstCol = int.Parse(arrCol[0]);
-            int firstRow = int.Parse(arrCol[1]);
-            int endCol = int.Parse(arrRow[0]);
-            int endRow = int.Parse(arrRow[1]);
+            int lastDayCol = int.Parse(lastDayParts[0]);
+            int lastDayRow = int.Parse(lastDayParts[1]);
+            int firstDayCol = int.Parse(firstDayParts[0]);
+            int firstDayRow = int.Parse(firstDayParts[1]);
             // Cells left of the marker column in the marker row belong to the previous month.
-            if (aCol < endCol && aRow >= endRow && aRow <= endRow)
+            if (aCol < firstDayCol && aRow >= firstDayRow && aRow <= firstDayRow)
             {
                 return false;
             }
             // Cells after the last day, in its row or in any later row, belong to the next month.
-            if (aRow == firstRow && aCol > firstCol)
+            if (aRow == lastDayRow && aCol > lastDayCol)
             {
                 return false;
             }
-            if (aRow > firstRow)
+            if (aRow > lastDayRow)
             {
                 return false;
             }
@@ -211,11 +211,11 @@ namespace LannoVo
             int row = int.Parse(arrCol[1]);
             int endCol = int.Parse(arrRow[0]);
             int endRow = int.Parse(arrRow[1]);
-            int caseRow = int.Parse(arrCaseRow[0]);
-            int caseCol = int.Parse(arrCaseRow[1]);
+            int firstDayCol = int.Parse(arrCaseRow[0]);
+            int firstDayRow = int.Parse(arrCaseRow[1]);
 
             this.anchorDate = this.StartMonth;
-            if (col < caseRow && row >= caseCol && row <= caseCol)
+            if (col < firstDayCol && row >= firstDayRow && row <= firstDayRow)
             {
                 this.anchorDate = this.StartMonth.AddMonths(-1);
             }
@@ -374,7 +374,7 @@ namespace LannoVo
         private string FindCellForDate(DateTime dte)
         {
             string strNode = "*NA*";
-            DateTime previousMonth = this.anchorDate;
+            DateTime savedAnchorDate = this.anchorDate;
             DateTime iDteFirst;
             var loopTo = StartMonth.Year;
             var loopTo1 = StartMonth.Month;
@@ -414,11 +414,11 @@ namespace LannoVo
                                 br = true;
                             }
                         }
-                        this.anchorDate = previousMonth;
+                        this.anchorDate = savedAnchorDate;
                     }
                 }
             }
-            this.anchorDate = previousMonth;
+            this.anchorDate = savedAnchorDate;
             return strNode;
         }
 
@@ -434,7 +434,7 @@ namespace LannoVo
 
             int itemX;
             int itemY;
-            int strtIndx;
+            int maxGroupSize;
             TimeSpan LenghtView = endDate.Subtract(stDate);
             PlannerItem item0;
             PlannerItem item1;
@@ -593,15 +593,15 @@ namespace LannoVo
                         }
                         // overlap count is reset to the widest group over the widened span. This is
                         // the number of columns the item's group needs.
-                        strtIndx = 0;
+                        maxGroupSize = 0;
                         for (var nSwitch = item3.GetDisplayStart(); nSwitch <= (item3.GetResourceIndex() ) - 1; nSwitch++)
                         {
-                            if ((int)arrayPosition[nSwitch].Red() > strtIndx)
+                            if ((int)arrayPosition[nSwitch].Red() > maxGroupSize)
                             {
-                                strtIndx = arrayPosition[nSwitch].Red();
+                                maxGroupSize = arrayPosition[nSwitch].Red();
                             }
                         }
-                        item3.SetOverlapCount(strtIndx);
+                        item3.SetOverlapCount(maxGroupSize);
                         if (itemX < (int)item3.GetOverlapCount())
                         {
                             item3.SetOverlapOffset(itemX);

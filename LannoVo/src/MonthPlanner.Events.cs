@@ -775,23 +775,23 @@ namespace LannoVo
             string sStartTime = firstDayCellName.Replace(Name, "");
 
             string cnt = sEndTime.Substring(13, sEndTime.Length - 13);
-            string[] eDefStart = cnt.Split(new char[] { 'X' });
+            string[] lastDayParts = cnt.Split(new char[] { 'X' });
             string cnt2 = sStartTime.Substring(13, sStartTime.Length - 13);
             string[] dDef = cnt2.Split(new char[] { 'X' });
 
-            int dEnd = Int32.Parse(dDef[0]);
+            int leadingDayCount = Int32.Parse(dDef[0]);
             Int32.Parse(dDef[1]);
-            int eOnMonth = Int32.Parse(eDefStart[0]);
-            int eStartWeek = Int32.Parse(eDefStart[1]);
+            int eOnMonth = Int32.Parse(lastDayParts[0]);
+            int lastDayRow = Int32.Parse(lastDayParts[1]);
 
-            int fLeftToRect = dEnd;
+            int fLeftToRect = leadingDayCount;
 
             int exStartRow = 0;
-            if (eStartWeek < 5)
+            if (lastDayRow < 5)
             {
-                // Example with columnCount 7 and eStartWeek 3: exStartRow = (5-3)*7 = 14. With
+                // Example with columnCount 7 and lastDayRow 3: exStartRow = (5-3)*7 = 14. With
                 // eOnMonth 4, exEndRow = 14 + (7-4) - 1 = 16.
-                exStartRow = (5 - eStartWeek) * columnCount;
+                exStartRow = (5 - lastDayRow) * columnCount;
             }
 
             int exEndRow = exStartRow + (columnCount - eOnMonth) - 1;
@@ -877,20 +877,20 @@ namespace LannoVo
             string cnt2 = sEndTime.Substring(13, sEndTime.Length - 13);
             string[] dEnd = cnt2.Split(new char[] { 'X' });
 
-            int eColEndPos = Int32.Parse(dStart[0]);
-            int dRowEndPos = Int32.Parse(dStart[1]);
-            int iColStartPos = Int32.Parse(dEnd[0]);
-            int iRowStartPos = Int32.Parse(dEnd[1]);
+            int firstDayCol = Int32.Parse(dStart[0]);
+            int firstDayRow = Int32.Parse(dStart[1]);
+            int lastDayCol = Int32.Parse(dEnd[0]);
+            int lastDayRow = Int32.Parse(dEnd[1]);
 
             // Without trailing days, only the cells from the first day through the last day are
             // checked, row by row.
             if (!ShowDaysAfterMonth)
             {
-                for (int i = dRowEndPos; i <= iRowStartPos; i = i + 1)
+                for (int i = firstDayRow; i <= lastDayRow; i = i + 1)
                 {
-                    if (i == dRowEndPos)
+                    if (i == firstDayRow)
                     {
-                        for (int j = eColEndPos; j < columnCount; j = j + 1)
+                        for (int j = firstDayCol; j < columnCount; j = j + 1)
                         {
                             IsInItems = ApplyTodayStyle(j, i, IsInItems);
                         }
@@ -898,9 +898,9 @@ namespace LannoVo
                     else
                     {
                         int k = columnCount;
-                        if (i == iRowStartPos)
+                        if (i == lastDayRow)
                         {
-                            k = iColStartPos;
+                            k = lastDayCol;
                         }
                         for (int j = 0; j < k; j = j + 1)
                         {
@@ -917,18 +917,18 @@ namespace LannoVo
                 {
                     for (int j = 0; j < columnCount; j = j + 1)
                     {
-                        if ((i >= dRowEndPos) && (i <= iRowStartPos))
+                        if ((i >= firstDayRow) && (i <= lastDayRow))
                         {
-                            if (i == dRowEndPos)
+                            if (i == firstDayRow)
                             {
-                                if (j >= eColEndPos)
+                                if (j >= firstDayCol)
                                 {
                                     IsInItems = ApplyTodayStyle(j, i, IsInItems);
                                 }
                             }
-                            else if (i == iRowStartPos)
+                            else if (i == lastDayRow)
                             {
-                                if (j <= iColStartPos)
+                                if (j <= lastDayCol)
                                 {
                                     IsInItems = ApplyTodayStyle(j, i, IsInItems);
                                 }

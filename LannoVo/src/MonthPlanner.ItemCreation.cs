@@ -144,65 +144,65 @@ namespace LannoVo
             string[] t1 = t.Split('X');
 
             // waardes die de opslag van de posities regelen
-            int sLine = int.Parse(s1[0]);
-            int rLine = int.Parse(s1[1]);
-            int eLine = int.Parse(t1[0]);
-            int fLine = int.Parse(t1[1]);
+            int startCol = int.Parse(s1[0]);
+            int startRow = int.Parse(s1[1]);
+            int endCol = int.Parse(t1[0]);
+            int endRow = int.Parse(t1[1]);
             int count = 0;
             int actstart = 0;
             int actend = 0;
 
             // als hij op dezelfde lijn begint als dat hij eindigt, doe dan dit
-            if (rLine == fLine)
+            if (startRow == endRow)
             {
-                if (sLine > eLine)
+                if (startCol > endCol)
                 {
-                    count = sLine - eLine + 1;
-                    actstart = eLine;
-                    actend = sLine;
+                    count = startCol - endCol + 1;
+                    actstart = endCol;
+                    actend = startCol;
                 }
                 else
                 {
-                    count = eLine - sLine + 1;
-                    actstart = sLine;
-                    actend = eLine;
+                    count = endCol - startCol + 1;
+                    actstart = startCol;
+                    actend = endCol;
                 }
             }
 
             // als hij op verschillende lijnen begint en eindigt, doe dan dit
-            if (rLine > fLine)
+            if (startRow > endRow)
             {
-                int temp = rLine;
-                rLine = fLine;
-                fLine = temp;
+                int temp = startRow;
+                startRow = endRow;
+                endRow = temp;
 
-                actstart = eLine;
-                actend = sLine;
+                actstart = endCol;
+                actend = startCol;
 
-                if (sLine > eLine)
+                if (startCol > endCol)
                 {
-                    actstart = eLine;
-                    actend = sLine;
-                    int swap = sLine;
-                    sLine = eLine;
-                    eLine = swap;
+                    actstart = endCol;
+                    actend = startCol;
+                    int swap = startCol;
+                    startCol = endCol;
+                    endCol = swap;
                 }
                 else
                 {
-                    actstart = sLine;
-                    actend = eLine;
+                    actstart = startCol;
+                    actend = endCol;
                 }
 
                 // Cells left in the first row, e.g. 7 columns starting at column 4 leave 3.
-                count = columnCount - sLine;
+                count = columnCount - startCol;
 
             }
-            else if (rLine != fLine)
+            else if (startRow != endRow)
             {
-                actstart = sLine;
-                actend = eLine;
+                actstart = startCol;
+                actend = endCol;
 
-                count = columnCount - sLine;
+                count = columnCount - startCol;
             }
 
             // Cell width is the area right of the week-number column divided by columnCount. With
@@ -210,7 +210,7 @@ namespace LannoVo
             // 1.5 = 231.5.
             double insertX = ColWeekNumbersWidth + ((GetSafeWidth() - ColWeekNumbersWidth) / columnCount) * actstart + 1.5;
             // The grid always has 6 week rows below the header and the day-name strip.
-            double insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * rLine + 1.5;
+            double insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * startRow + 1.5;
 
             // These fields take the size of the start cell's rectangle.
             minItemWidth = r.Width;
@@ -241,7 +241,7 @@ namespace LannoVo
 
             SetItem.StartPos = actstart;
             SetItem.EndPos = actend;
-            SetItem.ResPos = rLine;
+            SetItem.ResPos = startRow;
 
             string g = FindCellForDate(item.StartTime);
 
@@ -253,10 +253,10 @@ namespace LannoVo
 
             string[] u1 = u.Split('X');
 
-            // ResPos is set again from the start cell's row, replacing the value taken from rLine,
+            // ResPos is set again from the start cell's row, replacing the value taken from startRow,
             // which may have been swapped above.
-            int lastWeekPos = int.Parse(s1[1]);
-            SetItem.ResPos = lastWeekPos;
+            int itemStartRow = int.Parse(s1[1]);
+            SetItem.ResPos = itemStartRow;
 
             // The style has to be assigned before ApplyTemplate so the template comes from
             // ItemStyle.
@@ -271,19 +271,19 @@ namespace LannoVo
             bool first = false;
             // Middle pieces are placed from the row just above the last row and move upward one
             // row per piece.
-            int middleRow = fLine - 1;
+            int middleRow = endRow - 1;
 
-            if (fLine != rLine)
+            if (endRow != startRow)
             {
-                for (int i = rLine; i <= fLine; i++)
+                for (int i = startRow; i <= endRow; i++)
                 {
-                    if (i == rLine)
+                    if (i == startRow)
                     {
                         // The first piece runs from its start column to the right edge of its row.
                         SetItem.Width = RectWidth * (columnCount - actstart);
                         first = true;
                     }
-                    else if (i == fLine)
+                    else if (i == endRow)
                     {
                         DisplayList.Add(new PlannerItem(this));
                         BeginUpdate();
@@ -303,18 +303,18 @@ namespace LannoVo
                             start.DataContext = SetItem.DataContext;
 
                         start.StartPos = 0;
-                        start.EndPos = eLine;
+                        start.EndPos = endCol;
                         start.ResPos = i;
                         start.EndTime = item.EndTime;
 
                         start.Height = r.Height;
                         // The last piece runs from column 0 through the end column, e.g. end
                         // column 2 gives 3 cell widths.
-                        start.Width = RectWidth * (eLine + 1);
+                        start.Width = RectWidth * (endCol + 1);
 
-                        int lp = (fLine - rLine) * columnCount;
+                        int lp = (endRow - startRow) * columnCount;
 
-                        start.StartTime = SetItem.StartTime.AddDays(lp - sLine);
+                        start.StartTime = SetItem.StartTime.AddDays(lp - startCol);
 
                         if (item.StartTime.Year * 12 + item.StartTime.Month < item.EndTime.Year * 12 + item.EndTime.Month)
                         {
@@ -343,7 +343,7 @@ namespace LannoVo
                         }
 
                         insertX = ColWeekNumbersWidth + 1.5;
-                        insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * fLine + 1.5;
+                        insertY = HeaderHeight + DayNamesHeight + ((GetSafeHeight() - HeaderHeight - DayNamesHeight) / 6) * endRow + 1.5;
                         if (!start.GetSuppressRefresh())
                         {
                             start.DeleteButtonMouseUp += new EventHandler<MouseButtonEventArgs>(pi_DeleteButtonMouseUp);
@@ -396,9 +396,9 @@ namespace LannoVo
                         pi.Height = r.Height;
                         pi.Width = RectWidth * columnCount;
 
-                        int lp = (fLine - i) * columnCount;
+                        int lp = (endRow - i) * columnCount;
 
-                        pi.StartTime = SetItem.StartTime.AddDays(lp - sLine);
+                        pi.StartTime = SetItem.StartTime.AddDays(lp - startCol);
                         // A middle piece covers a full row, ending one hour before the next row
                         // starts.
                         pi.EndTime = pi.StartTime.AddDays(columnCount).AddHours(-1);
@@ -450,7 +450,7 @@ namespace LannoVo
             // When the item was split, the first piece ends at the end of its row. With 7 columns
             // and start column 4 it spans 3 days minus one hour.
             if (first)
-                SetItem.EndTime = SetItem.StartTime.AddDays(columnCount - sLine).AddHours(-1);
+                SetItem.EndTime = SetItem.StartTime.AddDays(columnCount - startCol).AddHours(-1);
 
             StopUpdate();
 

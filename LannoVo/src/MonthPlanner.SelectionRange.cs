@@ -164,16 +164,16 @@ namespace LannoVo
             // movingEndCellName is parsed like the names in SelectRange: a 13-character prefix, then
             // column 'X' row.
             string[] statesSelection = movingEndCellName.Substring(13, movingEndCellName.Length - 13).Split('X');
-            int selectedNameOldIndexMonth = int.Parse(statesSelection[0]);
-            int selectedNameOldIndexWeek = int.Parse(statesSelection[1]);
+            int movingEndCol = int.Parse(statesSelection[0]);
+            int movingEndRow = int.Parse(statesSelection[1]);
             switch (direction)
             {
                 case NavigationKey.Right:
                     // Each in-grid move checks the target first, so a step off the left or right
                     // edge does nothing.
-                    if (this.IsValidCell(selectedNameOldIndexMonth + 1, selectedNameOldIndexWeek))
+                    if (this.IsValidCell(movingEndCol + 1, movingEndRow))
                     {
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (selectedNameOldIndexMonth + 1) + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114933) + (movingEndCol + 1) + StringDecoder.Decode(313114934) + movingEndRow) as Rectangle;
                         // Every in-grid branch updates movingEndCellName before deriving VisibleEndDate
                         // from it. Reversing those two steps would take the date from the previous
                         // cell.
@@ -186,9 +186,9 @@ namespace LannoVo
                     break;
                 case NavigationKey.Left:
 
-                    if (this.IsValidCell(selectedNameOldIndexMonth - 1, selectedNameOldIndexWeek))
+                    if (this.IsValidCell(movingEndCol - 1, movingEndRow))
                     {
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + (selectedNameOldIndexMonth - 1) + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + (movingEndCol - 1) + StringDecoder.Decode(313114934) + movingEndRow) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
                         movingEndCellName = selectedRect.Name;
@@ -198,9 +198,9 @@ namespace LannoVo
                     break;
                 case NavigationKey.Down:
 
-                    if (this.IsValidCell(selectedNameOldIndexMonth, selectedNameOldIndexWeek + 1))
+                    if (this.IsValidCell(movingEndCol, movingEndRow + 1))
                     {
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + (selectedNameOldIndexWeek + 1)) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + (movingEndRow + 1)) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
                         movingEndCellName = selectedRect.Name;
@@ -211,7 +211,7 @@ namespace LannoVo
                     {
                         NextMonth();
                         // The moving end goes to the same column on the first row (row 0).
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + 0) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + 0) as Rectangle;
                         movingEndCellName = selectedRect.Name;
                         selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                         anchorName = selectedRect.Name;
@@ -219,7 +219,7 @@ namespace LannoVo
                         // so the selection covers the start of the new month up to the moving end.
                         for (int i = 0; i < this.columnCount; i++)
                         {
-                            if (i <= selectedNameOldIndexMonth)
+                            if (i <= movingEndCol)
                             {
                                 selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + i + StringDecoder.Decode(313114934) + 0) as Rectangle;
                                 HighlightSelection(pickedElement, selectedRect.Name);
@@ -234,9 +234,9 @@ namespace LannoVo
                     break;
                 case NavigationKey.Up:
 
-                    if (this.IsValidCell(selectedNameOldIndexMonth, selectedNameOldIndexWeek - 1))
+                    if (this.IsValidCell(movingEndCol, movingEndRow - 1))
                     {
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + (selectedNameOldIndexWeek - 1)) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + (movingEndRow - 1)) as Rectangle;
                         SetMonthFromCell(selectedRect);
                         HighlightSelection(pickedElement, selectedRect.Name);
                         movingEndCellName = selectedRect.Name;
@@ -245,7 +245,7 @@ namespace LannoVo
                     else
                     {
                         PreviousMonth();
-                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + 5) as Rectangle;
+                        selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + 5) as Rectangle;
                         movingEndCellName = selectedRect.Name;
                         anchorName = selectedRect.Name;
                         for (int i = 0; i < this.columnCount; i++)
@@ -253,7 +253,7 @@ namespace LannoVo
                             // Columns from the old column to the last column on row 5 are
                             // highlighted, so the selection runs from the moving end to the end of
                             // the month.
-                            if (i >= selectedNameOldIndexMonth)
+                            if (i >= movingEndCol)
                             {
                                 selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + i + StringDecoder.Decode(313114934) + 5) as Rectangle;
                                 HighlightSelection(pickedElement, selectedRect.Name);
@@ -285,12 +285,12 @@ namespace LannoVo
                     // moving end keeps the old row index in the new month, but the highlight loop
                     // runs along row 5.
                     PreviousMonth();
-                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + movingEndRow) as Rectangle;
                     movingEndCellName = selectedRect.Name;
                     anchorName = selectedRect.Name;
                     for (int i = 0; i < this.columnCount; i++)
                     {
-                        if (i >= selectedNameOldIndexMonth)
+                        if (i >= movingEndCol)
                         {
                             selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + i + StringDecoder.Decode(313114934) + 5) as Rectangle;
                             HighlightSelection(pickedElement, selectedRect.Name);
@@ -305,15 +305,15 @@ namespace LannoVo
                     // for the moving end and highlights columns 0 through the old column on the
                     // old row, while the fixed end is reset to (0,0).
                     NextMonth();
-                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + selectedNameOldIndexMonth + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                    selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + movingEndCol + StringDecoder.Decode(313114934) + movingEndRow) as Rectangle;
                     movingEndCellName = selectedRect.Name;
                     selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + 0 + StringDecoder.Decode(313114934) + 0) as Rectangle;
                     anchorName = selectedRect.Name;
                     for (int i = 0; i < this.columnCount; i++)
                     {
-                        if (i <= selectedNameOldIndexMonth)
+                        if (i <= movingEndCol)
                         {
-                            selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + i + StringDecoder.Decode(313114934) + selectedNameOldIndexWeek) as Rectangle;
+                            selectedRect = pickedElement.FindName(this.Name + StringDecoder.Decode(313114942) + i + StringDecoder.Decode(313114934) + movingEndRow) as Rectangle;
                             HighlightSelection(pickedElement, selectedRect.Name);
                         }
                     }
