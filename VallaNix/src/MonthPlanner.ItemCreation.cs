@@ -261,37 +261,35 @@ namespace VallaNix
         /// </summary>
         private void SetStartAndEndTime()
         {
-            String lastDrawnCellName = lastDayOfMonthID.Replace(this.Name, "");
+            String lastDayOfMonth = lastDayOfMonthID.Replace(this.Name, "");
             String firstDayOfMonth = firstDayOfMonthID.Replace(this.Name, "");
 
-            // The variable names are swapped here: startPos comes from the last-day cell and
-            // endPos from the first-day cell.
-            String left = lastDrawnCellName.Substring(13, (lastDrawnCellName.Length - 13));
-            String[] startPos = left.Split('X');
+            String left = lastDayOfMonth.Substring(13, (lastDayOfMonth.Length - 13));
+            String[] lastDayPos = left.Split('X');
 
             String right = firstDayOfMonth.Substring(13, (firstDayOfMonth.Length - 13));
-            String[] endPos = right.Split('X');
+            String[] firstDayPos = right.Split('X');
 
-            Int32 endDay = int.Parse(endPos[0]);
-            Int32 endRes = int.Parse(endPos[1]);
+            Int32 firstDayColumn = int.Parse(firstDayPos[0]);
+            Int32 firstDayRow = int.Parse(firstDayPos[1]);
 
-            Int32 startDay = int.Parse(startPos[0]);
-            Int32 startRes = int.Parse(startPos[1]);
+            Int32 lastDayColumn = int.Parse(lastDayPos[0]);
+            Int32 lastDayRow = int.Parse(lastDayPos[1]);
 
             // The column of the first day equals the number of leading days shown from the
             // previous month.
-            Int32 daysBefore = endDay;
-            Int32 daysBeforeShow = 0;
+            Int32 daysBefore = firstDayColumn;
+            Int32 trailingRowDays = 0;
             // When the month's last row comes before row 5, each missing row adds a full week of
             // trailing days. For example, a last row of 4 with 7 days per row adds 7 days.
-            if (startRes < 5)
+            if (lastDayRow < 5)
             {
-                daysBeforeShow = (5 - startRes) * this.numberOfDays;
+                trailingRowDays = (5 - lastDayRow) * this.numberOfDays;
             }
             // The trailing days are those extra rows plus the cells to the right of the last day.
             // For example, with 7 columns and the last day in column 3, that gives 7 - 3 - 1 = 3
             // days.
-            Int32 daysAfter = daysBeforeShow + (this.numberOfDays - startDay) - 1;
+            Int32 daysAfter = trailingRowDays + (this.numberOfDays - lastDayColumn) - 1;
 
             StartTime = new DateTime(StartMonth.Year, StartMonth.Month, 1);
             // The end is one hour before the first day of the next month. It is not the last tick
@@ -657,8 +655,8 @@ namespace VallaNix
             int endRes = int.Parse(endPos[1]);
 
             int realEndDay = 0;
-            int realEndDayRow = 0;
-            int realStartDayRow = 0;
+            int endColumn = 0;
+            int startColumn = 0;
 
             // On a single row the width in days is the inclusive span. For example, columns 2 to 5
             // give 4 days.
@@ -667,14 +665,14 @@ namespace VallaNix
                 if (startDay > endDay)
                 {
                     realEndDay = startDay - endDay + 1;
-                    realStartDayRow = endDay;
-                    realEndDayRow = startDay;
+                    startColumn = endDay;
+                    endColumn = startDay;
                 }
                 else
                 {
                     realEndDay = endDay - startDay + 1;
-                    realStartDayRow = startDay;
-                    realEndDayRow = endDay;
+                    startColumn = startDay;
+                    endColumn = endDay;
                 }
             }
 
@@ -686,13 +684,13 @@ namespace VallaNix
                 endRes = startRes;
                 startRes = tempendDay;
                 
-                realStartDayRow = endDay;
-                realEndDayRow = startDay;
+                startColumn = endDay;
+                endColumn = startDay;
                 
                 if (startDay > endDay)
                 {
-                    realStartDayRow = endDay;
-                    realEndDayRow = startDay;
+                    startColumn = endDay;
+                    endColumn = startDay;
 
                     int tt = startDay;
                     startDay = endDay;
@@ -700,23 +698,23 @@ namespace VallaNix
                 }
                 else
                 {
-                    realStartDayRow = startDay;
-                    realEndDayRow = endDay;
+                    startColumn = startDay;
+                    endColumn = endDay;
                 }
 
                 realEndDay = numberOfDays - startDay;
             }
             else if (startRes != endRes)
             {
-                realStartDayRow = startDay;
-                realEndDayRow = endDay;
+                startColumn = startDay;
+                endColumn = endDay;
                 realEndDay = numberOfDays - startDay;
             }
 
             Double rh = r.Height;
             // x is the week-number width plus the column times the day width, plus a 1.5 inset. y
             // is computed the same way from the six rows below the header and day names.
-            Double x = this.ColWeekNumbersWidth + (this.GetWidth() - this.ColWeekNumbersWidth) / numberOfDays * (realStartDayRow) + 1.5;
+            Double x = this.ColWeekNumbersWidth + (this.GetWidth() - this.ColWeekNumbersWidth) / numberOfDays * (startColumn) + 1.5;
             Double y = this.HeaderHeight + this.DayNamesHeight + (this.GetHeight() - this.HeaderHeight - this.DayNamesHeight) / 6 * ((startRes)) + 1.5;
             dayCellWidth = r.Width;
             dayCellHeight = r.Height;
@@ -741,8 +739,8 @@ namespace VallaNix
             }
  
             double dayWidth = (this.GetWidth() - this.ColWeekNumbersWidth) / numberOfDays;
-            pi.StartPos = realStartDayRow;
-            pi.EndPos = realEndDayRow;
+            pi.StartPos = startColumn;
+            pi.EndPos = endColumn;
             pi.ResPos = startRes;
 
             String rectEndName = CalculateRectangleIDFromDate(plannerItem.StartTime);
@@ -781,7 +779,7 @@ namespace VallaNix
                 {
                     if (i == startRes)
                     {
-                        pi.Width = dayWidth * (numberOfDays - realStartDayRow);
+                        pi.Width = dayWidth * (numberOfDays - startColumn);
                         firstDay = true;
                     }
                     else if (i == endRes)

@@ -302,7 +302,7 @@ namespace VallaNix
 
 				GetHitTest(e.GetPosition(GetPositionElement));
 
-				bool resizeInSameListItem = false;
+				bool resizeApplied = false;
 
 				foreach (UIElement el in hitsResultList)
 				{
@@ -388,9 +388,9 @@ namespace VallaNix
 								// of days the item grew.
 								if (target.StartTime > earliestDay.StartTime && old < target.StartTime)
 								{
-									int diffrenceInMonths = target.StartTime.Day - (old).Day;
-									target.RecurrencyStartTime = earliestDay.StartTime.AddDays(diffrenceInMonths);
-									target.RecurrencyStartTimeFirst = earliestDay.StartTime.AddDays(diffrenceInMonths);
+									int dayShift = target.StartTime.Day - (old).Day;
+									target.RecurrencyStartTime = earliestDay.StartTime.AddDays(dayShift);
+									target.RecurrencyStartTimeFirst = earliestDay.StartTime.AddDays(dayShift);
 								}
 								else
 								{
@@ -405,7 +405,7 @@ namespace VallaNix
 							OnItemSized(new MonthPlannerItemEventArgs(target));
 							this._selectedIndexDL = curTarget;
 
-							resizeInSameListItem = true;
+							resizeApplied = true;
 							this.EndUpdate();
 						}
 					}
@@ -413,7 +413,7 @@ namespace VallaNix
 
 				// No cell was hit, for example on a drop outside the grid. The item then keeps the
 				// start it showed while dragging and takes the furthest end among its pieces.
-				if (!resizeInSameListItem)
+				if (!resizeApplied)
 				{
 					this.BeginUpdate();
 
@@ -463,7 +463,7 @@ namespace VallaNix
 				pi.ReleaseMouseCapture();
 				GetHitTest(e.GetPosition(GetPositionElement));
 
-				bool resizeInSameListItem = false;
+				bool resizeApplied = false;
 
 				foreach (UIElement el in hitsResultList)
 				{
@@ -527,7 +527,7 @@ namespace VallaNix
 
 							PlannerItem target = this.Items[curTarget];
 							DateTime old = target.EndTime;
-							int diffrenceInMonths = 0;
+							int dayShift = 0;
 
 							// Compares days of the month only, so a drop into the next month with
 							// a smaller day number does not set the target's end.
@@ -535,7 +535,7 @@ namespace VallaNix
 							{
 								target.EndTime = newStartDay;
 
-								diffrenceInMonths = old.Day - target.StartTime.Day;
+								dayShift = old.Day - target.StartTime.Day;
 							}
 
 							if (target.Recurrency.Length > 0 && changedEndDate)
@@ -563,9 +563,9 @@ namespace VallaNix
 								{
 									// Shifts the series end by the change in day-of-month between
 									// the old end and the first series end.
-									diffrenceInMonths = target.RecurrencyEndTimeFirst.Day - old.Day;
-									target.RecurrencyEndTime = latestDay.EndTime.AddDays(-diffrenceInMonths);
-									target.RecurrencyEndTimeFirst = earliestDay.EndTime.AddDays(-diffrenceInMonths);
+									dayShift = target.RecurrencyEndTimeFirst.Day - old.Day;
+									target.RecurrencyEndTime = latestDay.EndTime.AddDays(-dayShift);
+									target.RecurrencyEndTimeFirst = earliestDay.EndTime.AddDays(-dayShift);
 								}
 							}
 							else
@@ -574,7 +574,7 @@ namespace VallaNix
 							}
 
 							OnItemSized(new MonthPlannerItemEventArgs(target));
-							resizeInSameListItem = true;
+							resizeApplied = true;
 							this.EndUpdate();
 						}
 					}
@@ -582,7 +582,7 @@ namespace VallaNix
 
 				// No cell was hit, so start and end are rebuilt from the furthest extents of all
 				// pieces with the key. The end is kept only if it is not before the start.
-				if (!resizeInSameListItem)
+				if (!resizeApplied)
 				{
 					BeginUpdate();
 

@@ -35,15 +35,15 @@ namespace VallaNix
       // Cell ids have the form "RectangleCELL<col>X<row>", and the owner's Name is stripped first.
       // "RectangleCELL" is 13 characters, so Substring(13) leaves "<col>X<row>". For example
       // "RectangleCELL3X2" gives "3X2", so col 3 and row 2.
-      String startValueLength = startDrag.Substring(13, startDrag.Length - 13);
-      String[] valuesSatrt = startValueLength.Split(new[] { 'X' });
-      String stopValueLength = stopDrag.Substring(13, stopDrag.Length - 13);
-      String[] valuesStop = stopValueLength.Split(new[] { 'X' });
-      int colSatrt = int.Parse(valuesSatrt[0]);
-      int rowStart = int.Parse(valuesSatrt[1]);
+      String startCoords = startDrag.Substring(13, startDrag.Length - 13);
+      String[] valuesStart = startCoords.Split(new[] { 'X' });
+      String stopCoords = stopDrag.Substring(13, stopDrag.Length - 13);
+      String[] valuesStop = stopCoords.Split(new[] { 'X' });
+      int colStart = int.Parse(valuesStart[0]);
+      int rowStart = int.Parse(valuesStart[1]);
       int colStop = int.Parse(valuesStop[0]);
       int rowStop = int.Parse(valuesStop[1]);
-      Canvas cnvCanvas = (Canvas)this.FindName(this.Name + "RectangleCANV" + colSatrt + "X" + rowStart);
+      Canvas cnvCanvas = (Canvas)this.FindName(this.Name + "RectangleCANV" + colStart + "X" + rowStart);
       if (cnvCanvas != null)
       {
         cnvCanvas.Background = new SolidColorBrush(Colors.Transparent);
@@ -72,7 +72,7 @@ namespace VallaNix
           else
             if (i == rowStart)
             {
-              for (int j = 0; j < colSatrt; j++)
+              for (int j = 0; j < colStart; j++)
               {
                 Rectangle innerRect = (Rectangle)this.FindName(this.Name + "RectangleCELL" + j + "X" + i);
                 innerRect.Fill = SelectionBrush;
@@ -96,9 +96,9 @@ namespace VallaNix
       else
         if (rowStart == rowStop)
         {
-          if (colSatrt < colStop)
+          if (colStart < colStop)
           {
-            for (int i = colSatrt; i <= colStop; i++)
+            for (int i = colStart; i <= colStop; i++)
             {
               Rectangle innerRect = (Rectangle)this.FindName(this.Name + "RectangleCELL" + i + "X" + rowStart);
               innerRect.Fill = SelectionBrush;
@@ -108,7 +108,7 @@ namespace VallaNix
           }
           else
           {
-            for (int i = colStop; i <= colSatrt; i++)
+            for (int i = colStop; i <= colStart; i++)
             {
               Rectangle innerRect = (Rectangle)this.FindName(this.Name + "RectangleCELL" + i + "X" + rowStart);
               innerRect.Fill = SelectionBrush;
@@ -128,7 +128,7 @@ namespace VallaNix
             {
               if (i == rowStart)
               {
-                for (int j = colSatrt; j < numberOfDays; j++)
+                for (int j = colStart; j < numberOfDays; j++)
                 {
                   Rectangle innerRect = (Rectangle)this.FindName(this.Name + "RectangleCELL" + j + "X" + i);
                   innerRect.Fill = SelectionBrush;
@@ -175,8 +175,8 @@ namespace VallaNix
       // startKeyBID is stored with the owner's Name prefixed, so the prefix is stripped before the
       // same 13-character "RectangleCELL" prefix is cut off.
       startKeyBID = startKeyBID.Replace(this.Name, "");
-      String startValueLength = startKeyBID.Substring(13, startKeyBID.Length - 13);
-      String[] values = startValueLength.Split(new[] { 'X' });
+      String startCoords = startKeyBID.Substring(13, startKeyBID.Length - 13);
+      String[] values = startCoords.Split(new[] { 'X' });
       int col = int.Parse(values[0]);
       int row = int.Parse(values[1]);
       switch (direction)
@@ -532,10 +532,10 @@ namespace VallaNix
       // Replace on them therefore find nothing to remove.
       this.lastDayOfMonthID = this.lastDayOfMonthID.Replace(this.Name, "");
       this.firstDayOfMonthID = this.firstDayOfMonthID.Replace(this.Name, "");
-      String lastDayValueLength = this.lastDayOfMonthID.Substring(13, this.lastDayOfMonthID.Length - 13);
-      String[] valuesLast = lastDayValueLength.Split(new[] { 'X' });
-      String firstDayValueLength = this.firstDayOfMonthID.Substring(13, this.firstDayOfMonthID.Length - 13);
-      String[] valuesFirst = firstDayValueLength.Split(new[] { 'X' });
+      String lastDayCoords = this.lastDayOfMonthID.Substring(13, this.lastDayOfMonthID.Length - 13);
+      String[] valuesLast = lastDayCoords.Split(new[] { 'X' });
+      String firstDayCoords = this.firstDayOfMonthID.Substring(13, this.firstDayOfMonthID.Length - 13);
+      String[] valuesFirst = firstDayCoords.Split(new[] { 'X' });
       int curColumn = int.Parse(sColumn);
       int curRow = int.Parse(sRow);
       int column = int.Parse(valuesLast[0]);

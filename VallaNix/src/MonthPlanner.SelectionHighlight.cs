@@ -12,7 +12,7 @@ namespace VallaNix
     /// Highlights every cell from the drag start to the cell named by stopDragID and sets
     /// SelectionEndDate. Cell names are this.Name + a 13-character prefix ("RectangleCELL" or
     /// "RectangleCANV") + "YxX", with an optional third part "DayOne" or "DayTwo" for the two
-    /// halves of a folded weekend cell. Y is the day column and X is the week row.
+    /// halves of a folded weekend cell. Cell names give the day column first and the week row second.
     /// </summary>
     private void SelectStartEnd(FrameworkElement fe, string stopDragID)
     {
@@ -30,11 +30,11 @@ namespace VallaNix
         //Calculate the starting ID
         String stringStartDateIDStart = startDragID.Replace(this.Name, "");
         // Removing the 13-character prefix leaves only the coordinates. For example,
-        // "RectangleCELL3X2" becomes "3X2", which gives Y = 3 and X = 2.
+        // "RectangleCELL3X2" becomes "3X2", which gives column 3 and row 2.
         String stringStartDateIDEnd = stringStartDateIDStart.Substring(13, stringStartDateIDStart.Length - 13);
         string[] splitStartDate = stringStartDateIDEnd.Split('X');
-        int startYNummer = Int32.Parse(splitStartDate[0]);
-        int startXNummer = Int32.Parse(splitStartDate[1]);
+        int startColumnNumber = Int32.Parse(splitStartDate[0]);
+        int startRowNumber = Int32.Parse(splitStartDate[1]);
 
         //Check for parameter after the rectangle find
         string stringStartDateIDEndTrim = startDragID.Substring(13, startDragID.Length - 13);
@@ -52,14 +52,14 @@ namespace VallaNix
         // In compact weekend mode, column 5 holds two half cells, so the start cell is filled here
         // only when it is not that column. When SmallWeekend is false, startCellRect stays the unattached
         // Rectangle created above.
-        if (SmallWeekend == true && startYNummer != 5)
+        if (SmallWeekend == true && startColumnNumber != 5)
         {
-          startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + startYNummer + "X" + startXNummer);
+          startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + startColumnNumber + "X" + startRowNumber);
 
           startCellRect.Fill = SelectionBrush;
           SetFocusIndicator(startCellRect);
 
-          startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + startYNummer + "X" + startXNummer);
+          startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + startColumnNumber + "X" + startRowNumber);
           startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
         }
 
@@ -78,12 +78,12 @@ namespace VallaNix
 
 
         //What are the start values
-        int startYValue = Int32.Parse(splitStartDateID[0]);
-        int startXValue = Int32.Parse(splitStartDateID[1]);
+        int startColumn = Int32.Parse(splitStartDateID[0]);
+        int startRow = Int32.Parse(splitStartDateID[1]);
 
         //What are the ending values
-        int stopYValue = Int32.Parse(splitStopDateID[0]);
-        int stopXValue = Int32.Parse(splitStopDateID[1]);
+        int stopColumn = Int32.Parse(splitStopDateID[0]);
+        int stopRow = Int32.Parse(splitStopDateID[1]);
 
         //Possible extra we added hte day two source
         string addedEnding = "";
@@ -96,82 +96,82 @@ namespace VallaNix
         }
 
         //Here we select backwards over several weeks
-        if (startXValue > stopXValue)
+        if (startRow > stopRow)
         {
           // The stop week comes before the start week here. The stop week is filled from the stop
           // day to the end of the week, the start week from day 0 up to the start day, and each
           // week in between is filled completely.
-          for (int xRow = stopXValue; xRow <= startXValue; xRow++)
+          for (int row = stopRow; row <= startRow; row++)
           {
-            if (xRow == stopXValue)
+            if (row == stopRow)
             {
-              for (int yView = stopYValue; yView < numberOfDays; yView++)
+              for (int column = stopColumn; column < numberOfDays; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 // The original fill is kept so that the folded weekend cell can get it back below,
                 // while its DayOne and DayTwo halves carry the selection.
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
             }
-            else if (xRow == startXValue)
+            else if (row == startRow)
             {
               // This is the last row of a backward drag, and it runs from column 0 through the
               // start column inclusive.
-              for (int yView = 0; yView <= startYValue; yView++)
+              for (int column = 0; column <= startColumn; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   cellRect.Fill = rectangleFill;
 
                   if (secondStatus.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
                     // Only DayOne is filled on this row unless the start cell was a DayTwo half.
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
                   }
                 }
@@ -179,35 +179,35 @@ namespace VallaNix
             }
             else
             {
-              for (int yView = 0; yView < numberOfDays; yView++)
+              for (int column = 0; column < numberOfDays; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                 }
@@ -215,38 +215,38 @@ namespace VallaNix
             }
           }
         }
-        else if (startXValue == stopXValue) //In this case we stay in the same week
+        else if (startRow == stopRow) //In this case we stay in the same week
         {
           // Within one week the loop always goes from the lower column to the higher one. When
           // start equals stop, the else branch fills just that single cell.
-          if (startYValue < stopYValue)
+          if (startColumn < stopColumn)
           {
-            for (int yView = startYValue; yView <= stopYValue; yView++)
+            for (int column = startColumn; column <= stopColumn; column++)
             {
               //This is the rectangle
-              Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
+              Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + startRow);
               Brush rectangleFill = cellRect.Fill;
               cellRect.Fill = SelectionBrush;
 
               //This is the wrapper rectangle
-              Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
+              Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + startRow);
               cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-              if (SmallWeekend == true && yView == 5)
+              if (SmallWeekend == true && column == 5)
               {
                 cellRect.Fill = rectangleFill;
 
                 if (addedEnding.Equals("DayTwo"))
                 {
-                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
+                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + startRow + "XDayOne");
                   dayOneRect.Fill = SelectionBrush;
 
-                  Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayTwo");
+                  Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + startRow + "XDayTwo");
                   dayTwoRect.Fill = SelectionBrush;
                 }
                 else
                 {
-                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue + "XDayOne");
+                  Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + startRow + "XDayOne");
                   dayOneRect.Fill = SelectionBrush;
                 }
               }
@@ -256,31 +256,31 @@ namespace VallaNix
           {
             // This path only clears the backgrounds of the wrapper canvases of the two halves. It
             // does not refill their rectangles.
-            for (int yView = stopYValue; yView <= startYValue; yView++)
+            for (int column = stopColumn; column <= startColumn; column++)
             {
-              startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + startXValue);
+              startCellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + startRow);
               startCellRect.Fill = SelectionBrush;
 
-              startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue);
+              startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + startRow);
               startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
               //Insert Day One and Day Two as well
-              if (SmallWeekend == true && yView == 5)
+              if (SmallWeekend == true && column == 5)
               {
-                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayOne");
+                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + startRow + "XDayOne");
                 // If no half-cell canvas is found under the name with the control-name prefix, the
                 // lookup retries with the bare name.
                 if (startCellCanvas == null)
                 {
-                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayOne");
+                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + column + "X" + startRow + "XDayOne");
                 }
 
                 startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
+                startCellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + startRow + "XDayTwo");
                 if (startCellCanvas == null)
                 {
-                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + yView + "X" + startXValue + "XDayTwo");
+                  startCellCanvas = (Canvas)fe.FindName("RectangleCANV" + column + "X" + startRow + "XDayTwo");
                 }
 
                 startCellCanvas.Background = new SolidColorBrush(Colors.Transparent);
@@ -293,74 +293,74 @@ namespace VallaNix
           // For a forward drag over several weeks, the start week is filled from the start day to
           // its end, the middle weeks completely, and the stop week from day 0 through the stop
           // day.
-          for (int xRow = startXValue; xRow <= stopXValue; xRow++)
+          for (int row = startRow; row <= stopRow; row++)
           {
-            if (xRow == startXValue)
+            if (row == startRow)
             {
-              for (int yView = startYValue; yView < numberOfDays; yView++)
+              for (int column = startColumn; column < numberOfDays; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                 }
               }
             }
-            else if (xRow == stopXValue)
+            else if (row == stopRow)
             {
               // The last week stops at the stop column inclusive. Columns after it keep the fill
               // that RecolorRectangles gave them.
-              for (int yView = 0; yView <= stopYValue; yView++)
+              for (int column = 0; column <= stopColumn; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
                   }
                 }
@@ -368,35 +368,35 @@ namespace VallaNix
             }
             else
             {
-              for (int yView = 0; yView < numberOfDays; yView++)
+              for (int column = 0; column < numberOfDays; column++)
               {
                 //This is the rectangle
-                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow);
+                Rectangle cellRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row);
                 Brush rectangleFill = cellRect.Fill;
                 cellRect.Fill = SelectionBrush;
 
                 //This is the wrapper rectangle
-                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + yView + "X" + xRow);
+                Canvas cellCanvas = (Canvas)fe.FindName(this.Name + "RectangleCANV" + column + "X" + row);
                 cellCanvas.Background = new SolidColorBrush(Colors.Transparent);
 
-                if (SmallWeekend == true && yView == 5)
+                if (SmallWeekend == true && column == 5)
                 {
                   var wat = cellRect.Fill = rectangleFill;
 
                   if (addedEnding.Equals("DayTwo"))
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                   else
                   {
-                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayOne");
+                    Rectangle dayOneRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayOne");
                     dayOneRect.Fill = SelectionBrush;
 
-                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + yView + "X" + xRow + "XDayTwo");
+                    Rectangle dayTwoRect = (Rectangle)fe.FindName(this.Name + "RectangleCELL" + column + "X" + row + "XDayTwo");
                     dayTwoRect.Fill = SelectionBrush;
                   }
                 }
