@@ -7,12 +7,12 @@ namespace LannoVo
 {
     public partial class Planner
     {
-        void AddGroupHeader(bool alls, bool complete, int i, System.Windows.Controls.Canvas parent)
+        void AddGroupHeader(bool vertical, bool first, int i, System.Windows.Controls.Canvas parent)
         {
             PlannerGroup group;
             group = Groups[i];
 
-            int lmt = 0;
+            int firstPositionIndex = 0;
             int count;
             if (DayMapping == DayMapType.MultiDayResource || DayMapping == DayMapType.MultiResourceDay)
             {
@@ -20,15 +20,15 @@ namespace LannoVo
                 {
                     // In the multi-day mappings every group is counted as the size of the first
                     // group, so the offset is i * Groups[0].Positions. For example, 3 positions
-                    // per group and i = 2 gives lmt = 6.
-                    lmt += Groups[0].Positions;
+                    // per group and i = 2 gives firstPositionIndex = 6.
+                    firstPositionIndex += Groups[0].Positions;
                 }
             }
             else
             {
                 for (count = 0; count < i; count++)
                 {
-                    lmt += Groups[count].Positions;
+                    firstPositionIndex += Groups[count].Positions;
                 }
             }
 
@@ -36,14 +36,14 @@ namespace LannoVo
             double defaultleft = 0;
             double defaulttop = 0;
 
-            if (alls == true)
+            if (vertical == true)
             {
                 int j;
                 if (DayMapping == DayMapType.MultiDayResource || DayMapping == DayMapType.MultiResourceDay)
                 {
-                    for (j = 0; j < lmt; j++)
+                    for (j = 0; j < firstPositionIndex; j++)
                     {
-                        // In the multi-day mappings lmt can run past Positions.Count, so the index
+                        // In the multi-day mappings firstPositionIndex can run past Positions.Count, so the index
                         // wraps with modulo. For example, 4 positions and j = 5 reads
                         // Positions[1].
                         if (Positions[j % Positions.Count].Size > 0)
@@ -54,9 +54,9 @@ namespace LannoVo
                 }
                 else
                 {
-                    for (j = 0; j < lmt; j++)
+                    for (j = 0; j < firstPositionIndex; j++)
                     {
-                        // Here lmt is the sum of earlier group sizes, so Positions must hold at
+                        // Here firstPositionIndex is the sum of earlier group sizes, so Positions must hold at
                         // least that many entries or this throws.
                         if (Positions[j].Size > 0)
                             defaultleft += Positions[j].Size;
@@ -70,10 +70,10 @@ namespace LannoVo
                 if (i > 0)
                 {
                     //one pixel for each column is added outside
-                    defaultleft = defaultleft - lmt;
+                    defaultleft = defaultleft - firstPositionIndex;
                 }
 
-                if (complete == true)
+                if (first == true)
                 {
                     canvasname = "divhorheadersecond" + i;
                 }
@@ -94,7 +94,7 @@ namespace LannoVo
                 {
                     // With a repeated time axis, one axis strip sits before each position, so every
                     // earlier position shifts this header by one TimeAxisSize.
-                    defaultleft += TimeAxisSize * lmt;
+                    defaultleft += TimeAxisSize * firstPositionIndex;
                 }
             }
             else
@@ -103,7 +103,7 @@ namespace LannoVo
 
                 if (DayMapping == DayMapType.MultiDayResource || DayMapping == DayMapType.MultiResourceDay)
                 {
-                    for (j = 0; j < lmt; j++)
+                    for (j = 0; j < firstPositionIndex; j++)
                     {
                         if (Positions[j % Positions.Count].Size > 0)
                             defaulttop += Positions[j % Positions.Count].Size;
@@ -113,7 +113,7 @@ namespace LannoVo
                 }
                 else
                 {
-                    for (j = 0; j < lmt; j++)
+                    for (j = 0; j < firstPositionIndex; j++)
                     {
                         if (Positions[j].Size > 0)
                             defaulttop += Positions[j].Size;
@@ -125,7 +125,7 @@ namespace LannoVo
                 if (i > 0)
                 {
                     //one pixel for each column is added outside
-                    defaulttop = defaulttop - lmt;
+                    defaulttop = defaulttop - firstPositionIndex;
                 }
 
                 if (HeaderRotate)
@@ -136,7 +136,7 @@ namespace LannoVo
                     defaulttop += ((group.Positions - 1) * cellHeight) - (group.Positions - 1) + RowHeight;
                 }
 
-                if (complete == true)
+                if (first == true)
                 {
                     canvasname = "divhorheadersecond" + i;
                 }
@@ -158,7 +158,7 @@ namespace LannoVo
             System.Windows.Controls.Grid divhorheader = new System.Windows.Controls.Grid();
             SetElementName(divhorheader, canvasname);
 
-            if (alls == true)
+            if (vertical == true)
             {
 
                 // Width is built up as the sum of this group's positions. A position of size 0 or
@@ -175,10 +175,10 @@ namespace LannoVo
                     }
                     else
                     {
-                        // Positions are indexed from lmt, the first position of this group in the
+                        // Positions are indexed from firstPositionIndex, the first position of this group in the
                         // flat list.
-                        if (Positions[lmt + j].Size > 0)
-                            divhorheader.Width += Positions[lmt + j].Size;
+                        if (Positions[firstPositionIndex + j].Size > 0)
+                            divhorheader.Width += Positions[firstPositionIndex + j].Size;
                         else
                             divhorheader.Width += DefaultCellWidth;
                     }
@@ -216,7 +216,7 @@ namespace LannoVo
             divhorheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
             divhorheader.Background = headerBackBrush;
 
-            if (alls == false && HeaderRotate == true)
+            if (vertical == false && HeaderRotate == true)
             {
                 // A -90 degree turn makes Width run vertically. That is why the rotated branch
                 // swaps Width and Height.
@@ -248,13 +248,13 @@ namespace LannoVo
             parent.Children.Add(divhorheader);
         }
 
-        void AddPositionHeader(bool alls, bool complete, int i, System.Windows.Controls.Canvas parent)
+        void AddPositionHeader(bool vertical, bool first, int i, System.Windows.Controls.Canvas parent)
         {
             string canvasname = string.Empty;
             double defaultleft = 0;
             double defaulttop = 0;
 
-            if (alls == true)
+            if (vertical == true)
             {
                 // When group headers exist, this header sits below them, overlapping them by one
                 // pixel to share their border line.
@@ -288,7 +288,7 @@ namespace LannoVo
                 //one pixel for each column is added outside
                 defaultleft -= i;
 
-                if (complete == true)
+                if (first == true)
                 {
                     canvasname = "divverheadersecond" + i;
                 }
@@ -325,7 +325,7 @@ namespace LannoVo
                     defaultleft += (HeaderSize - 1);
                 }
 
-                if (complete == true)
+                if (first == true)
                 {
                     canvasname = "divverheadersecond" + i;
                     // Rows share a 1-pixel border, so row i starts at i * (cellHeight - 1).
@@ -361,7 +361,7 @@ namespace LannoVo
             System.Windows.Controls.Grid divverheader = new System.Windows.Controls.Grid();
             SetElementName(divverheader, canvasname);
 
-            if (alls == false)
+            if (vertical == false)
             {
                 if (!HeaderRotate)
                 {
@@ -397,7 +397,7 @@ namespace LannoVo
             divverheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
             divverheader.Background = headerBackBrush;
 
-            if (alls == false && HeaderRotate == true)
+            if (vertical == false && HeaderRotate == true)
             {
                 divverheader.RenderTransform = new System.Windows.Media.RotateTransform() { Angle = -90 };
             }
@@ -438,12 +438,12 @@ namespace LannoVo
             parent.Children.Add(divverheader);
         }
 
-        void AddProgressCell(bool alls, bool complete, int i, System.Windows.Controls.Canvas parent)
+        void AddProgressCell(bool vertical, bool first, int i, System.Windows.Controls.Canvas parent)
         {
             double defaultleft = 0;
             double defaulttop = 0;
 
-            if (alls == true)
+            if (vertical == true)
             {
                 // The progress row sits below the position header row, and below the group row too
                 // when groups exist. Each one overlaps the previous by a pixel.
@@ -475,7 +475,7 @@ namespace LannoVo
                 //one pixel for each column is added outside
                 defaultleft = defaultleft - i;
 
-                if (complete == false)
+                if (first == false)
                 {
                     // The unnamed progress row is placed from the far edge. It steps one cell
                     // further in when header items are visible.
@@ -504,7 +504,7 @@ namespace LannoVo
                     defaultleft += (HeaderSize - 1);
                 }
 
-                if (complete == true)
+                if (first == true)
                 {
                     defaulttop = (i * cellHeight) - i;
                 }
@@ -526,7 +526,7 @@ namespace LannoVo
             }
 
             System.Windows.Controls.Grid divcompheader = new System.Windows.Controls.Grid();
-            if (alls == false)
+            if (vertical == false)
             {
                 if (!HeaderRotate)
                 {
@@ -564,7 +564,7 @@ namespace LannoVo
             divcompheader.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, 1);
             divcompheader.Background = headerBackBrush;
 
-            if (alls == false && HeaderRotate == true)
+            if (vertical == false && HeaderRotate == true)
             {
                 divcompheader.RenderTransform = new System.Windows.Media.RotateTransform() { Angle = -90 };
             }
@@ -643,14 +643,14 @@ namespace LannoVo
 
             // The border rectangle sits at ZIndex -1, below the bar (0), the gloss (1) and the
             // text (2).
-            Rectangle completough = new Rectangle();
-            completough.Width = divcompheader.Width;
-            completough.Height = divcompheader.Height;
-            completough.Fill = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
-            completough.Stroke = headerBorderBrush;
-            completough.StrokeThickness = 1;
-            completough.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
-            divcompheader.Children.Add(completough);
+            Rectangle borderRect = new Rectangle();
+            borderRect.Width = divcompheader.Width;
+            borderRect.Height = divcompheader.Height;
+            borderRect.Fill = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Transparent);
+            borderRect.Stroke = headerBorderBrush;
+            borderRect.StrokeThickness = 1;
+            borderRect.SetValue(System.Windows.Controls.Canvas.ZIndexProperty, -1);
+            divcompheader.Children.Add(borderRect);
 
             parent.Children.Add(divcompheader);
         }

@@ -568,9 +568,9 @@ namespace LannoVo
 
                             if (!item.BackgroundItem)
                             {
-                                int tak = Items.IndexOf(item);
+                                int itemIndex = Items.IndexOf(item);
 
-                                EditIndex = tak;
+                                EditIndex = itemIndex;
 
                                 BeginEditing();
                             }

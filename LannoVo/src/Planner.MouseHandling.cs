@@ -531,9 +531,9 @@ namespace LannoVo
 
                     // The old selection is kept so that SelectionChanging only fires when the
                     // start, end or resource actually changes, not on every pixel of movement.
-                    int OldgridSelectedRow = selectionStart;
-                    int OldgridSelectedCol = selectionEnd;
-                    int OldgridSelectedEntry = selectionResource;
+                    int oldSelectionStart = selectionStart;
+                    int oldSelectionEnd = selectionEnd;
+                    int oldSelectionResource = selectionResource;
 
                     if (selectionMode == SelectionMode.Vertical)
                     {
@@ -554,8 +554,8 @@ namespace LannoVo
                         selectionResource = orgY;
                     }
 
-                    if (OldgridSelectedRow != selectionStart || OldgridSelectedCol != selectionEnd ||
-                        OldgridSelectedEntry != selectionResource)
+                    if (oldSelectionStart != selectionStart || oldSelectionEnd != selectionEnd ||
+                        oldSelectionResource != selectionResource)
                         RaiseSelectionChanging(new EventArgs());
 
 
@@ -614,9 +614,9 @@ namespace LannoVo
                     orgX = x;
                 }
 
-                int OldgridSelectedRow = selectionStart;
-                int OldgridSelectedCol = selectionEnd;
-                int OldgridSelectedEntry = selectionResource;
+                int oldSelectionStart = selectionStart;
+                int oldSelectionEnd = selectionEnd;
+                int oldSelectionResource = selectionResource;
 
                 if (selectionMode == SelectionMode.Vertical)
                 {
@@ -639,8 +639,8 @@ namespace LannoVo
 
                 DisplaySelectedCell();
 
-                if (OldgridSelectedRow != selectionStart || OldgridSelectedCol != selectionEnd ||
-                    OldgridSelectedEntry != selectionResource)
+                if (oldSelectionStart != selectionStart || oldSelectionEnd != selectionEnd ||
+                    oldSelectionResource != selectionResource)
                     RaiseSelectionChanged(new EventArgs());
 
                 // With AutoCreateOnSelect on, releasing a selection goes straight into the insert
@@ -1052,10 +1052,10 @@ namespace LannoVo
                             // The item is moved from its container into the planner canvas itself,
                             // so it can travel outside its original container while the links are
                             // redrawn.
-                            Canvas Tin = (Canvas)fe.Parent;
-                            if (Tin != null)
+                            Canvas parentCanvas = (Canvas)fe.Parent;
+                            if (parentCanvas != null)
                             {
-                                Tin.Children.Remove(fe);
+                                parentCanvas.Children.Remove(fe);
                                 this.Children.Add(fe);
                             }
                             DrawLinks(true);
