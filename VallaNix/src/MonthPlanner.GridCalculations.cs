@@ -28,38 +28,38 @@ namespace VallaNix
       lastDayOfMonthID = lastDayOfMonthID.Replace(this.Name, "");
       firstDayOfMonthID = firstDayOfMonthID.Replace(this.Name, "");
 
-      string numbers = ID.Substring(13, (ID.Length - 13));
-      string[] takeapart = numbers.Split('X');
+      string cellCoords = ID.Substring(13, (ID.Length - 13));
+      string[] cellParts = cellCoords.Split('X');
 
-      string _numbers = lastDayOfMonthID.Substring(13, (lastDayOfMonthID.Length - 13));
-      string[] _takeapart = _numbers.Split('X');
+      string lastDayCoords = lastDayOfMonthID.Substring(13, (lastDayOfMonthID.Length - 13));
+      string[] lastDayParts = lastDayCoords.Split('X');
 
-      string ___numbers = firstDayOfMonthID.Substring(13, (firstDayOfMonthID.Length - 13));
-      string[] ___takeapart = ___numbers.Split('X');
+      string firstDayCoords = firstDayOfMonthID.Substring(13, (firstDayOfMonthID.Length - 13));
+      string[] firstDayParts = firstDayCoords.Split('X');
 
-      int c, r1, ce, li, fr, lo;
-      c = int.Parse(takeapart[0]);
-      r1 = int.Parse(takeapart[1]);
-      ce = int.Parse(_takeapart[0]);
-      li = int.Parse(_takeapart[1]);
-      fr = int.Parse(___takeapart[0]);
-      lo = int.Parse(___takeapart[1]);
+      int column, row, lastDayColumn, lastDayRow, firstDayColumn, firstDayRow;
+      column = int.Parse(cellParts[0]);
+      row = int.Parse(cellParts[1]);
+      lastDayColumn = int.Parse(lastDayParts[0]);
+      lastDayRow = int.Parse(lastDayParts[1]);
+      firstDayColumn = int.Parse(firstDayParts[0]);
+      firstDayRow = int.Parse(firstDayParts[1]);
 
       // The cell belongs to StartMonth unless it comes before the first day in that day's row, or
       // after the last day of the month, in which case the neighbouring month is active.
       this.activeMonth = StartMonth;
-      if ((c < fr) && (r1 >= lo) && (r1 <= lo))
+      if ((column < firstDayColumn) && (row >= firstDayRow) && (row <= firstDayRow))
       {
         this.activeMonth = StartMonth.AddMonths(-1);
       }
 
       // On the row of the last day, only the columns to its right belong to the next month. Every
       // row below it belongs to the next month entirely.
-      if ((r1 == li) && (c > ce))
+      if ((row == lastDayRow) && (column > lastDayColumn))
       {
         this.activeMonth = StartMonth.AddMonths(1);
       }
-      if (r1 > li)
+      if (row > lastDayRow)
       {
         this.activeMonth = StartMonth.AddMonths(1);
       }

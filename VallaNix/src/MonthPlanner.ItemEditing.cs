@@ -481,10 +481,10 @@ namespace VallaNix
 							if (r != null)
 								CheckNextMonth(r);
 
-							DateTime newStartDay = CalculateDate(rectCellName, this);
+							DateTime newEndDay = CalculateDate(rectCellName, this);
 							// The new end is the last second of the dropped day, so the whole day
 							// is included.
-							newStartDay = newStartDay.AddHours(23).AddMinutes(59).AddSeconds(59);
+							newEndDay = newEndDay.AddHours(23).AddMinutes(59).AddSeconds(59);
 
 							DateTime sd = pi2.StartTime;
 
@@ -517,9 +517,9 @@ namespace VallaNix
 
 							// The end moves only if it stays at least one full day after the
 							// start. A drop on the start day itself leaves the end unchanged.
-							if ((newStartDay - sourceItem.StartTime).TotalDays >= 1)
+							if ((newEndDay - sourceItem.StartTime).TotalDays >= 1)
 							{
-								sourceItem.EndTime = newStartDay;
+								sourceItem.EndTime = newEndDay;
 								changedEndDate = true;
 							}
 
@@ -531,9 +531,9 @@ namespace VallaNix
 
 							// Compares days of the month only, so a drop into the next month with
 							// a smaller day number does not set the target's end.
-							if (newStartDay.Day >= target.StartTime.Day)
+							if (newEndDay.Day >= target.StartTime.Day)
 							{
-								target.EndTime = newStartDay;
+								target.EndTime = newEndDay;
 
 								dayShift = old.Day - target.StartTime.Day;
 							}
