@@ -702,7 +702,7 @@ namespace LannoVo
 
         private void SetElementName(FrameworkElement element, String aname)
         {
-           (element as FrameworkElement).SetValue(FrameworkElement.NameProperty, namePrefix + aname);
+           element.SetValue(FrameworkElement.NameProperty, namePrefix + aname);
         }
 
         /// <summary>

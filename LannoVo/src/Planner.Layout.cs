@@ -100,7 +100,7 @@ namespace LannoVo {
             ((System.Windows.Controls.Primitives.RangeBase)sbV).LargeChange = this.cellHeight - 1;
             ((System.Windows.Controls.Primitives.RangeBase)sbV).SmallChange = 1;
 
-           ((System.Windows.DependencyObject)sbV).SetValue(Canvas.ZIndexProperty, 1);
+           sbV.SetValue(Canvas.ZIndexProperty, 1);
 
             // The bar is only added when the content is taller than the bar. verticalScrollVisible
             // records this so the horizontal bar and the clip can give up the corner.
@@ -192,8 +192,8 @@ namespace LannoVo {
                 }
             }
 
-            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.TopProperty, top);
-            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.LeftProperty, left);
+            sbH.SetValue(Canvas.TopProperty, top);
+            sbH.SetValue(Canvas.LeftProperty, left);
 
             sbH.ViewportSize = this.GetWidthOrDefault();
 
@@ -231,7 +231,7 @@ namespace LannoVo {
             ((System.Windows.Controls.Primitives.RangeBase)sbH).LargeChange = this.ColWidth - 1;
             ((System.Windows.Controls.Primitives.RangeBase)sbH).SmallChange = 1;
 
-            ((System.Windows.DependencyObject) sbH).SetValue(Canvas.ZIndexProperty, 1);
+            sbH.SetValue(Canvas.ZIndexProperty, 1);
 
             if (((System.Windows.Controls.Primitives.RangeBase)sbH).Maximum > 0) {
                 horizontalScrollVisible = true;
@@ -299,7 +299,7 @@ namespace LannoVo {
                         clipWidth -= TimeAxisSize;
 
                     // The clip starts where the vertical bar was placed, below any leading header.
-                    clipTop = (double)((System.Windows.DependencyObject)sbV).GetValue(Canvas.TopProperty);
+                    clipTop = (double)sbV.GetValue(Canvas.TopProperty);
                 }
                 else {
                     if (TimeAxisPosition == Position.First || TimeAxisPosition == Position.Both)
