@@ -14,26 +14,26 @@ namespace VallaNix
         //
         private void DrawMonthPlanner()
         {
-            //Controls l√∂schen
+            //Controls löschen
             this.Children.Clear();
             //Liste der Elemente im Month-Kalender leeren
             liRectangles.Clear();
 
-            //Canvas f√ºr Kalender anlegen (ViewPort)
+            //Canvas für Kalender anlegen (ViewPort)
             Canvas ViewPort = new Canvas();
             SetNameProperty(ViewPort, "ViewPort");
 
-            //Clip Region f√ºr das Anzeigefenster = Control-Breite
+            //Clip Region für das Anzeigefenster = Control-Breite
             RectangleGeometry rgViewportClip = new RectangleGeometry();
             // The clip starts as an empty rectangle, so nothing inside ViewPort is visible until
             // the clip is resized.
             rgViewportClip.Rect = new Rect(0, 0, 0, 0);
             ViewPort.Clip = rgViewportClip;
 
-            //Canvas f√ºr den gesamten Kalender (inkl. nicht aktiver Zellen) auf das Control legen
+            //Canvas für den gesamten Kalender (inkl. nicht aktiver Zellen) auf das Control legen
             this.Children.Add(ViewPort);
 
-            //Rechteck f√ºr die Fl√§che, die den MonthPlanner deaktiviert (IsEnabled erzeugt Fehler in den MouseOvers und ist ge√§ndert)
+            //Rechteck für die Fläche, die den MonthPlanner deaktiviert (IsEnabled erzeugt Fehler in den MouseOvers und ist geändert)
             Rectangle DisablePlanner = new Rectangle();
             // This is a transparent overlay at Z-index 9999. It sits above every other child so it
             // can block input without using IsEnabled.
@@ -47,9 +47,9 @@ namespace VallaNix
             //Control der Seite zuweisen
             this.Children.Add(DisablePlanner);
 
-            //Grid f√ºr Monatsleiste, Monatskalender anlegen
+            //Grid für Monatsleiste, Monatskalender anlegen
             Grid gTotal = new Grid();
-            //Headerh√∂he berechnen
+            //Headerhöhe berechnen
             if (HeaderVisible == false)
             {
                 HeaderHeight = 0;
@@ -77,7 +77,7 @@ namespace VallaNix
                 ColWeekNumbersWidth = _colWeekNumbersWidth;
             }
           
-            //KC f√ºr Column_1 ist Breite=KW,Spalte_2 Breite = Control-Breite-KW
+            //KC für Column_1 ist Breite=KW,Spalte_2 Breite = Control-Breite-KW
             ColumnDefinition ccol1 = new ColumnDefinition();
             ccol1.Width = new GridLength(ColWeekNumbersWidth);
 
@@ -106,7 +106,7 @@ namespace VallaNix
             row3.Height = new GridLength(row3height);
             gGrid.RowDefinitions.Add(row3);
 
-            //Grid f√ºr Monatsleiste erstellen
+            //Grid für Monatsleiste erstellen
             Grid gHead = new Grid();
             if (HeaderVisible == false)
             {
@@ -151,7 +151,7 @@ namespace VallaNix
                 hbPrevious.Visibility = Visibility.Collapsed;
             }
 
-            //TextBlock f√ºr Monatsanzeige oben
+            //TextBlock für Monatsanzeige oben
             TextBlock tbMonthTitle = new TextBlock();
             tbMonthTitle.SetValue(Grid.ColumnProperty, 1);
             tbMonthTitle.TextAlignment = TextAlignment.Center;
@@ -185,20 +185,20 @@ namespace VallaNix
                 hbNext.Visibility = Visibility.Collapsed;
             }
 
-            //Rechteck f√ºr den gesamten Infobereich
+            //Rechteck für den gesamten Infobereich
             Rectangle headerBackground = new Rectangle();
             headerBackground.SetValue(Grid.ColumnSpanProperty, 3);
             headerBackground.Width = gHead.Width;
             headerBackground.Height = gHead.Height;
             headerBackground.Fill = HeaderBackBrush;
 
-            //Monatsleiste hinzuf√ºgen
+            //Monatsleiste hinzufügen
             gHead.Children.Add(headerBackground);
             gHead.Children.Add(hbPrevious);
             gHead.Children.Add(tbMonthTitle);
             gHead.Children.Add(hbNext);
 
-            //Suchindex f√ºr den Start des Datums des in der Woche)
+            //Suchindex für den Start des Datums des in der Woche)
             int startIndex = Array.IndexOf(days, FirstDayOfWeek.ToString());
             //Za. dargestellten Zellen in der Breite
             int numberOfDays = 7;
@@ -206,13 +206,13 @@ namespace VallaNix
             {
                 numberOfDays = 6;
             }
-            //Grid f√ºr die Wochentaganzeige definieren
+            //Grid für die Wochentaganzeige definieren
             Grid gDates = new Grid();
             // The width is reduced by one pixel for each gap between the day columns.
             gDates.Width = GetWidth() - ColWeekNumbersWidth - (numberOfDays -1);
             gDates.SetValue(Grid.RowProperty, 1);
             gDates.HorizontalAlignment = HorizontalAlignment.Left;
-            //Rechteck f√ºr den Hintergund der Wochentage
+            //Rechteck für den Hintergund der Wochentage
             Rectangle rDayBackground = new Rectangle();
             rDayBackground.Width = gGrid.Width;
             rDayBackground.Height = DayNamesHeight;
@@ -228,7 +228,7 @@ namespace VallaNix
                 ColumnDefinition cCol1 = new ColumnDefinition();
                 gDates.ColumnDefinitions.Add(cCol1);
 
-                //TBs f√ºr die Wochenanzeige erstellen
+                //TBs für die Wochenanzeige erstellen
                 TextBlock tbDays = new TextBlock();
                 tbDays.SetValue(Grid.ColumnProperty, i);
                 tbDays.Width = gGrid.Width / numberOfDays;
@@ -238,7 +238,7 @@ namespace VallaNix
                 if (startIndex < numberOfDays)
                 {
                     if (SmallWeekend == true && startIndex == 5)
-                    {//neues TB einf√ºgen
+                    {//neues TB einfügen
                         tbDays.Text = "Sat/Sun";
                         startIndex++;
                     }
@@ -257,7 +257,7 @@ namespace VallaNix
                 gDates.Children.Add(tbDays);
             }
 
-            //Grid f√ºr die Monatstage erstellen
+            //Grid für die Monatstage erstellen
             Grid gMonth = new Grid();
             SetNameProperty(gMonth, "DaysGrid");
             gMonth.VerticalAlignment = VerticalAlignment.Top;
@@ -306,7 +306,7 @@ namespace VallaNix
                 // extra time here and the loop skips the second day. The cell gets no DateTime
                 // Tag, unlike single-day cells.
                 if (SmallWeekend == true && iColumnCN == 5)
-                {   //dreifach Rechteck hinzuf√ºgen
+                {   //dreifach Rechteck hinzufügen
                     Rectangle rSmallDay2 = MakeRectangle((double)gMonth.Width / numberOfDays - 2, (double)gMonth.Height / 6 - 2, iColumnCN, iRowCN, ActiveMonthBackBrush);
                     gMonth.Children.Add(rSmallDay2);
                     Canvas cvSmallDay2 = MakeSmallWeekendCanvas(f.ToString(), iColumnCN, iRowCN, ActiveMonthTextBrush, ActiveMonthHeaderBackBrush);
@@ -331,7 +331,7 @@ namespace VallaNix
                     f++;
                 }
                 else
-                {   //neues Rechteck hinzuf√ºgen
+                {   //neues Rechteck hinzufügen
                     Rectangle rDay = MakeRectangle(wBreite, whoehe, iColumnCN, iRowCN, ActiveMonthBackBrush);
                     gMonth.Children.Add(rDay);
                     lastDrawnCellName = rDay.Name;
@@ -373,7 +373,7 @@ namespace VallaNix
                     double whoehe2 = gMonth.Height / 6 - 3;
 
                     if (SmallWeekend == true && f == 5)
-                    {   //dreifach Rechteck hinzuf√ºgen
+                    {   //dreifach Rechteck hinzufügen
                         Rectangle rSmallDay = MakeRectangle((double)gMonth.Width / numberOfDays - 2, (double)gMonth.Height / 6 - 2, f, 0, InactiveMonthBackBrush);
                         gMonth.Children.Add(rSmallDay);
                         // A combined weekend cell in the leading row shows two days, so the
@@ -384,7 +384,7 @@ namespace VallaNix
                         iDaysInMonth += 2;
                     }
                     else
-                    {    //ein Rechteck hinzuf√ºgen
+                    {    //ein Rechteck hinzufügen
                         Rectangle rDay2 = MakeRectangle(wBreite2, whoehe2, f, 0, InactiveMonthBackBrush);
                         gMonth.Children.Add(rDay2);
                         int dtDay = iDaysInMonth - offsetDays;
@@ -414,7 +414,7 @@ namespace VallaNix
                     }
                     else if (SmallWeekend == true && iColumnCN == 5)
                     {   
-                        //dreifach Rechteck hinzuf√ºgen
+                        //dreifach Rechteck hinzufügen
                         if (iRowCN == 5)
                         {
                             Rectangle rSmallDay4 = MakeRectangle((double)gMonth.Width / numberOfDays - 2, (double)gMonth.Height / 6 - 2, iColumnCN, iRowCN, InactiveMonthBackBrush);
@@ -438,7 +438,7 @@ namespace VallaNix
                         iColumnCN++;
                     }
                     else
-                    {   //ein Rechteck hinzuf√ºgen
+                    {   //ein Rechteck hinzufügen
                         Rectangle rDay2 = MakeRectangle(dBreite2, dHoehe2, iColumnCN, iRowCN, InactiveMonthBackBrush);
                         gMonth.Children.Add(rDay2);
 
@@ -564,24 +564,24 @@ namespace VallaNix
             weekBackground.Height = gKW.Height;
             weekBackground.Fill = ColWeekNumbersBackBrush;
 
-            //Zeilen in KWs einf√ºgen
+            //Zeilen in KWs einfügen
             gKW2.Children.Add(weekBackground);
             gKW2.Children.Add(gKW);
 
             //Hauptgrid aufbauen
-            //KWs einf√ºgen
+            //KWs einfügen
             gTotal.Children.Add(gGrid);
             gTotal.Children.Add(gKW2);
 
-            //Wochentage und Monatsraster einf√ºgen
+            //Wochentage und Monatsraster einfügen
             gGrid.Children.Add(gDates);
             gGrid.Children.Add(gMonth);
             gGrid.Children.Add(gHead);
 
-            //Hauptraster auf Control einf√ºgen, Control-Content zuweisen
+            //Hauptraster auf Control einfügen, Control-Content zuweisen
             this.Children.Add(gTotal);
 
-            //Zeilenh√∂he berechnen
+            //Zeilenhöhe berechnen
             dRowHeight = (GetHeight() - HeaderHeight - DayNamesHeight) / 6;
             // Adjust the displayed wrong name 
             firstDayOfMonthID = firstDayOfMonthID.Replace(this.Name, "");
@@ -611,7 +611,7 @@ namespace VallaNix
                     // Focusindikator auf erstem Tag im Planer positionieren
                     firstDay.Children.Add(focusIndicator);
                 }
-                //Erste Zelle f√ºr den Fokus zuweisen
+                //Erste Zelle für den Fokus zuweisen
                 SetFocusIndicator(rFirstDay);
             }
             //Cutoff the "Rectangle" string from the control name.
@@ -641,11 +641,11 @@ namespace VallaNix
         }
 
         //
-        // TextBlock f√ºr bestimmte Position im Grid erstellen
+        // TextBlock für bestimmte Position im Grid erstellen
         //
         private TextBlock MakeTextBlock(string text, int iColumn, int iRow, Brush foreground)
         {
-            //TB f√ºr die Monatstage erstellen
+            //TB für die Monatstage erstellen
             TextBlock tb = new TextBlock();
             tb.Text = text;
             // The cell text is named by column and row so it can be looked up later with FindName.
