@@ -54,30 +54,30 @@ namespace VallaNix
 
         private void btOk_Click(object sender, RoutedEventArgs e)
         {
-            String XMLString = FormToRecurrency();
+            String rule = FormToRecurrency();
 
             // The first-occurrence and range times are computed here. An item with no recurrence
             // yet uses its own times as the first occurrence. An item that already has a rule
             // uses its stored first occurrence.
             {
-                PlanRecurr PlanRecurr = new PlanRecurr();
+                PlanRecurr recurrence = new PlanRecurr();
                 bool isNew = _plannerItem.Recurrency == String.Empty;
-                PlanRecurr.StartTime = isNew ? _plannerItem.StartTime : _plannerItem.RecurrencyStartTimeFirst;
-                PlanRecurr.EndTime = isNew ? _plannerItem.EndTime : _plannerItem.RecurrencyEndTimeFirst;
+                recurrence.StartTime = isNew ? _plannerItem.StartTime : _plannerItem.RecurrencyStartTimeFirst;
+                recurrence.EndTime = isNew ? _plannerItem.EndTime : _plannerItem.RecurrencyEndTimeFirst;
 
                 // Generate fills MinTime and MaxTime from the rule, using StartTime and EndTime set
                 // above as the first occurrence, so they must be set before this call.
-                PlanRecurr.Generate(XMLString);
+                recurrence.Generate(rule);
 
-                _plannerItem.RecurrencyStartTimeFirst = PlanRecurr.StartTime;
-                _plannerItem.RecurrencyEndTimeFirst = PlanRecurr.EndTime;
-                _plannerItem.RecurrencyStartTime = PlanRecurr.MinTime;
-                _plannerItem.RecurrencyEndTime = PlanRecurr.MaxTime;
+                _plannerItem.RecurrencyStartTimeFirst = recurrence.StartTime;
+                _plannerItem.RecurrencyEndTimeFirst = recurrence.EndTime;
+                _plannerItem.RecurrencyStartTime = recurrence.MinTime;
+                _plannerItem.RecurrencyEndTime = recurrence.MaxTime;
             }
 
             // Assigned after the range block, so the empty-string test above still sees the value
             // the item had when the editor opened.
-            _plannerItem.Recurrency = XMLString;
+            _plannerItem.Recurrency = rule;
 
             // Changes are pushed to the data source only when the owning planner has a binding.
             // Otherwise the edit stays on the in-memory item.
@@ -103,13 +103,13 @@ namespace VallaNix
             {
                 this.Visibility = Visibility.Visible;
 
-                String xmlformat = _plannerItem.Recurrency;
+                String rule = _plannerItem.Recurrency;
 
                 // An empty rule leaves the form as it was last filled, or at the XAML defaults,
                 // rather than clearing it.
-                if (xmlformat.Length > 0)
+                if (rule.Length > 0)
                 {
-                    RecurrencyToForm(xmlformat);
+                    RecurrencyToForm(rule);
                 }
             }
         }

@@ -20,7 +20,7 @@ public class PlanRecurr {
   /// </summary>
   int WeekDayInMonth(DateTime aDate)
   {
-	int wd, ide;
+	int wd;
 	int n = 1;
 
 	int y = aDate.Year;

@@ -11,14 +11,14 @@ namespace VallaNix
     /// </summary>
     public class PlannerPerformanceInfo
     {
-        private long _TickCount;
+        private long _startTicks;
 
         /// <summary>
         /// Starts stopwatch
         /// </summary>
         public void Set()
         {
-            _TickCount = DateTime.Now.Ticks;
+            _startTicks = DateTime.Now.Ticks;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace VallaNix
             // Uses DateTime.Now ticks, so a clock change between Set and Get skews the result.
             long tmp = DateTime.Now.Ticks;
 
-            TimeSpan ts = new TimeSpan(tmp - _TickCount);
+            TimeSpan ts = new TimeSpan(tmp - _startTicks);
 
             MessageBox.Show("Time in seconds: " + Convert.ToDouble(ts.TotalSeconds).ToString(), "Planner PerfTest");
         }
