@@ -55,8 +55,8 @@ namespace LannoVo
         private int overlapCount = 0;
         private int displayStart = 0;
         // Offsets set by Update and exposed through GetEndOffset and GetStartOffset.
-        int staticEndPos = 0;
-        int staticStartPos = 0;
+        int endOffset = 0;
+        int startOffset = 0;
         private CaptionTypes captionType = CaptionTypes.Text;
         private bool dbItem = false;
         // With startPos 0 a new item covers one position until Update or a constructor sets both.
@@ -67,7 +67,7 @@ namespace LannoVo
         private bool fixedResource = false;
         // The item's slot among overlapping items, exposed as GetOverlapOffset. overlapCount holds
         // how many items share the space.
-        int offsetPos = 0;
+        int overlapOffset = 0;
         private bool inHeader = false;
         private bool isParent = false;
         private string key;
@@ -86,7 +86,7 @@ namespace LannoVo
         DateTime m_StartTime;
         private bool allowOverlap = true;
         private string captionText = string.Empty;
-        private Brush captionBrush = new SolidColorBrush(Color.FromArgb(255, 154, 186, 225));
+        private Brush defaultCaptionBrush = new SolidColorBrush(Color.FromArgb(255, 154, 186, 225));
         private object deleteButtonToolTip = new TextBlock { Text = "Delete Appointment" };
         private Brush editBackBrush = new SolidColorBrush(Color.FromArgb(255, 190, 216, 233));
         private Brush linkBrush = new SolidColorBrush(Colors.Green);
@@ -101,9 +101,9 @@ namespace LannoVo
         private Brush highlightBackBrush = new SolidColorBrush(Color.FromArgb(255, 190, 216, 233));
         private Brush warningBrush = new SolidColorBrush(Colors.Red);
         private Brush warningStroke = new SolidColorBrush(Colors.Red);
-        private Brush shadowBrush = new SolidColorBrush(Color.FromArgb(255, 175, 175, 175));
+        private Brush defaultShadowBrush = new SolidColorBrush(Color.FromArgb(255, 175, 175, 175));
         private bool showDeleteButton = true;
-        private Brush stroke = new SolidColorBrush(Color.FromArgb(255, 65, 117, 175));
+        private Brush defaultStroke = new SolidColorBrush(Color.FromArgb(255, 65, 117, 175));
         private double strokeThickness = 1;
         private string text = string.Empty;
         private Brush trackBarBackBrush = new SolidColorBrush(Colors.White);
@@ -111,7 +111,7 @@ namespace LannoVo
         private Brush trackBarStroke = new SolidColorBrush(Colors.Black);
         private bool visible = true;
         private object tooltip = null;
-        private TextBox Editor_Utility;
+        private TextBox editor;
         #endregion
         #region Properties
 
@@ -730,11 +730,11 @@ namespace LannoVo
         }
         internal int GetStartOffset()
         {
-            return staticStartPos;
+            return startOffset;
         }
         internal void SetStartOffset(int value)
         {
-            staticStartPos = value;
+            startOffset = value;
         }
         internal bool GetSuppressRefresh()
         {
@@ -754,11 +754,11 @@ namespace LannoVo
         }
         internal int GetOverlapOffset()
         {
-            return offsetPos;
+            return overlapOffset;
         }
         internal void SetOverlapOffset(int value)
         {
-            offsetPos = value;
+            overlapOffset = value;
         }
         internal int GetDisplayStart()
         {
@@ -770,11 +770,11 @@ namespace LannoVo
         }
         internal int GetEndOffset()
         {
-            return staticEndPos;
+            return endOffset;
         }
         internal void SetEndOffset(int value)
         {
-            staticEndPos = value;
+            endOffset = value;
         }
         internal bool GetRefreshPending()
         {
@@ -786,11 +786,11 @@ namespace LannoVo
         }
         internal IPlanner GetOwner()
         {
-            return plannerSite;
+            return owner;
         }
         internal void SetOwner(IPlanner value)
         {
-            plannerSite = value;
+            owner = value;
         }
         #endregion
 
@@ -803,11 +803,11 @@ namespace LannoVo
          
             CommonConstructor();
         }
-        // The chained parameterless constructor runs before plannerSite is set, so its property
+        // The chained parameterless constructor runs before owner is set, so its property
         // writes call no Refresh.
         public PlannerItem(IPlanner Owner) : this()
         {
-            plannerSite = Owner;
+            owner = Owner;
             Owner.BeginUpdate();
             if (Owner.ItemStyle != null)
             {
@@ -818,7 +818,7 @@ namespace LannoVo
         }
         public PlannerItem(IPlanner Owner, string Text, DateTime StartTime, DateTime EndTime, int ResPos) : this()
         {
-            plannerSite = Owner;
+            owner = Owner;
             Owner.BeginUpdate();
             if (Owner.DayMapping == Planner.DayMapType.MultiResourceDay)
             {
@@ -862,7 +862,7 @@ namespace LannoVo
         public PlannerItem(IPlanner Owner, string Text, int StartPos, int EndPos, int ResPos)
             : this()
         {
-            plannerSite = Owner;
+            owner = Owner;
             Owner.BeginUpdate();
             if (Owner.DayMapping == Planner.DayMapType.MultiResourceDay)
             {
@@ -895,15 +895,15 @@ namespace LannoVo
             Owner.StopUpdate();
         }
 
-        // Requires plannerSite to be set. Every template part is optional; a missing part only
+        // Requires owner to be set. Every template part is optional; a missing part only
         // skips its step. Handlers are attached to the parts of the template being applied.
         public override void OnApplyTemplate()
         {
-            plannerSite.BeginUpdate();
+            owner.BeginUpdate();
             base.OnApplyTemplate();
             // Selected when this item sits at the owner's in-range SelectedIndex, or when its
             // Selected flag is already set.
-            if ((plannerSite.Items.IndexOf(this) == plannerSite.SelectedIndex) && (plannerSite.SelectedIndex >= 0) && (plannerSite.SelectedIndex < plannerSite.Items.Count) || (Selected))
+            if ((owner.Items.IndexOf(this) == owner.SelectedIndex) && (owner.SelectedIndex >= 0) && (owner.SelectedIndex < owner.Items.Count) || (Selected))
             {
                 GoToSelectedState(true);
             }
@@ -911,18 +911,18 @@ namespace LannoVo
             if (data != null)
             {
                 data.LostFocus += new RoutedEventHandler(editor_LostFocus);
-                // Editor_Utility stays null when the Editor part is not a TextBox. The LostFocus
+                // editor stays null when the Editor part is not a TextBox. The LostFocus
                 // handler is attached either way.
-                Editor_Utility = data as TextBox;
+                editor = data as TextBox;
             }
             if (this.Recurrency.Length > 0)
             {
                 var recurrencyImage = GetTemplateChild("RecurrencyImage") as Image;
                 // A non-empty RecurrencyGlyph path is loaded as a relative image; otherwise the
                 // text symbol is shown. Both raise the same recurrence events.
-                if ((recurrencyImage != null) && (plannerSite.RecurrencyGlyph.Length > 0))
+                if ((recurrencyImage != null) && (owner.RecurrencyGlyph.Length > 0))
                 {
-                    var uri = new Uri(plannerSite.RecurrencyGlyph, UriKind.Relative);
+                    var uri = new Uri(owner.RecurrencyGlyph, UriKind.Relative);
                     var bitmap = new BitmapImage(uri);
                     recurrencyImage.Source = bitmap;
                     recurrencyImage.Visibility = Visibility.Visible;
@@ -962,7 +962,7 @@ namespace LannoVo
                     // In vertical mode columns are resources and rows are time slots. Otherwise
                     // columns are time positions and the item takes the single row given by
                     // ResPos.
-                    if (plannerSite.Mode == Planner.SelectionMode.Vertical)
+                    if (owner.Mode == Planner.SelectionMode.Vertical)
                     {
                         nStart = nRes;
                         nEnd = nRes;
@@ -970,23 +970,23 @@ namespace LannoVo
                         rowEnd = EndPos;
                         // A position with Size 0 or less falls back to the owner's ColWidth. The
                         // columns summed below follow the same rule.
-                        if (plannerSite.Positions[nRes].Size > 0)
+                        if (owner.Positions[nRes].Size > 0)
                         {
-                            width = (plannerSite.Positions[nRes].Size);
+                            width = (owner.Positions[nRes].Size);
                         }
                         else
                         {
-                            width = plannerSite.ColWidth;
+                            width = owner.ColWidth;
                         }
                         for (index = 0; index < nStart; index++)
                         {
-                            if (plannerSite.Positions[index].Size > 0)
+                            if (owner.Positions[index].Size > 0)
                             {
-                                left += plannerSite.Positions[index].Size;
+                                left += owner.Positions[index].Size;
                             }
                             else
                             {
-                                left += plannerSite.ColWidth;
+                                left += owner.ColWidth;
                             }
                         }
                         // Neighbouring columns share a one-pixel line, so one pixel per preceding
@@ -1003,28 +1003,28 @@ namespace LannoVo
                         rowEnd = nRes;
                         // Same shared-line rule. A span of 3 columns at ColWidth 20 gives 60 - 3 -
                         // 1 = 56 pixels, and nStart 2 gives left = 40 - 2 = 38.
-                        width = plannerSite.ColWidth * (nEnd - nStart) - (nEnd - nStart) - 1; // determine width
-                        left = plannerSite.ColWidth * nStart - nStart;
+                        width = owner.ColWidth * (nEnd - nStart) - (nEnd - nStart) - 1; // determine width
+                        left = owner.ColWidth * nStart - nStart;
                     }
                     // In horizontal mode rowStart equals rowEnd, so this is -1 until the row
                     // height is added back further down.
-                    height = plannerSite.RowHeight * (rowEnd - rowStart) - (rowEnd - rowStart) - 1;
+                    height = owner.RowHeight * (rowEnd - rowStart) - (rowEnd - rowStart) - 1;
 
-                    top = plannerSite.RowHeight * rowStart - rowStart;
-                    if (plannerSite.Mode == Planner.SelectionMode.Vertical)
+                    top = owner.RowHeight * rowStart - rowStart;
+                    if (owner.Mode == Planner.SelectionMode.Vertical)
                     {
                        
                         if (inHeader)
                         {
                             // A header item is drawn one row above the grid, two pixels shorter
                             // than a row.
-                            height = plannerSite.RowHeight - 2;
-                            top = 0 - plannerSite.RowHeight;
+                            height = owner.RowHeight - 2;
+                            top = 0 - owner.RowHeight;
                         }
                         if (AllowOverlap)
                         {
                             // The Gap is reserved only when overlapping is allowed.
-                            width = width - plannerSite.Gap;
+                            width = width - owner.Gap;
                             if (GetOverlapCount() > 1)
                             {
                                 // Overlapping items split the remaining width evenly and sit side
@@ -1037,36 +1037,36 @@ namespace LannoVo
                         }
                         // Either the First member or a raw value of 0 puts the header before the
                         // grid, shifting the item past the full header size.
-                        if ((plannerSite.HeaderPosition == Planner.Position.First) || ((int)plannerSite.HeaderPosition == 0))
+                        if ((owner.HeaderPosition == Planner.Position.First) || ((int)owner.HeaderPosition == 0))
                         {
-                            top = top + plannerSite.FullHeaderSize;
+                            top = top + owner.FullHeaderSize;
                         }
-                        if ((plannerSite.TimeAxisPosition == Planner.Position.First) || ((int)plannerSite.TimeAxisPosition == 0))
+                        if ((owner.TimeAxisPosition == Planner.Position.First) || ((int)owner.TimeAxisPosition == 0))
                         {
-                            left = left + plannerSite.TimeAxisSize;
+                            left = left + owner.TimeAxisSize;
                         }
-                        if (plannerSite.TimeAxisRepeat)
+                        if (owner.TimeAxisRepeat)
                         {
                             // With a repeated time axis every preceding resource column carries
                             // its own axis. The offset therefore grows by one axis width per
                             // column.
-                            left = left + plannerSite.TimeAxisSize * nRes;
+                            left = left + owner.TimeAxisSize * nRes;
                         }
                     }
                     else
                     {
                         // Gives RowHeight - 1 for the single row of the horizontal layout.
-                        height = height + plannerSite.RowHeight;
+                        height = height + owner.RowHeight;
                         if (inHeader)
                         {
                             // In horizontal mode a header item sits one column to the left of the
                             // grid, two pixels narrower than a column.
-                            width = plannerSite.ColWidth - 2;
-                            left = 0 - plannerSite.ColWidth;
+                            width = owner.ColWidth - 2;
+                            left = 0 - owner.ColWidth;
                         }
                         if (AllowOverlap)
                         {
-                            height = height - plannerSite.Gap;
+                            height = height - owner.Gap;
                             if (GetOverlapCount() > 1)
                             {
                                 // Same split as the vertical branch, along the height.
@@ -1074,12 +1074,12 @@ namespace LannoVo
                                 top = top + height * GetOverlapOffset() + GetOverlapOffset();
                             }
                         }
-                        if ((plannerSite.HeaderPosition == Planner.Position.First) || ((int)plannerSite.HeaderPosition == 0))
+                        if ((owner.HeaderPosition == Planner.Position.First) || ((int)owner.HeaderPosition == 0))
                         {
-                            left = left + plannerSite.FullHeaderSize;
+                            left = left + owner.FullHeaderSize;
                         }
-                        if ((plannerSite.TimeAxisPosition == Planner.Position.First) || ((int)plannerSite.TimeAxisPosition == 0))
-                            top = top + plannerSite.TimeAxisSize;
+                        if ((owner.TimeAxisPosition == Planner.Position.First) || ((int)owner.TimeAxisPosition == 0))
+                            top = top + owner.TimeAxisSize;
 
 
                     }
@@ -1094,12 +1094,12 @@ namespace LannoVo
                         height = 0;
                     }
 
-                    if (plannerSite.Mode == Planner.SelectionMode.Vertical)
+                    if (owner.Mode == Planner.SelectionMode.Vertical)
                     {
                         TimeSpan HiddenTotalTime = (EndTime - StartTime);
                         // Zero or negative when StartTime lies at or before the start of the first
                         // spanned row; the top margin then stays 0.
-                        TimeSpan myTimeStamp = (StartTime - plannerSite.StartTime.AddSeconds(rowStart * plannerSite.Interval.TotalSeconds));
+                        TimeSpan myTimeStamp = (StartTime - owner.StartTime.AddSeconds(rowStart * owner.Interval.TotalSeconds));
                         double prePx = 0;
                         if (myTimeStamp.TotalSeconds > 0)
                         {
@@ -1107,7 +1107,7 @@ namespace LannoVo
                             // the first spanned row's start and StartTime. Example: height 120
                             // over 2 slots of 1800 s gives 120 / 3600 px per second. A start 600 s
                             // into the first slot gives a top margin of 20.
-                            prePx = height / ((rowEnd - rowStart) * plannerSite.Interval.TotalSeconds) * myTimeStamp.TotalSeconds;
+                            prePx = height / ((rowEnd - rowStart) * owner.Interval.TotalSeconds) * myTimeStamp.TotalSeconds;
                         }
                         double pxt = height;
                         if (HiddenTotalTime.TotalSeconds > 0)
@@ -1115,7 +1115,7 @@ namespace LannoVo
                             // The fill height uses the same scale on the item's duration. A 1800 s
                             // item over that 3600 s span fills 60 of the 120 pixels. A zero or
                             // negative duration leaves the fill at full height.
-                            pxt = pxt / ((rowEnd - rowStart) * plannerSite.Interval.TotalSeconds) * HiddenTotalTime.TotalSeconds;
+                            pxt = pxt / ((rowEnd - rowStart) * owner.Interval.TotalSeconds) * HiddenTotalTime.TotalSeconds;
                         }
 
                         trackBarFill.Margin = new Thickness(1, prePx, 1, 1);
@@ -1126,16 +1126,16 @@ namespace LannoVo
                         TimeSpan HiddenTotalTime = (EndTime - StartTime);
                         // Same scaling as the vertical branch, with the span and offset taken from
                         // the column range nStart..nEnd instead of the rows.
-                        TimeSpan myTimeStamp = (StartTime - plannerSite.StartTime.AddSeconds(nStart * plannerSite.Interval.TotalSeconds));
+                        TimeSpan myTimeStamp = (StartTime - owner.StartTime.AddSeconds(nStart * owner.Interval.TotalSeconds));
                         double prePx = 0;
                         if (myTimeStamp.TotalSeconds > 0)
                         {
-                            prePx = height / ((nEnd - nStart) * plannerSite.Interval.TotalSeconds) * myTimeStamp.TotalSeconds;
+                            prePx = height / ((nEnd - nStart) * owner.Interval.TotalSeconds) * myTimeStamp.TotalSeconds;
                         }
                         double pxt = height;
                         if (HiddenTotalTime.TotalSeconds > 0)
                         {
-                            pxt = pxt / ((nEnd - nStart) * plannerSite.Interval.TotalSeconds) * HiddenTotalTime.TotalSeconds;
+                            pxt = pxt / ((nEnd - nStart) * owner.Interval.TotalSeconds) * HiddenTotalTime.TotalSeconds;
                         }
 
                         trackBarFill.Margin = new Thickness(1, prePx, 1, 1);
@@ -1154,7 +1154,7 @@ namespace LannoVo
             {
                 // In vertical mode the left and right parts serve as handles; in other modes the
                 // top and bottom parts do.
-                if (plannerSite.Mode == Planner.SelectionMode.Vertical)
+                if (owner.Mode == Planner.SelectionMode.Vertical)
                 {
                     if (!FixedStartTime && (resizeLeft != null))
                     {
@@ -1185,9 +1185,9 @@ namespace LannoVo
             var itemPresenter = GetTemplateChild("ItemDataTemplateContent") as ContentPresenter;
             // Custom item content is used only when the owner supplies an ItemContent template.
             // The loaded copy gets this item's DataContext.
-            if (itemPresenter != null && plannerSite.ItemContent != null)
+            if (itemPresenter != null && owner.ItemContent != null)
             {
-                var dpc = plannerSite.ItemContent.LoadContent() as FrameworkElement;
+                var dpc = owner.ItemContent.LoadContent() as FrameworkElement;
                 dpc.DataContext = this.DataContext;
                 itemPresenter.Content = dpc;
             }
@@ -1195,7 +1195,7 @@ namespace LannoVo
 
             var textBlock = GetTemplateChild("Text") as TextBlock;
             // With custom item content the plain Text part is collapsed.
-            if ((textBlock != null) && (plannerSite.ItemContent != null))
+            if ((textBlock != null) && (owner.ItemContent != null))
             {
                 textBlock.Visibility = Visibility.Collapsed;
             }
@@ -1208,11 +1208,11 @@ namespace LannoVo
                 // separated by " / ", on a first line above the existing text.
                 if (this.CaptionType == CaptionTypes.Time)
                 {
-                    captionTextBlock.Text = StartTime.ToString(plannerSite.DisplayFormat) + " - " + EndTime.ToString(plannerSite.DisplayFormat);
+                    captionTextBlock.Text = StartTime.ToString(owner.DisplayFormat) + " - " + EndTime.ToString(owner.DisplayFormat);
                 }
                 if (this.CaptionType == CaptionTypes.TimeText)
                 {
-                    captionTextBlock.Text = StartTime.ToString(plannerSite.DisplayFormat) + " / " + EndTime.ToString(plannerSite.DisplayFormat) + "\n" + captionTextBlock.Text;
+                    captionTextBlock.Text = StartTime.ToString(owner.DisplayFormat) + " / " + EndTime.ToString(owner.DisplayFormat) + "\n" + captionTextBlock.Text;
                 }
 
             }
@@ -1241,10 +1241,10 @@ namespace LannoVo
                 {
                     // A caption template from the owner is loaded afresh for each template
                     // application and bound to this item's DataContext.
-                    if (plannerSite.CaptionContent != null)
+                    if (owner.CaptionContent != null)
                     {
                         var captionPresenter = GetTemplateChild("CaptionDataTemplateContent") as ContentPresenter;
-                        var cc = plannerSite.CaptionContent.LoadContent() as FrameworkElement;
+                        var cc = owner.CaptionContent.LoadContent() as FrameworkElement;
                         cc.DataContext = this.DataContext;
                         captionPresenter.Content = cc;
                     }
@@ -1299,7 +1299,7 @@ namespace LannoVo
                 }
             }
             // Closes the BeginUpdate at the start of this method.
-            plannerSite.StopUpdate();
+            owner.StopUpdate();
         }
         // the event is fired when the user clicks on the recurrency symbol
         public event EventHandler<MouseButtonEventArgs> RecurrencyMouseUp;
@@ -1409,12 +1409,12 @@ namespace LannoVo
         // is raised from this button-down handler.
         private void layoutRoot_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            string tt = (this.plannerSite.GetType()).ToString();
+            string tt = (this.owner.GetType()).ToString();
             if ((tt == "LannoVo.Planner") || (tt == "Telerik.Windows.Controls.RadPlanner"))
             {
-                plannerSite.BeginUpdate();
+                owner.BeginUpdate();
                 GoToSelectedState(true);
-                plannerSite.StopUpdate();
+                owner.StopUpdate();
             }
             if (ItemMouseUp != null)
             {
@@ -1492,10 +1492,10 @@ namespace LannoVo
         private void CommonConstructor()
         {
             DefaultStyleKey = typeof(PlannerItem);
-            CaptionBrush = captionBrush;
-            ShadowBrush = shadowBrush;
+            CaptionBrush = defaultCaptionBrush;
+            ShadowBrush = defaultShadowBrush;
             Background = GetDefaultBackground();
-            Stroke = stroke;
+            Stroke = defaultStroke;
             // Assigns the field to itself, which calls the owner's Refresh only when an owner is
             // already set.
             StrokeThickness = strokeThickness;
@@ -1522,79 +1522,79 @@ namespace LannoVo
         {
             // StartPos and EndPos are set through their properties, each of which calls the
             // owner's Refresh; the work is bracketed by BeginUpdate and StopUpdate.
-            plannerSite.BeginUpdate();
-            staticStartPos = 0;
-            staticEndPos = 0;
-            DateTime ss = plannerSite.StartTime;
-            DateTime se = plannerSite.EndTime;
-            switch (plannerSite.DayMapping)
+            owner.BeginUpdate();
+            startOffset = 0;
+            endOffset = 0;
+            DateTime ss = owner.StartTime;
+            DateTime se = owner.EndTime;
+            switch (owner.DayMapping)
             {
                 case LannoVo.Planner.DayMapType.MultiDayResource:
                     // Under MultiDayResource the day within a resource group is ResPos modulo
                     // NumberOfDays. Example: NumberOfDays 3 and ResPos 7 shift the window by 1
                     // day.
-                    ss = plannerSite.StartTime.AddDays(ResPos % plannerSite.NumberOfDays);
-                    se = plannerSite.EndTime.AddDays(ResPos % plannerSite.NumberOfDays);
+                    ss = owner.StartTime.AddDays(ResPos % owner.NumberOfDays);
+                    se = owner.EndTime.AddDays(ResPos % owner.NumberOfDays);
                     break;
                 case LannoVo.Planner.DayMapType.MultiDay:
                     // Under MultiDay the window is shifted by ResPos whole days.
-                    ss = plannerSite.StartTime.AddDays(ResPos);
-                    se = plannerSite.EndTime.AddDays(ResPos);
+                    ss = owner.StartTime.AddDays(ResPos);
+                    se = owner.EndTime.AddDays(ResPos);
                     break;
                 case LannoVo.Planner.DayMapType.MultiResourceDay:
                     // Under MultiResourceDay each day holds Positions.Count columns, so the day is
                     // ResPos divided by that count.
-                    ss = plannerSite.StartTime.AddDays(ResPos / Math.Max(1, plannerSite.Positions.Count));
-                    se = plannerSite.EndTime.AddDays(ResPos / Math.Max(1, plannerSite.Positions.Count));
+                    ss = owner.StartTime.AddDays(ResPos / Math.Max(1, owner.Positions.Count));
+                    se = owner.EndTime.AddDays(ResPos / Math.Max(1, owner.Positions.Count));
                     break;
             }
             // An item that starts before the window is pinned to position 0. The negated position
-            // of its real start is kept in staticStartPos and read back through GetStartOffset.
+            // of its real start is kept in startOffset and read back through GetStartOffset.
             if (StartTime < ss)
             {
                 StartPos = 0;
-                staticStartPos = -plannerSite.TimeStampToPos(StartTime, ResPos, false);
+                startOffset = -owner.TimeStampToPos(StartTime, ResPos, false);
             }
             else
             {
-                StartPos = plannerSite.TimeStampToPos(StartTime, ResPos, false);;
+                StartPos = owner.TimeStampToPos(StartTime, ResPos, false);;
             }
 
             if (EndTime > se)
             {
-                EndPos = plannerSite.TimeStampToPos(se, ResPos, true);
-                staticEndPos = (plannerSite.TimeStampToPos(EndTime, ResPos, true) - EndPos);
+                EndPos = owner.TimeStampToPos(se, ResPos, true);
+                endOffset = (owner.TimeStampToPos(EndTime, ResPos, true) - EndPos);
             }
             else
             {
-                EndPos = plannerSite.TimeStampToPos(EndTime, ResPos, true); ;
+                EndPos = owner.TimeStampToPos(EndTime, ResPos, true); ;
             }
           
-            plannerSite.StopUpdate();
+            owner.StopUpdate();
         }
         public bool CanBeDisplayed()
         {
-            if (plannerSite != null)
+            if (owner != null)
             {
-                int maxp = plannerSite.Positions.Count;
+                int maxp = owner.Positions.Count;
                 // In the two multi-day mappings each position appears once per day, so the valid
                 // ResPos range grows to Positions.Count * NumberOfDays. Example: 4 positions over
                 // 3 days allow ResPos 0 to 11.
-                if ((plannerSite.DayMapping == Planner.DayMapType.MultiDayResource) || (plannerSite.DayMapping == Planner.DayMapType.MultiResourceDay))
+                if ((owner.DayMapping == Planner.DayMapType.MultiDayResource) || (owner.DayMapping == Planner.DayMapType.MultiResourceDay))
                 {
-                    maxp = plannerSite.Positions.Count * plannerSite.NumberOfDays;
+                    maxp = owner.Positions.Count * owner.NumberOfDays;
                 }
                 // An owner Layer of 0 shows every item. Otherwise the item needs at least one bit
                 // in common with it. Example: owner Layer 6 shows items on Layer 2 or 4 but hides
                 // Layer 1. An item on Layer 0 is hidden whenever the owner's Layer is non-zero.
-                return ((ResPos >= 0) && (ResPos < maxp) && (visible) && ((plannerSite.Layer == 0) || ((Layer & (long)plannerSite.Layer) > 0)));
+                return ((ResPos >= 0) && (ResPos < maxp) && (visible) && ((owner.Layer == 0) || ((Layer & (long)owner.Layer) > 0)));
             }
             // An item without an owner always counts as displayable.
             return true;
         }
         // The owning scheduler, null until a constructor or SetOwner sets it. Methods that use it
         // directly require it to be set.
-        IPlanner plannerSite = null;
+        IPlanner owner = null;
         public ContentPresenter GetEditTemplate()
         {
             ContentPresenter el = null;
@@ -1626,7 +1626,7 @@ namespace LannoVo
         {
             if (isMultiPartItem)
             {
-                SwapSizing();
+                EnableSizing();
                 Selected = false;
                 VisualStateManager.GoToState(this, "NormalItem", useTransitions);
             }
@@ -1636,14 +1636,14 @@ namespace LannoVo
             }
         }
         // Returns every other item to the normal state and clears its Selected flag, leaving this
-        // item as it is. SwapSizing acts on this item's handles on every pass, not on the other
+        // item as it is. EnableSizing acts on this item's handles on every pass, not on the other
         // items.
         public void GotoNormalState(bool useTransitions)
         {
-            for (int i = 0; i < plannerSite.Items.Count; i++)
+            for (int i = 0; i < owner.Items.Count; i++)
             {
                 bool ss = true;
-                if (plannerSite.Items[i] != this)
+                if (owner.Items[i] != this)
                 {
                     ss = true;
                 }
@@ -1653,16 +1653,16 @@ namespace LannoVo
                 }
                 if (ss)
                 {
-                    SwapSizing();
-                    plannerSite.Items[i].Selected = false;
-                    VisualStateManager.GoToState(plannerSite.Items[i], "NormalItem", useTransitions);
+                    EnableSizing();
+                    owner.Items[i].Selected = false;
+                    VisualStateManager.GoToState(owner.Items[i], "NormalItem", useTransitions);
                 }
 
             }
         }
-        // Shows the resize handles that StripSizing hid, under the same rules as OnApplyTemplate.
+        // Shows the resize handles that DisableSizing hid, under the same rules as OnApplyTemplate.
         // It never hides a handle.
-        private void SwapSizing()
+        private void EnableSizing()
         {
             FrameworkElement resizeLeft = GetTemplateChild("ResizeLeft") as FrameworkElement;
             FrameworkElement resizeRight = GetTemplateChild("ResizeRight") as FrameworkElement;
@@ -1670,7 +1670,7 @@ namespace LannoVo
             FrameworkElement resizeTop = GetTemplateChild("ResizeTop") as FrameworkElement;
             if (!BackgroundItem && !InHeader && !FixedDuration)
             {
-                if (plannerSite.Mode == Planner.SelectionMode.Vertical)
+                if (owner.Mode == Planner.SelectionMode.Vertical)
                 {
                     if (!FixedStartTime && (resizeLeft != null))
                     {
@@ -1701,12 +1701,12 @@ namespace LannoVo
         {
             if (!BackgroundItem)
             {
-                StripSizing();
+                DisableSizing();
                 VisualStateManager.GoToState(this, "EditingItem", useTransitions);
             }
         }
         // Hides all four handles regardless of mode or fixed flags.
-        private void StripSizing()
+        private void DisableSizing()
         {
             FrameworkElement resizeLeft = GetTemplateChild("ResizeLeft") as FrameworkElement;
             FrameworkElement resizeRight = GetTemplateChild("ResizeRight") as FrameworkElement;
@@ -1737,11 +1737,11 @@ namespace LannoVo
         {
             if (IsMultiPartItem)
             {
-                SwapSizing();
+                EnableSizing();
 
-                this.plannerSite.BeginUpdate();
+                this.owner.BeginUpdate();
                 Selected = true;
-                this.plannerSite.StopUpdate();
+                this.owner.StopUpdate();
                 VisualStateManager.GoToState(this, "SelectedItem", useTransitions);
                 return;
             }
@@ -1752,17 +1752,17 @@ namespace LannoVo
         {
             if (!BackgroundItem)
             {
-                SwapSizing();
+                EnableSizing();
                 // Other items are deselected first, unless the Ctrl key is held and the owner
                 // allows multiple selection.
-                if (!plannerSite.CtrlKeyDown || !plannerSite.MultiSelect)
+                if (!owner.CtrlKeyDown || !owner.MultiSelect)
                 {
                     GotoNormalState(useTransitions);
                 }
                 // Selected is set through its property, which calls the owner's Refresh.
-                this.plannerSite.BeginUpdate();
+                this.owner.BeginUpdate();
                 Selected = true;
-                this.plannerSite.EndUpdate();
+                this.owner.EndUpdate();
                 VisualStateManager.GoToState(this, "SelectedItem", useTransitions);
             }
         }

@@ -34,11 +34,11 @@ namespace App.Text.Decoding
 
         public static string FormatIsoDate(DateTime date)
         {
-            string result = date.Year.ToString() + toString(date.Month, 2) + toString(date.Day, 2) + 'T' + toString(date.Hour, 2) + toString(date.Minute, 2) + toString(date.Second, 2);
+            string result = date.Year.ToString() + PadNumber(date.Month, 2) + PadNumber(date.Day, 2) + 'T' + PadNumber(date.Hour, 2) + PadNumber(date.Minute, 2) + PadNumber(date.Second, 2);
             return result; ;
         }
 
-        private static string toString(int value, int zero)
+        private static string PadNumber(int value, int zero)
         {
             string val = value.ToString();
             while (val.Length < zero)
