@@ -802,7 +802,7 @@ namespace LannoVo
                 // The target path relies on the TransformGroup set just above. It must be assigned
                 // before Begin, or the property path cannot resolve.
                 Storyboard.SetTargetProperty(xformAnimation,
-                        new PropertyPath("RenderTransform.TransformGroup.Scale.ScaleX"));
+                        new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
 
                 sb.Children.Add(xformAnimation);
 
@@ -840,7 +840,7 @@ namespace LannoVo
 
             Storyboard.SetTarget(xformAnimation, rectangle);
             Storyboard.SetTargetProperty(xformAnimation,
-                    new PropertyPath("RenderTransform.TransformGroup.Scale.ScaleX"));
+                    new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
 
             sb.Children.Add(xformAnimation);
 
@@ -854,7 +854,7 @@ namespace LannoVo
 
             Storyboard.SetTarget(xformAnimation, rectangle);
             Storyboard.SetTargetProperty(xformAnimation,
-                    new PropertyPath("RenderTransform.TransformGroup.Scale.ScaleY"));
+                    new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
 
             sb.Children.Add(xformAnimation);
 
@@ -956,7 +956,7 @@ namespace LannoVo
 
             Storyboard.SetTarget(xformAnimation, rectangle);
             Storyboard.SetTargetProperty(xformAnimation,
-                    new PropertyPath("RenderTransform.TransformGroup.Scale.ScaleX"));
+                    new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[1].(ScaleTransform.ScaleX)"));
 
             sb.Children.Add(xformAnimation);
 
@@ -978,7 +978,7 @@ namespace LannoVo
 
             Storyboard.SetTarget(xformAnimation, rectangle);
             Storyboard.SetTargetProperty(xformAnimation,
-                    new PropertyPath("RenderTransform.TransformGroup.Scale.ScaleY"));
+                    new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[1].(ScaleTransform.ScaleY)"));
 
             sb.Children.Add(xformAnimation);
 
