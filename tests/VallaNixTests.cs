@@ -72,6 +72,9 @@ namespace ProjectTests
             // A day the listed month lacks becomes that month's last day.
             Assert.Equal(new[] { "2024-03-31 09:00", "2024-04-30 09:00" },
                 Starts(Expand("RRULE:FREQ=YEARLY;COUNT=2;BYMONTH=4", new DateTime(2024, 3, 31, 9, 0, 0))));
+            // A monthly rule whose listed month lies before the start goes on in that month of the next year.
+            Assert.Equal(new[] { "2024-06-10 09:00", "2025-03-10 09:00", "2026-03-10 09:00" },
+                Starts(Expand("RRULE:FREQ=MONTHLY;COUNT=3;BYMONTH=3", new DateTime(2024, 6, 10, 9, 0, 0))));
         }
 
         [Fact]

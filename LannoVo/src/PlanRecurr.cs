@@ -370,6 +370,12 @@ namespace LannoVo
                     num2 = int.Parse(this.monthList[this.monthList.Index]);
                     date = new DateTime(year, num2, Math.Min(num, DateTime.DaysInMonth(year, num2)), date.Hour, date.Minute, date.Second);
                     this.monthList.Index++;
+                    // Only a yearly step leads on from the first listed month of this year; any other
+                    // rule goes on in that month of the next year.
+                    if (freq != RecurrencyFrequency.Yearly)
+                    {
+                        return new DateTime(year + 1, num2, Math.Min(num, DateTime.DaysInMonth(year + 1, num2)), date.Hour, date.Minute, date.Second);
+                    }
                 }
             }
             now = date;

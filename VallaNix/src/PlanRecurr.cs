@@ -302,6 +302,10 @@ public class PlanRecurr {
 		e = Int32.Parse(_monthList[_monthList.Index]);
 		aDate = new DateTime(i,e,Math.Min(d, DateTime.DaysInMonth(i, e)), aDate.Hour, aDate.Minute, aDate.Second);
 		_monthList.Index++;
+		// Only a yearly step leads on from the first listed month of this year; any other rule
+		// goes on in that month of the next year.
+		if (Freq != RecurrencyFrequency.Yearly)
+		  return new DateTime(i + 1, e, Math.Min(d, DateTime.DaysInMonth(i + 1, e)), aDate.Hour, aDate.Minute, aDate.Second);
 	  }
 	}
 
