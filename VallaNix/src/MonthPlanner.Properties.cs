@@ -270,14 +270,16 @@ namespace VallaNix
             set
             {
                 int selection = value;
-                // The incoming value is checked against DisplayList's bounds, not Items', and is
-                // stored unchanged when it falls outside them, so a negative value keeps the
-                // selection empty.
-                if ((selection >= 0) && (selection < this.DisplayList.Count))
+                // The incoming Items index becomes the index of the first DisplayList piece with the
+                // same key, or -1 when none is shown. A value outside Items' bounds is stored
+                // unchanged, so a negative value keeps the selection empty.
+                if ((selection >= 0) && (selection < this.Items.Count))
                 {
-                    foreach (PlannerItem i in Items)
+                    string key = Items[selection].Key;
+                    selection = -1;
+                    foreach (PlannerItem i in DisplayList)
                     {
-                        if (i.Key == DisplayList[selection].Key)
+                        if (i.Key == key)
                         {
                             selection = DisplayList.IndexOf(i);
                             break;
