@@ -247,6 +247,14 @@ partial class MonthPlanner : Canvas, IPlanner
             {
                 FoundIndex = FoundIndex + 7;
             }
+            // In SmallWeekend mode column 5 is the weekend cell, so a day 1 in column 6 (a Sunday)
+            // goes into that cell after its Saturday, day 0, and the days are counted from day 0.
+            int firstCellDay = 1;
+            if (SmallWeekend && (FoundIndex == 6))
+            {
+                FoundIndex = 5;
+                firstCellDay = 0;
+            }
 
             // firsttext marks whether the first qualifying cell has been seen. The first match
             // becomes firstDayCellName and any later one becomes lastDayCellName.
@@ -255,7 +263,7 @@ partial class MonthPlanner : Canvas, IPlanner
             int tmpRow = 0;
             // Days are placed left to right. A new row starts when the column reaches the column
             // count. The grid height is split into six rows.
-            for (int i = 1; i < DateTime.DaysInMonth(currMonth.Year, currMonth.Month) + 1; i++)
+            for (int i = firstCellDay; i < DateTime.DaysInMonth(currMonth.Year, currMonth.Month) + 1; i++)
             {
                 double rectwidth = gdMain.Width / iamountofDayNames - 2;
                 double rectheight = (gdMain.Height / 6) - 2;
@@ -275,7 +283,7 @@ partial class MonthPlanner : Canvas, IPlanner
                     gdMain.Children.Add(_mcc);
                     // lastPlacedCellName always ends up holding the name of the last rectangle placed.
                     lastPlacedCellName = _rect.Name;
-                    if ((i == 1) | (i >= (DateTime.DaysInMonth(currMonth.Year, currMonth.Month) - 1)))
+                    if ((i <= 1) | (i >= (DateTime.DaysInMonth(currMonth.Year, currMonth.Month) - 1)))
                     {
                         if (firsttext == 0)
                         {
@@ -322,10 +330,10 @@ partial class MonthPlanner : Canvas, IPlanner
 
             // DisplayDays before the current month 
             DateTime PrevMonth = StartMonth.AddMonths(-1);
-            // The previous month's length plus one is stored so that subtracting FoundIndex gives
-            // the first day shown. For example, with 31 days and FoundIndex 3 this is 32 - 3 = 29,
-            // followed by 30 and 31.
-            int amountofdaysinpreviousmonth = DateTime.DaysInMonth(PrevMonth.Year, PrevMonth.Month) + 1;
+            // The previous month's length plus the first day counted is stored so that subtracting
+            // FoundIndex gives the first day shown. For example, with 31 days and FoundIndex 3 this
+            // is 32 - 3 = 29, followed by 30 and 31.
+            int amountofdaysinpreviousmonth = DateTime.DaysInMonth(PrevMonth.Year, PrevMonth.Month) + firstCellDay;
             if (ShowDaysBeforeMonth)
             {
                 // The leading cells fill the first FoundIndex columns of row 0, before day 1. Each

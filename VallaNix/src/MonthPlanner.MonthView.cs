@@ -283,6 +283,14 @@ namespace VallaNix
             {
                 offsetDays = offsetDays + 7;
             }
+            // With SmallWeekend, column 5 is the Sat/Sun cell, so a 1st in column 6 (a Sunday) goes
+            // into that cell after its Saturday, day 0, and the month's cells start from day 0.
+            int firstCellDay = 1;
+            if (SmallWeekend == true && offsetDays == 6)
+            {
+                offsetDays = 5;
+                firstCellDay = 0;
+            }
 
             int iRowCN = 0;
             int iColumnCN = offsetDays;
@@ -290,7 +298,7 @@ namespace VallaNix
             // Cells are placed left to right from column offsetDays in row 0; when the column
             // reaches numberOfDays (7, or 6 with SmallWeekend) the next cell wraps to column 0 of
             // the following row.
-            for (int f = 1; f < System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) + 1; f++)
+            for (int f = firstCellDay; f < System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) + 1; f++)
             {
                 //Breite der Rechtecke berechnen
                 double wBreite = gMonth.Width / numberOfDays - 2;
@@ -312,10 +320,11 @@ namespace VallaNix
                     Canvas cvSmallDay2 = MakeSmallWeekendCanvas(f.ToString(), iColumnCN, iRowCN, ActiveMonthTextBrush, ActiveMonthHeaderBackBrush);
                     gMonth.Children.Add(cvSmallDay2);
                     lastDrawnCellName = rSmallDay2.Name;     
-                    // In a combined cell f is the first of two days, so the month's last day falls
-                    // into this cell when f equals DaysInMonth - 1 or DaysInMonth. The first match sets
-                    // firstDayOfMonthID and later matches set lastDayOfMonthID.
-                    if (f == 1 | f >= System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) - 1)
+                    // In a combined cell f is the first of two days, so the month's first day falls
+                    // into this cell when f is 0 or 1, and its last day when f equals DaysInMonth - 1
+                    // or DaysInMonth. The first match sets firstDayOfMonthID and later matches set
+                    // lastDayOfMonthID.
+                    if (f <= 1 | f >= System.DateTime.DaysInMonth(calendarDate.Year, calendarDate.Month) - 1)
                     {
                         if (iActiveDayOfMonth == 0)
                         {
@@ -362,7 +371,7 @@ namespace VallaNix
             //Wie viele Zellen vor Monatsanfang zeichnen
             DateTime previousMonth = StartMonth.AddMonths(-1);
             //Wieviele Tage der Vormonat hat
-            int iDaysInMonth = System.DateTime.DaysInMonth(previousMonth.Year, previousMonth.Month) + 1;
+            int iDaysInMonth = System.DateTime.DaysInMonth(previousMonth.Year, previousMonth.Month) + firstCellDay;
             if (ShowDaysBeforeMonth == true)
             {
                 for (int f = 0; f < offsetDays; f++)
